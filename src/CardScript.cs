@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using com.belvaro;
+using PG;
+using UnityEngine.EventSystems;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public class CardCallbackData {
+    public GameCard card;
+    public List<string> data;
+
+    public CardCallbackData(GameCard acard, List<string> adata) {
+        card = acard;
+        data = adata;
+    }
+}
+
+public class CardScript : MonoBehaviour, ISelectHandler, IDeselectHandler {
+    public GameCard card;
+
+    public TextMesh textMesh;
+    public Renderer cardRenderer;
+    public Texture2D cardBackTex;
+    public AppUi ui;
+    public GameObject detonatorPrefab;
+    public GameObject selectionHolder;
+
+    bool mHidden = false;
+
+    Plane mDragPlane;
+    Vector3 mDragOffset;
+
+    bool mZooming = false;
+
+    #region IDeselectHandler implementation
+
+    public void OnDeselect(BaseEventData eventData)
+    {
+        if(selectionHolder != null)
+        {
+            selectionHolder.SetActive(false);
+        }
+    }
+
+    #endregion
+
+    #region ISelectHandler implementation
+
+    public void OnSelect(BaseEventData eventData)
+    {
+        if(selectionHolder != null)
+        {
+            selectionHolder.SetActive(true);
+        }
+    }
+
+    #endregion
+
+    public static CardScript Get(GameCard gc) {
+        if(gc == null)
+        {
+            return null;
+        }
+
+        if (gc.gameObject == null)
+            return null;
+        return gc.gameObject.GetComponentInChildren<CardScript>();
+    }
+
+    public PrefabManager GlowHolder;
+
+    private bool mVisible = true;
+
+    private void addDefs(List<GameCardDef> defs, IEnumerable<GameCard> cards) {
+        foreach (GameCard gc in cards)
+            defs.Add(gc.def);
+    }
+
+    public void SetHidden() {
+        SetFront(LoadCardTexture("cardback25"));
+    }
+
+    public static CardScript GetScript(GameObject go) {
+        if(go == null)
+        {
+            return null;
+        }
+
+        return go.GetComponent<CardScript>();
+    }
+
+    public static Texture2D LoadCardTexture(string name) {
+        return BundleManager.Instance.LoadAsset<Texture2D>("hires", name);
+    }
+
+    public void LoadCardTexture() {
+        string tn = card.def.name;
+        if (card.origDef != null)
+            tn = card.origDef.name;
+
+        Texture2D fronttex = BundleManager.Instance.LoadAsset<Texture2D>("hires", tn);
+        SetFront(fronttex);
+    }
+
+    public void SetFront(Texture2D tex) {
+        cardRenderer.material.SetTexture("_MainTex", tex);
+    }
+
+    public void SetMat(Material mat) {
+        Texture tex = cardRenderer.material.GetTexture("_MainTex");
+        cardRenderer.material = mat;
+        cardRenderer.material.SetTexture("_MainTex", tex);
+    }
+
+    public Texture FrontTexture {
+        get {
+            return cardRenderer.material.GetTexture("_MainTex");
+        }
+    }
+
+    public void Detonate() {
+        Instantiate(detonatorPrefab, transform.position, transform.rotation);
+    }
+
+    public void SetText(string text) {
+    }
+
+    public bool Visible {
+        get {
+            return mVisible;
+        }
+        set {
+            mVisible = value;
+            cardRenderer.enabled = value;
+            GetComponent<Collider>().enabled = value;
+        }
+    }
+
+    void cardCallback(object adata, int result) {
+        if (result == -1) {
+            ui.PopInputHandler();
+            return;
+        }
+        CardCallbackData data = (CardCallbackData)adata;
+        string name = data.data[result];
+
+    }
+
+    void LoadTexture(List<Texture2D> dest, string texname) {
+        Texture2D txt = (Texture2D)Resources.Load(texname);
+        if (txt == null) {
+            QualeniaLogger.Log(texname + " Not Loaded");
+        }
+        if (txt != null)
+            dest.Add(txt);
+    }
+}
+
+public static class CardScriptGameObject {
+    public static GameCard GetGameCard(this GameObject go) {
+        return go.GetComponent<CardScript>().card;
+    }
+}

@@ -1,0 +1,6 @@
+public class MediumAiBehavior : RankingAiBehavior
+{
+    public MediumAiBehavior()
+    {
+    }
+}

@@ -1,0 +1,104 @@
+using UnityEngine;
+using System.Xml;
+using System.Collections.Generic;
+
+public class MissionIntroScreen : StartMenuScreen
+{
+	public GuiLabel headerLabel;
+	public GuiLabel[] synopsisLabels;
+    public GuiLabel storyLabel;
+	public GuiImage bkgImage;
+	int mPage;
+	public bool StoryVisible;
+    public static string InitLevel;
+    List<string> mStoryText = new List<string>();
+
+	string TextNodes(XmlNode node, string select)
+	{
+		string s = string.Empty;
+		foreach(XmlNode x in node.SelectNodes(select))
+		{
+			s += (s.Length == 0 ? string.Empty : "\n\n") + x.InnerText;
+		}
+		return s;
+	}
+
+	public void Start()
+	{
+		base.Start();
+
+        if (InitLevel == null)
+        {
+            InitLevel = "levels/level1";
+        }
+        if (InitLevel != null)
+        {
+            TextAsset textAsset = (TextAsset)Resources.Load(InitLevel);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(textAsset.text);
+            doc.Normalize();
+            XmlNode cs = doc.SelectSingleNode("level/cutscene");
+
+            if (cs != null)
+            {
+                foreach (XmlNode node in cs.SelectNodes("story/p"))
+                {
+                    mStoryText.Add(node.InnerText);
+                }
+
+                int sn = 0;
+                foreach (GuiLabel l in synopsisLabels)
+                {
+                    l.text = string.Empty;
+                }
+
+                foreach (XmlNode node in cs.SelectNodes("synopsis/li"))
+                {
+                    synopsisLabels[sn].text = node.InnerText;
+                    ++sn;
+                }
+
+                string bkg = cs.Attributes["bkg"].Value;
+                bkgImage.texture = (Texture2D)Resources.Load(bkg);
+                headerLabel.text = cs.Attributes["header"].Value;
+            }
+            else
+            {
+                Debug.Log("Unable to load cutscene " + InitLevel + ".");
+            }
+        }
+	}
+
+    public void ReadStory()
+    {
+        mPage++;
+
+        if (mPage - 1 >= mStoryText.Count)
+        {
+            mPage = 0;
+        }
+        if (mPage == 0)
+        {
+            storyLabel.enabled = false;
+            foreach (GuiLabel l in synopsisLabels)
+            {
+                l.enabled = true;
+            }
+        }
+        else
+        {
+            storyLabel.text = mStoryText[mPage - 1];
+            storyLabel.enabled = true;
+
+            foreach (GuiLabel l in synopsisLabels)
+            {
+                l.enabled = false;
+            }
+        }
+    }
+	
+	public void StartMission()
+	{
+        LoadLevel(InitLevel);
+	}
+}

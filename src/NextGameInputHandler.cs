@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class NextGameInputHandler : InputHandler
+{
+    AppUi ui;
+
+    public NextGameInputHandler(AppUi aui)
+    {
+        ui = aui;
+    }
+
+    public override bool HasNextGame()
+    {
+        return ui.IsOnline && !NetworkManager.Instance.ReplayMode;
+    }
+}

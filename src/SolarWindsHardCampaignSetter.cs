@@ -1,0 +1,16 @@
+using com.belvaro.rng;
+
+public class SolarWindsHardCampaignSetter : CampaignSetter
+{
+	public SolarWindsHardCampaignSetter ()
+	{
+	}
+	
+	public override void EndTurn(GameState game){
+		game.DiscardPlayerCards(game.currentPlayer,0,CardMovedReason.Cleanup);
+		for(int i=0;i<6;i++)
+			game.DrawCard(game.currentPlayer);
+		if (!game.currentPlayer.IsAi)
+			game.DiscardAtStart(game.currentPlayer,1,null);
+	}
+}

@@ -1,0 +1,175 @@
+using System;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityExtensions;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using com.belvaro;
+
+public class UserProfileScreen : StartMenuScreen
+{
+    public GuiLabel nameLabel;
+    public GuiLabel detailLabel;
+    public GuiButton syncButton;
+    public GuiButton okButton;
+    public GuiImage avatarImage;
+
+    /// <summary>
+    /// Start and Update hide the base methods with new, so the base versions run only because they
+    /// are called here.
+    /// </summary>
+    public new void Start()
+    {
+        base.Start();
+        
+        nameLabel.text = OnlineInfoManager.Instance.PlayerName;
+        detailLabel.text = "Fetching...";
+
+        //DEFAULT AVATAR
+        avatarImage.texture = (Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
+    }
+
+    public WwwCall getPurchasesCall;
+    public WwwCall getProfileCall;
+
+    private WwwRun getProfile;
+    private bool mHasFetched;
+
+    public new void Update()
+    {
+        base.Update();
+
+        //GET USER PROFILE
+        if (getProfile == null && mHasFetched == false)
+        {
+            // Runs at most once per screen, because GetUserInfo sets mHasFetched before the
+            // request starts.
+            GetUserInfo();
+        }
+    }
+
+    private void GetUserInfo() {
+        if ( getProfile != null ) {
+            return;
+        }
+        // Set before the request, so a failed fetch is never retried while this screen lives.
+        mHasFetched = true;
+
+        var getHeaders = new Dictionary<string, string>();
+        getHeaders.Add("user_name", OnlineInfoManager.Instance.PlayerName);
+
+        getProfile = new WwwRun(getProfileCall.Generate(getHeaders));
+        StartCoroutine(DoGetProfile());
+    }
+
+    public GuiButton restorePurchasesBtn;
+
+    private string detailText;
+
+    private System.Collections.IEnumerator DoGetProfile()
+    {
+        yield return getProfileCall.RunWww(getProfile);
+
+        var message = "Error: ";
+        if (getProfile.IsGood)
+        {
+            // The result is compared case-insensitively: "ok" fills the profile and "err" shows
+            // the server message. Any other value leaves the label unchanged.
+            var json = JsonConvert.DeserializeObject<JObject>(getProfile.Text);
+            if (json["result"] != null)
+            {
+                if (json["result"].ToString().ToLower() == "ok")
+                {
+                    // A parse failure is only logged, so the label keeps showing "Fetching...".
+                    try
+                    {
+                        var profile = new UserProfile(json["user_profile"]);
+                        var veteranText = string.Empty;
+                        if (profile.level >= 5)
+                        {
+                            veteranText = "\nYou have reached Level 5 and are now considered a veteran. Losses now count against your wins.";
+                        }
+                        
+                        // Stored first because the avatar texture below is loaded from this stored
+                        // value.
+                        OnlineInfoManager.Instance.PlayerAvatar.Value = profile.avatar;
+
+                        OnlineInfoManager.Instance.PlayerProfile = profile;
+
+                        // P0 multiplies by 100 and rounds, so 0.625 shows as 63%. The percent
+                        // spacing follows the current culture.
+                        detailText = string.Format(@"LEVEL {0}    {1} / {2} WINS
+
+{3} Total Wins
+{4} Total Games
+{5:P0} Win Percentage
+{6}", profile.level, profile.currentStars, profile.totalStars, profile.wins, profile.totalGames, profile.winPercentage, veteranText);
+
+                        detailLabel.text = detailText;
+
+                        avatarImage.texture = (Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
+                    }
+                    catch (Exception e)
+                    {
+                        QualeniaLogger.LogError(string.Format("Exception: {0}, {1}", e.Message, e.StackTrace));
+                        QualeniaLogger.LogError(string.Format("Error parsing server response: {0}", json));
+                    }
+                    mHasFetched = true;
+                    getProfile = null;
+                    // Leaves early after the ok path, so the reset at the end is not reached here.
+                    yield break;
+                }
+
+                if (json["result"].ToString().ToLower() == "err")
+                {
+                    message += json["message"].ToString();
+
+                    detailLabel.text = message;
+                }
+            }
+
+        }
+        else {
+            detailLabel.text = message + getProfile.TextOrError;
+        }
+
+        // Cleared on every path, but mHasFetched stays true, so Update does not fetch again.
+        getProfile = null;
+    }
+
+    public void SyncPurchases() {
+
+        //First validate purchases
+        var validate = new WwwRun(getPurchasesCall.Generate());
+
+        // The completion callback is empty, so nothing on this screen changes when the restore
+        // finishes.
+        PerformNetworkScript.Init(
+            "User profile",
+            "Restoring purchases...",
+            validate, getPurchasesCall,
+            (json) => {
+            }, true)
+            ;
+        // Loaded after Init, so the network screen opens with the request already prepared.
+        LoadMenu(typeof(PerformNetworkScreen).Name);
+
+    }
+
+    // Called by GUIButton
+    public void ManageAccount()
+    {
+        Application.OpenURL(OnlineInfoManager.Instance.getManageAccountUrl());
+    }
+
+    public void Logout(){
+        
+        OnlineInfoManager.Instance.Logout();
+
+        Pop(2);
+
+    }
+}
