@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start: `host SCENE [field=value ...]` builds the scene, sets the inspector values, runs the
+/// frame loop and reads device commands from standard input, one a line.
+/// </summary>
+public static class Program
+{
+    /// <summary>Simulated seconds that pass after each command.</summary>
+    public const float Settle = 1f;
+
+    public static int Main(string[] args)
+    {
+        if (args.Length == 0)
+        {
+            Console.Error.WriteLine("usage: host SCENE [field=value ...]");
+            return 2;
+        }
+        Scenes.Register();
+        string scene = args[0];
+        if (!EngineLoop.HasScene(scene))
+        {
+            Console.Error.WriteLine("error: there is no scene named '" + scene + "'");
+            return 1;
+        }
+        Dictionary<string, string> fields = args.Skip(1).Select(a => a.Split('=', 2))
+            .ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+        EngineLoop.SceneBuilt = name =>
+        {
+            EngineLoop.SceneBuilt = null;
+            foreach (KeyValuePair<string, string> f in fields) SetField(f.Key, f.Value);
+        };
+        EngineLoop.LoadNow(scene);
+        EngineLoop.Run(Settle);
+        string line;
+        while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            try
+            {
+                if (!Command(line)) break;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e.Message);
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>Runs one device command; false on quit.</summary>
+    public static bool Command(string line)
+    {
+        string[] w = line.Split(' ', 2);
+        string rest = w.Length > 1 ? w[1] : "";
+        switch (w[0])
+        {
+            case "look":
+                Console.Write(Look());
+                return true;
+            case "quit":
+                Application.Quit();
+                return false;
+            case "wait":
+                EngineLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                return true;
+            case "open":
+                EngineLoop.LoadNow(rest);
+                break;
+            case "key":
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
+                Input.PressKey(key);
+                EngineLoop.Frame();
+                Input.ReleaseKey(key);
+                break;
+            case "click":
+                Click(Find(rest));
+                break;
+            case "type":
+                string[] t = rest.Split(' ', 2);
+                TypeText(Find(t[0]), t.Length > 1 ? t[1] : "");
+                break;
+            case "send":
+                string[] s = rest.Split(' ', 3);
+                Send(Find(s[0]), s[1], s.Length > 2 ? s[2] : null);
+                break;
+            default:
+                Console.WriteLine("error: unknown command " + w[0]);
+                return true;
+        }
+        EngineLoop.Run(Settle);
+        return true;
+    }
+
+    private static GameObject Find(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null) throw new ArgumentException("no active object named '" + name + "'");
+        return go;
+    }
+
+    private static void Click(GameObject go)
+    {
+        Button button = go.GetComponent<Button>();
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (button != null)
+        {
+            if (button.interactable) button.onClick.Invoke();
+        }
+        else if (toggle != null)
+        {
+            if (toggle.interactable) toggle.isOn = !toggle.isOn;
+        }
+        else
+        {
+            go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    private static void TypeText(GameObject go, string text)
+    {
+        InputField field = go.GetComponent<InputField>();
+        TMPro.TMP_InputField tmp = go.GetComponent<TMPro.TMP_InputField>();
+        if (field != null) field.text = text;
+        else if (tmp != null) tmp.text = text;
+        else throw new ArgumentException(go.name + " takes no text");
+    }
+
+    /// <summary>What a scene button's UnityEvent does: calls the method on the object's components.</summary>
+    private static void Send(GameObject go, string method, string arg)
+    {
+        bool found = false;
+        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+        {
+            MethodInfo m = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+            if (m == null) continue;
+            found = true;
+            object[] args = arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+            object result = m.Invoke(mb, args);
+            if (result is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
+        }
+        if (!found) throw new ArgumentException(go.name + " has no method " + method);
+    }
+
+    /// <summary>Sets an inspector value: the first component in the scene with that public field or property.</summary>
+    public static void SetField(string name, string value)
+    {
+        foreach (GameObject go in EngineLoop.Objects())
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance);
+                PropertyInfo p = f == null ? c.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance) : null;
+                if (f != null) { f.SetValue(c, Convert(value, f.FieldType)); return; }
+                if (p != null && p.CanWrite) { p.SetValue(c, Convert(value, p.PropertyType)); return; }
+            }
+        Console.WriteLine("warning: no component in the scene has a field " + name);
+    }
+
+    private static object Convert(string value, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, value, true);
+        if (type == typeof(string) || type == typeof(object)) return value;
+        return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>The active scene as a tree: objects, their components and what their widgets show.</summary>
+    public static string Look()
+    {
+        StringBuilder sb = new StringBuilder();
+        sb.AppendLine("scene " + EngineLoop.ActiveScene + " (time " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + "s)");
+        foreach (GameObject root in EngineLoop.Roots()) Describe(root, 1, sb);
+        foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui " + drawn);
+        return sb.ToString();
+    }
+
+    private static void Describe(GameObject go, int depth, StringBuilder sb)
+    {
+        Component[] comps = go.GetComponents<Component>().Where(c => !(c is Transform)).ToArray();
+        sb.Append(new string(' ', depth * 2)).Append("- ").Append(go.name);
+        if (comps.Length > 0) sb.Append(" [").Append(string.Join(", ", comps.Select(c => c.GetType().Name))).Append("]");
+        foreach (IDescribed d in comps.OfType<IDescribed>()) sb.Append(' ').Append(d.Describe());
+        if (!go.activeSelf)
+        {
+            sb.AppendLine(" (inactive)");
+            return;
+        }
+        sb.AppendLine();
+        foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb);
+    }
+}

@@ -1,0 +1,9 @@
+namespace com.belvaro
+{
+    public enum SoundEffectName
+    {
+        none,
+        Click,
+        ElevatorDing
+    }
+}
