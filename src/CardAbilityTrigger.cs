@@ -1,0 +1,8 @@
+public enum CardAbilityTrigger
+{
+    Play,
+    Ally,
+    Scrap,
+    Action,
+    PrePlay
+}

@@ -1,0 +1,13 @@
+public enum CardLoc
+{
+    Null,
+    Hand,
+    Deck,
+    Discard,
+    Played,
+    Base,
+    CenterRow,
+    ExplorerRow,
+    MainDeck,
+    Missions
+}

@@ -1,0 +1,22 @@
+public enum CardMovedReason
+{
+    Draw,
+    Discard,
+    Scrap,
+    Shuffle,
+    Cleanup,
+    PlayShip,
+    PlayBase,
+    Acquire,
+    AcquireToHand,
+    AcquireTopDeck,
+    AcquireToPlay,
+    FillCenterRow,
+    RotateCenterRow,
+    CrisisEvent,
+    CreateMission,
+    RevealMission,
+    RevealHero,
+    Destroy,
+    Create
+}

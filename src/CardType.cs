@@ -1,0 +1,6 @@
+public enum CardType
+{
+    Ship,
+    Base,
+    Mission
+}

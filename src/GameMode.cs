@@ -1,0 +1,7 @@
+public enum GameMode
+{
+    SinglePlayer,
+    PassAndPlay,
+    AiVsAi,
+    MultiHost
+}

@@ -1,0 +1,24 @@
+/// <summary>
+/// Who plays a seat of a new game: name, avatar and, for the computer, its AI type.
+/// </summary>
+public class InitGamePlayerInfo
+{
+    public string name;
+    public string avatar;
+    public string aiType;
+
+    public InitGamePlayerInfo()
+    {
+    }
+
+    public InitGamePlayerInfo(string name, string avatar)
+    {
+        this.name = name;
+        this.avatar = avatar;
+    }
+
+    public InitGamePlayerInfo(string name, string avatar, string aiType) : this(name, avatar)
+    {
+        this.aiType = aiType;
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Build settings. A dev build (built with -p:DevBuild=true) keeps saves in plain text and opens
+/// the board console.
+/// </summary>
+public class PlatformSpecificObject
+{
+#if DEV_BUILD
+    public static bool IsDevBuild = true;
+#else
+    public static bool IsDevBuild = false;
+#endif
+}
