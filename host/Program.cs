@@ -83,11 +83,14 @@ public static class Program
                 Input.ReleaseKey(key);
                 break;
             case "click":
+                if (GameObject.Find(rest) == null && GUI.Click(rest)) break;
                 Click(Find(rest));
                 break;
             case "type":
                 string[] t = rest.Split(' ', 2);
-                TypeText(Find(t[0]), t.Length > 1 ? t[1] : "");
+                string text = t.Length > 1 ? t[1] : "";
+                if (GameObject.Find(t[0]) == null && GUI.Type(t[0], text)) break;
+                TypeText(Find(t[0]), text);
                 break;
             case "send":
                 string[] s = rest.Split(' ', 3);

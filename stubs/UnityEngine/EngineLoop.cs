@@ -27,6 +27,8 @@ namespace UnityEngine
         public static Func<string, Action> SceneFallback;
         /// <summary>Called after a scene is built and before its objects awake (inspector values).</summary>
         public static Action<string> SceneBuilt;
+        /// <summary>Runs once a frame, after Update (the tween engines step here).</summary>
+        public static event Action AfterUpdate;
         public static string ActiveScene { get; private set; }
         public static bool QuitRequested { get; internal set; }
         public static float Now { get; private set; }
@@ -379,6 +381,7 @@ namespace UnityEngine
                 CallMessage(mb, "Start", null);
             }
             foreach (MonoBehaviour mb in live) if (mb.started && Alive(mb)) CallMessage(mb, "Update", null);
+            AfterUpdate?.Invoke();
             foreach (InvokeEntry i in invokes.ToList())
             {
                 if (Now < i.due || !invokes.Contains(i)) continue;

@@ -19,12 +19,13 @@ namespace UnityEngine
         public static readonly List<string> Drawn = new List<string>();
         private static readonly List<string> drawing = new List<string>();
 
-        internal static void BeginFrame() { drawing.Clear(); }
+        internal static void BeginFrame() { drawing.Clear(); BeginPass(); }
 
         internal static void EndFrame()
         {
             Drawn.Clear();
             Drawn.AddRange(drawing);
+            EndPass();
         }
 
         internal static void Record(string item) { drawing.Add(item); }

@@ -1,0 +1,8 @@
+using System;
+
+public class EmptyDisposable : IDisposable
+{
+    public void Dispose()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public enum MessageBoxInputPopupAnchor
+{
+    CenterAnchor,
+    TopAnchor,
+    BottomAnchor
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The stack of input modes. A mode below the top is suspended; an ad-hoc mode is an activation
+/// whose result is disposed when it stops being the top.
+/// </summary>
+public class QualeniaInputManager
+{
+    private class Entry
+    {
+        public QualeniaInputMode mode;
+        public string name;
+        public Func<IDisposable> activate;
+        public IDisposable active;
+    }
+
+    private List<Entry> mStack = new List<Entry>();
+
+    public QualeniaInputMode Top
+    {
+        get { return mStack.Count > 0 ? mStack[mStack.Count - 1].mode : null; }
+    }
+
+    public string PeekName()
+    {
+        return mStack.Count > 0 ? mStack[mStack.Count - 1].name : null;
+    }
+
+    public int Count
+    {
+        get { return mStack.Count; }
+    }
+
+    private void Activate(Entry e, bool resume)
+    {
+        if (e.mode != null)
+        {
+            if (resume) e.mode.OnResume(); else e.mode.OnPush();
+        }
+        else
+        {
+            e.active = e.activate();
+        }
+    }
+
+    private void Deactivate(Entry e, bool pop)
+    {
+        if (e.mode != null)
+        {
+            if (pop) e.mode.OnPop(); else e.mode.OnSuspend();
+        }
+        else if (e.active != null)
+        {
+            e.active.Dispose();
+            e.active = null;
+        }
+    }
+
+    private void Push(Entry e)
+    {
+        if (mStack.Count > 0)
+        {
+            Deactivate(mStack[mStack.Count - 1], false);
+        }
+        mStack.Add(e);
+        Activate(e, false);
+    }
+
+    public void Push(QualeniaInputMode mode)
+    {
+        mode.manager = this;
+        Push(new Entry { mode = mode, name = mode.name });
+    }
+
+    public void Push(Func<IDisposable> activate, string name)
+    {
+        Push(new Entry { activate = activate, name = name });
+    }
+
+    public void Pop()
+    {
+        if (mStack.Count == 0)
+        {
+            return;
+        }
+        Entry top = mStack[mStack.Count - 1];
+        mStack.RemoveAt(mStack.Count - 1);
+        Deactivate(top, true);
+        if (mStack.Count > 0)
+        {
+            Activate(mStack[mStack.Count - 1], true);
+        }
+    }
+
+    /// <summary>
+    /// The mode becomes the only one.
+    /// </summary>
+    public void Set(QualeniaInputMode mode)
+    {
+        while (mStack.Count > 0)
+        {
+            Entry top = mStack[mStack.Count - 1];
+            mStack.RemoveAt(mStack.Count - 1);
+            Deactivate(top, true);
+        }
+        Push(mode);
+    }
+}

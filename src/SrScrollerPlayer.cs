@@ -1,0 +1,6 @@
+public enum SrScrollerPlayer
+{
+    None,
+    Me,
+    Opp
+}
