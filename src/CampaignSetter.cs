@@ -111,6 +111,16 @@ public class CampaignSetter
 		}
 	}
 	
+	public virtual CardAbility SubstituteCardAbility(GameCardDef def, CardAbility ab) {
+		return ab;
+	}
+
+	public void SubstituteDef(GameCardDef def) {
+		foreach(CardAbilityHolder ah in def.Abilities){
+			ah.effect = ReplaceCardAbility(def,ah,ah.effect,(d,h,a)=>SubstituteCardAbility(d,a));
+		}
+	}
+
 	public void ReplaceCardAbilities(Func<GameCardDef,CardAbilityHolder,CardAbility,CardAbility> f) {
 		foreach (GameCardDef def in CardDefs.Instance.cardDefs.Values) {
 			foreach(CardAbilityHolder ah in def.Abilities){

@@ -51,6 +51,9 @@ public class Console : MonoBehaviour {
     }
 
     private void Update() {
+        if (Input.GetKeyDown(toggleKey)) {
+            ToggleShow();
+        }
     }
 
     private void ToggleShow() {
@@ -61,6 +64,9 @@ public class Console : MonoBehaviour {
     }
 
     private void OnGUI() {
+        if (mShowWindow) {
+            GUI.Window(0, new Rect(margin, margin, Screen.width - margin * 2, Screen.height - margin * 2), ConsoleWindow, "Console");
+        }
     }
 
     void HandleInput() {
@@ -68,7 +74,7 @@ public class Console : MonoBehaviour {
         if (OnInput != null) {
             PlayerPrefs.SetString("Console.lastInput",mInputText);
 			PlayerPrefs.Save();
-            OnInput(mInputText);
+            OnInput.OnConsoleEvent.Invoke(mInputText);
             ToggleShow();
         }
         mInputText = string.Empty;

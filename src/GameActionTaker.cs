@@ -58,6 +58,11 @@ public class GameActionTaker : IAppUi
         mGame.QueueViewAction(new IAppUiViewAction(null, ui => ui.SetCardFoilOrDefault(target)));
     }
 
+    public void CopyCardImage(GameCard target, GameCard copyTarget)
+    {
+        mGame.QueueViewAction(new IAppUiViewAction(target.def.name + " copies " + copyTarget.def.name, ui => ui.CopyCardImage(target, copyTarget)));
+    }
+
     public void ChangeCardOnTable(GameCard target, bool showFlip)
     {
         mGame.QueueViewAction(new IAppUiViewAction(null, ui => ui.ChangeCardOnTable(target, showFlip)));

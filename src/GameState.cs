@@ -627,11 +627,26 @@ public class GameState : IGameState
     /// </summary>
     public void ForcePlayCard(GameCard gc, GameContext ctx)
     {
-        foreach (CardAbilityHolder h in gc.Abilities.Where(a => a.trigger == CardAbilityTrigger.Play))
+        foreach (CardAbilityHolder h in gc.Abilities.Where(a => a.trigger == CardAbilityTrigger.Play && !a.IsUsed))
         {
             h.IsUsed = true;
             h.effect.Resolve(Context(gc, "play"), CardAbilityInputMap.Empty);
         }
+    }
+
+    /// <summary>
+    /// The needle becomes a copy of another ship in play (origDef keeps what it was) and plays
+    /// the copy's play abilities.
+    /// </summary>
+    public void CopyCard_StealthNeedle(GameCard needle, GameCard copy, GameContext ctx)
+    {
+        if (needle.origDef == null)
+        {
+            needle.origDef = needle.def;
+        }
+        needle.SetDef(copy.def);
+        ActionTaker.CopyCardImage(needle, copy);
+        ForcePlayCard(needle, ctx);
     }
 
     /// <summary>
@@ -844,6 +859,13 @@ public class GameState : IGameState
         }
         SetTrade(p, 0, null);
         SetCombat(p, 0, null);
+        if (p.abilityEffects.Count > 0)
+        {
+            // What the player left unanswered lapses with the turn.
+            p.abilityEffects.Clear();
+            SetDiscardAtStart(p, 0, null);
+            mViewActions.Add(new PlayerEffectChangedAction(p));
+        }
         foreach (GameCard gc in p.AllCards)
         {
             foreach (CardAbilityHolder h in gc.Abilities)

@@ -22,7 +22,8 @@ public static class GameStateDebug
                 bases = p.mPermanents.Select(c => c.ToString()),
                 deck = p.deck.Count,
                 discard = p.discard.Select(c => c.ToString()),
-                effects = p.abilityEffects.Select(e => e.Effect.GetDescription())
+                effects = p.abilityEffects.Select(e => e.Effect.GetDescription()),
+                used = p.AllCardsInPlay.Sum(c => c.Abilities.Count(h => h.IsUsed))
             })
         }, Formatting.Indented);
     }

@@ -14,4 +14,5 @@ public interface IAppUi
     void RevealMission(GameCard target);
     void SetCardFoilOrDefault(GameCard target);
     void ChangeCardOnTable(GameCard target, bool showFlip);
+    void CopyCardImage(GameCard target, GameCard copyTarget);
 }

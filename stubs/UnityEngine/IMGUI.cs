@@ -108,6 +108,13 @@ namespace UnityEngine
         public static bool Button(Rect position, string text) { return DoButton(text); }
         public static void Label(Rect position, string text, GUIStyle style) { Record("label " + text); }
         public static void DragWindow(Rect position) { }
+        public delegate void WindowFunction(int id);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
+        {
+            Record("window " + text);
+            func(id);
+            return clientRect;
+        }
     }
 
     public static class GUILayout

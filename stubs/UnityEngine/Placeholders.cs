@@ -1,5 +1,5 @@
 // Engine stand-in: plug-in namespaces the scripts import but do not use (Rewired, GooglePlayGames,
-// fastJSON, PG, UnityEngine.Assertions), one placeholder type each, and UniRx's IObserver<T>.
+// fastJSON, UnityEngine.Assertions), one placeholder type each, and UniRx's IObserver<T>.
 using System;
 
 namespace Rewired
@@ -18,11 +18,6 @@ namespace GooglePlayGames.BasicApi
 }
 
 namespace fastJSON
-{
-    internal static class Placeholder { }
-}
-
-namespace PG
 {
     internal static class Placeholder { }
 }

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using starrealms.ai;
+using UnityEngine;
+using Xunit;
+
+public class AiTests
+{
+    private static GameState NewGame(int seed, params InitGamePlayerInfo[] players)
+    {
+        var game = new GameState();
+        GameStateInitializer.StartGame(game, GameMode.AiVsAi, players, new SelectedExpansions { CoreSet = true }, seed);
+        game.StartGameEvents();
+        return game;
+    }
+
+    // As GameAiScript loads a player's script.
+    private static ScriptedAi2 LoadAi(string aiType)
+    {
+        var ai = new ScriptedAi2();
+        ai.LoadFromXml((Resources.Load("ai/" + aiType + "_ai") as TextAsset).text);
+        return ai;
+    }
+
+    private static GameMove Step(ScriptedAi2 ai, GameState game)
+    {
+        return ai.RunOnce(new AiRunContext(ai: ai, player: game.CurrentPlayer, gameState: game, random: null)) ?? new EndTurnMove();
+    }
+
+    [Theory]
+    [InlineData("easy")]
+    [InlineData("medium")]
+    [InlineData("hard")]
+    public void AnAiGamePlaysToItsEnd(string aiType)
+    {
+        var game = NewGame(21, new InitGamePlayerInfo("AI1", "Scout", aiType), new InitGamePlayerInfo("AI2", "Scout", aiType));
+        var ai = LoadAi(aiType);
+        var actions = new List<ViewAction>();
+        var moves = new List<GameMove>();
+        for (int i = 0; i < 2000 && !game.IsEnded; i++)
+        {
+            var move = Step(ai, game);
+            move.Execute(game);
+            moves.Add(move);
+            actions.AddRange(game.RetrieveViewActions());
+        }
+        Assert.True(game.IsEnded);
+        Assert.Single(actions.OfType<EndGameAction>());
+        Assert.Contains(moves, m => m is AcquireCardMove);
+        Assert.Contains(moves, m => m is AttackCardMove);
+    }
+
+    [Theory]
+    [InlineData("easy")]
+    [InlineData("hard")]
+    public void AnAiResolvesItsPendingEffect(string aiType)
+    {
+        var game = NewGame(5, new InitGamePlayerInfo("You", "Fleet HQ"), new InitGamePlayerInfo("AI1", "Scout", aiType));
+        var ai = game.players[1];
+        ai.discardAtStart = 1;
+        new EndTurnMove().Execute(game);
+        Assert.IsType<ForcedDiscardAbility>(ai.abilityEffects.Single().Effect);
+
+        var move = Step(LoadAi(aiType), game);
+        Assert.IsType<ResolveEffectMove>(move);
+        move.Execute(game);
+        Assert.Empty(ai.abilityEffects);
+        Assert.Equal(0, ai.discardAtStart);
+        Assert.Equal(4, ai.hand.Count);
+    }
+}
