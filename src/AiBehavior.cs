@@ -89,6 +89,10 @@ public class AiBehavior {
 		return null;
 	}
 
+	public virtual GameCard AcquireShipToTop(GameContext ctx) {
+		return AcquireShipToTop(ctx, int.MaxValue);
+	}
+
 	public virtual GameCard AcquireCardForFree(GameContext ctx, int maxcost) {
 		return null;
 	}

@@ -1,9 +1,23 @@
 /// <summary>
-/// The discard a player owes at the start of the turn (GamePlayer.discardAtStart), waiting as a
-/// pending effect until the player chooses the cards.
+/// Cards a player must discard (or scrap) from hand, waiting as a pending effect until the
+/// player chooses them: the discard owed at the start of the turn (GamePlayer.discardAtStart),
+/// or a number an ability asks for.
 /// </summary>
 public class ForcedDiscardAbility : CardAbility
 {
+    private int mCount = -1;
+    private bool mScrap;
+
+    public ForcedDiscardAbility()
+    {
+    }
+
+    public ForcedDiscardAbility(int count, bool scrap)
+    {
+        mCount = count;
+        mScrap = scrap;
+    }
+
     public override bool IsSimple()
     {
         return false;
@@ -12,9 +26,11 @@ public class ForcedDiscardAbility : CardAbility
     public override CardAbilityPreInput GetPreInputs(GameContext ctx)
     {
         GamePlayer p = ctx.Game.currentPlayer;
-        return new SelectCardPreInput(this, "Discard " + p.discardAtStart + (p.discardAtStart == 1 ? " card" : " cards"),
-            p.discardAtStart, gc => gc.owner == p && gc.loc == CardLoc.Hand) {
-            MinCount = p.discardAtStart, action = "Discard"
+        int n = mCount >= 0 ? mCount : p.discardAtStart;
+        string verb = mScrap ? "Scrap" : "Discard";
+        return new SelectCardPreInput(this, verb + " " + n + (n == 1 ? " card" : " cards"), n,
+            gc => gc.owner == p && gc.loc == CardLoc.Hand) {
+            MinCount = n, action = verb
         };
     }
 
@@ -23,13 +39,23 @@ public class ForcedDiscardAbility : CardAbility
         GameState game = ctx.Game;
         foreach (CardAbilityInput inp in inputs)
         {
-            game.DiscardCard(inp.SelectedCard);
+            if (mScrap)
+            {
+                game.ScrapCard(inp.SelectedCard);
+            }
+            else
+            {
+                game.DiscardCard(inp.SelectedCard);
+            }
         }
-        game.SetDiscardAtStart(game.currentPlayer, 0, ctx);
+        if (mCount < 0)
+        {
+            game.SetDiscardAtStart(game.currentPlayer, 0, ctx);
+        }
     }
 
     public override string GetDescription()
     {
-        return "Discard at the start of the turn";
+        return mScrap ? "Scrap cards from your hand" : "Discard cards from your hand";
     }
 }

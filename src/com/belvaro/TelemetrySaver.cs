@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
 namespace com.belvaro
 {
     /// <summary>
@@ -11,6 +15,19 @@ namespace com.belvaro
         public static void SaveTraceOnServer(string message, string stackTrace, string where, bool immediate)
         {
             QualeniaLogger.LogWarning("Telemetry trace from " + where + ": " + message + "\n" + stackTrace);
+        }
+
+        /// <summary>
+        /// A game event (name, properties, metrics).
+        /// </summary>
+        public static void SaveEventOnServer(Dictionary<string, object> eventData, bool immediate)
+        {
+            QualeniaLogger.Log("Telemetry event: " + JsonConvert.SerializeObject(eventData));
+        }
+
+        public static void SaveException(Exception ex, string where)
+        {
+            SaveTraceOnServer(ex.Message, ex.StackTrace, where, true);
         }
     }
 }
