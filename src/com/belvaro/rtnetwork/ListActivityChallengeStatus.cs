@@ -1,0 +1,9 @@
+namespace com.belvaro.rtnetwork
+{
+    public enum ListActivityChallengeStatus
+    {
+        pending,
+        accepted,
+        rejected,
+    }
+}
