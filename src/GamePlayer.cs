@@ -18,6 +18,8 @@ public class GamePlayer
     public bool stealth;
     public StarRealmsFaction loyalty;
     public Dictionary<int, string> cardIdMaterialMap;
+    // The foil materials the player owns, "card name:material".
+    public List<string> foils = new List<string>();
 
     public List<GameCard> hand = new List<GameCard>();
     public List<GameCard> deck = new List<GameCard>();
@@ -34,6 +36,31 @@ public class GamePlayer
         this.name = name;
         this.avatar = avatar;
         this.aiType = aiType;
+    }
+
+    /// <summary>
+    /// The player owns a foil: their cards of that name get its material.
+    /// </summary>
+    public void AddNewFoilCard(string foil)
+    {
+        foils.Add(foil);
+        foreach (GameCard gc in AllCards)
+        {
+            ApplyFoil(gc);
+        }
+    }
+
+    public void ApplyFoil(GameCard gc)
+    {
+        string foil = foils.FirstOrDefault(f => f.Split(':')[0] == gc.def.name);
+        if (foil != null)
+        {
+            if (cardIdMaterialMap == null)
+            {
+                cardIdMaterialMap = new Dictionary<int, string>();
+            }
+            cardIdMaterialMap[gc.CardId] = foil;
+        }
     }
 
     public bool IsAi

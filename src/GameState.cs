@@ -163,6 +163,10 @@ public class GameState : IGameState
         gc.owner = owner;
         gc.loc = loc;
         mCards[cardId] = gc;
+        if (owner != null)
+        {
+            owner.ApplyFoil(gc);
+        }
         if (dest != null)
         {
             dest.Add(gc);
@@ -717,6 +721,7 @@ public class GameState : IGameState
         int slot = Array.IndexOf(centerRow, gc);
         RemoveFromZone(gc);
         gc.owner = p;
+        p.ApplyFoil(gc);
         CardLoc dest = CardLoc.Discard;
         CardMovedReason reason = CardMovedReason.Acquire;
         bool toTop = false;

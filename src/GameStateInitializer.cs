@@ -31,6 +31,13 @@ public static class GameStateInitializer
             if (g.players[i] == null)
             {
                 g.players[i] = NewPlayer(g, info.name, info.avatar, info.aiType, StartAuthority);
+                foreach (SpecialEffect e in info.cosmetics ?? new SpecialEffect[0])
+                {
+                    if (e.type == SpecialEffectType.FoilCard)
+                    {
+                        g.players[i].foils.Add(e.name);
+                    }
+                }
                 StartingDeck(g, g.players[i]);
             }
             else
