@@ -53,15 +53,16 @@ public class RulesTests
     [Fact]
     public void CampaignHooksChangeTheRules()
     {
-        // Level 3: the game ends at the survival turn, won by the human.
+        // Level 3 (its XML names the setter): the game ends at the survival turn, won by the human.
         var game = new GameState();
-        game.mCampaignSetting = new Level3CampaignSetter { SurviveTurn = 3 };
-        GameStateInitializer.StartGame(game, GameMode.SinglePlayer,
-            new[] { new InitGamePlayerInfo("You", "Fleet HQ"), new InitGamePlayerInfo("AI", "Scout", "easy") },
-            new SelectedExpansions { CoreSet = true }, 3);
+        GameStateInitializer.StartSinglePlayerLevel(game, "levels/level3", new SinglePlayerNewGameInfo(), 3, "chapterone");
         game.StartGameEvents();
+        Assert.IsType<Level3CampaignSetter>(game.Campaign);
+        Assert.Equal(60, game.AiPlayer.authority);
         Assert.DoesNotContain(game.mainDeck.Concat(game.CenterRowCardList), c => c.def.IsFaction(StarRealmsFaction.Blob));
-        for (int i = 0; i < 3; i++) new EndTurnMove().Execute(game);
+        for (int i = 0; i < 19; i++) new EndTurnMove().Execute(game);
+        Assert.False(game.IsEnded);
+        new EndTurnMove().Execute(game);
         Assert.True(game.IsEnded);
         Assert.Equal(game.HumanPlayer, game.RetrieveViewActions().OfType<EndGameAction>().Single().Winner);
 
