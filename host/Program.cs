@@ -20,14 +20,14 @@ public static class Program
     {
         if (args.Length == 0)
         {
-            Console.Error.WriteLine("usage: host SCENE [field=value ...]");
+            System.Console.Error.WriteLine("usage: host SCENE [field=value ...]");
             return 2;
         }
         Scenes.Register();
         string scene = args[0];
         if (!EngineLoop.HasScene(scene))
         {
-            Console.Error.WriteLine("error: there is no scene named '" + scene + "'");
+            System.Console.Error.WriteLine("error: there is no scene named '" + scene + "'");
             return 1;
         }
         Dictionary<string, string> fields = args.Skip(1).Select(a => a.Split('=', 2))
@@ -40,18 +40,18 @@ public static class Program
         EngineLoop.LoadNow(scene);
         EngineLoop.Run(Settle);
         string line;
-        while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+        while (!EngineLoop.QuitRequested && (line = System.Console.ReadLine()) != null)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;
-            Console.WriteLine("> " + line);
+            System.Console.WriteLine("> " + line);
             try
             {
                 if (!Command(line)) break;
             }
             catch (Exception e)
             {
-                Console.WriteLine("error: " + e.Message);
+                System.Console.WriteLine("error: " + e.Message);
             }
         }
         return 0;
@@ -65,7 +65,7 @@ public static class Program
         switch (w[0])
         {
             case "look":
-                Console.Write(Look());
+                System.Console.Write(Look());
                 return true;
             case "quit":
                 Application.Quit();
@@ -97,7 +97,7 @@ public static class Program
                 Send(Find(s[0]), s[1], s.Length > 2 ? s[2] : null);
                 break;
             default:
-                Console.WriteLine("error: unknown command " + w[0]);
+                System.Console.WriteLine("error: unknown command " + w[0]);
                 return true;
         }
         EngineLoop.Run(Settle);
@@ -167,7 +167,7 @@ public static class Program
                 if (f != null) { f.SetValue(c, Convert(value, f.FieldType)); return; }
                 if (p != null && p.CanWrite) { p.SetValue(c, Convert(value, p.PropertyType)); return; }
             }
-        Console.WriteLine("warning: no component in the scene has a field " + name);
+        System.Console.WriteLine("warning: no component in the scene has a field " + name);
     }
 
     private static object Convert(string value, Type type)

@@ -13,6 +13,7 @@ public static class Scenes
     public static void Register()
     {
         EngineLoop.SceneFallback = GenericScene;
+        BoardScene.Register();
         Resources.RegisterPrefab("prefabs/SMFadeTransition", () => Blank("SMFadeTransition", typeof(SMTransition)));
     }
 

@@ -28,6 +28,8 @@ public class GamePlayer
     public List<GameCard> mPermanents = new List<GameCard>();
     public List<GameCard> mMissions = new List<GameCard>();
     public List<AbilityEffect> abilityEffects = new List<AbilityEffect>();
+    // The older generation's effects (snapshots only); pending effects are abilityEffects.
+    public List<GamePlayerEffect> effects = new List<GamePlayerEffect>();
 
     public GamePlayer(GameState game, int playerId, string name, string avatar, string aiType)
     {

@@ -504,6 +504,31 @@ public class GameState : IGameState
     // ---- pending effects ----
 
     /// <summary>
+    /// An older ability's effect for a player: a discard it asks for waits as the player's
+    /// pending forced discard.
+    /// </summary>
+    public void PushEffect(GamePlayer p, GamePlayerEffect e)
+    {
+        DiscardCardGameEffect d = e as DiscardCardGameEffect;
+        if (d != null)
+        {
+            AddAbilityEffect(new GameContext(this, null) { source = "discard" }, new ForcedDiscardAbility(d.Value, d.ScrapCard));
+        }
+    }
+
+    /// <summary>
+    /// The player's first pending effect is done.
+    /// </summary>
+    public void PopEffect(GamePlayer p)
+    {
+        if (p.abilityEffects.Count > 0)
+        {
+            p.abilityEffects.RemoveAt(0);
+            mViewActions.Add(new PlayerEffectChangedAction(p));
+        }
+    }
+
+    /// <summary>
     /// An ability waits for its player's choice.
     /// </summary>
     public void AddAbilityEffect(GameContext ctx, CardAbility ability)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The purchased state: a package is owned when the pref "purchase.&lt;package&gt;" is above 0.
-/// PackageNames.None is always owned. (This is the read side; purchases are granted elsewhere.)
+/// PackageNames.None is always owned.
 /// </summary>
 public class Registration
 {
@@ -32,5 +32,11 @@ public class Registration
             return true;
         }
         return PlayerPrefs.GetInt(PrefKey(p), 0) > 0;
+    }
+
+    public void SetPurchased(PackageNames p, bool purchased)
+    {
+        PlayerPrefs.SetInt(PrefKey(p), purchased ? 1 : 0);
+        PlayerPrefs.Save();
     }
 }

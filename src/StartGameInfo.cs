@@ -5,7 +5,7 @@ using System.Linq;
 
 
 public abstract class GamePlayerEffect {
-	 public abstract bool Execute(AppUi ui);
+	 public virtual bool Execute(AppUi ui) { return true; }
     
 	 public virtual void AI_Process(GameState game) {
 	 }

@@ -166,6 +166,12 @@ public class StartMenuScreen : GuiElement
     LoadGameboard();
   }
 
+  public void LoadLevel(String level)
+  {
+    AppUi.StartNewSinglePlayerLevel(level, string.Empty);
+    LoadGameboard();
+  }
+
   /// <summary>
   /// Fetches server data, merges it locally and pushes the merged result. Only after the push
   /// completes is the result stored locally and campaign_synced set.

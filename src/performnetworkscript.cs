@@ -30,6 +30,11 @@ public class PerformNetworkScript : StartMenuScreen
         mStandardHandler = standardHandling;
     }
 	
+	public static void Init (string header, string txt, WwwRun w, WwwCall call, Action<JObject> h, bool standardHandling)
+	{
+		Init(header, txt, w, call, (script, json) => { h(json); return "b:"; }, standardHandling);
+	}
+
 	public static void Init (string header, string txt, WwwRun w, WwwCall call, NetworkJsonCompletionHandler h, bool standardHandling)
 	{
 		Header = header;

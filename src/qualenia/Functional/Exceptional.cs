@@ -24,5 +24,24 @@ namespace qualenia.Functional
         {
             return Exception != null ? exception(Exception) : value(Value);
         }
+
+        /// <summary>
+        /// The next computation on the value; an exception passes through.
+        /// </summary>
+        public Exceptional<U> SelectMany<U>(Func<T, Exceptional<U>> f)
+        {
+            if (Exception != null)
+            {
+                return new Exceptional<U>(Exception);
+            }
+            try
+            {
+                return f(Value);
+            }
+            catch (Exception ex)
+            {
+                return new Exceptional<U>(ex);
+            }
+        }
     }
 }

@@ -45,22 +45,6 @@ namespace qualenia.Functional
             return e.Exception != null ? new Exceptional<U>(e.Exception) : From(() => f(e.Value));
         }
 
-        public static Exceptional<U> SelectMany<T, U>(this Exceptional<T> e, Func<T, Exceptional<U>> f)
-        {
-            if (e.Exception != null)
-            {
-                return new Exceptional<U>(e.Exception);
-            }
-            try
-            {
-                return f(e.Value);
-            }
-            catch (Exception ex)
-            {
-                return new Exceptional<U>(ex);
-            }
-        }
-
         public static Exceptional<V> SelectMany<T, U, V>(this Exceptional<T> e, Func<T, Exceptional<U>> f, Func<T, U, V> project)
         {
             return e.SelectMany(t => f(t).Select(u => project(t, u)));
