@@ -36,6 +36,7 @@ public static class BoardScene
 
     public static GameObject Build()
     {
+        Scenes.Globals();
         GameObject board = new GameObject("Board");
         AppUi ui = board.AddComponent<AppUi>();
         board.AddComponent<AiGameController>();
@@ -114,7 +115,60 @@ public static class BoardScene
         ui.lostScreen = Child(board, "LostScreen", false);
 
         Child<Camera>(board, "Camera").gameObject.AddComponent<CameraScript>();
+        board.AddComponent<UiScreen>();
+        Child<AppUiCardActions>(board, "CardActions");
+        Child<EndGameScreen>(board, "EndGameScreen");
+        BuildMenu(board, ui);
+        BuildConsole(board, ui);
+        BuildAchievementPanel(board);
         return board;
+    }
+
+    // The in-game menu (battle info, log, leave, concede) and the game log.
+    private static void BuildMenu(GameObject board, AppUi ui)
+    {
+        BattleboardUIController panels = Child<BattleboardUIController>(board, "Panels");
+        GameMenuUI menu = Child<GameMenuUI>(panels.gameObject, "GameMenu");
+        panels.panels.gameMenu = menu;
+        menu.Ui = ui;
+        menu.ui = Child(menu.gameObject, "MenuPanel", false);
+        menu.TurnLabel = Child<Text>(menu.ui, "TurnLabel");
+        menu.MainLabel = Child<Text>(menu.ui, "MainLabel");
+        menu.OnlineLabel = Child<Text>(menu.ui, "OnlineLabel");
+        menu.expansions = Scenes.Expansions(menu.ui, string.Empty);
+        menu.LeaveButton = Child<Button>(menu.gameObject, "LeaveButton").gameObject;
+        menu.LogButton = Child<Button>(menu.gameObject, "LogButton").gameObject;
+        menu.ConcedeButton = Child<Button>(menu.gameObject, "ConcedeButton").gameObject;
+        menu.getProfileCall = Child<WwwCall>(menu.gameObject, "GetProfileCall");
+        GameLogScript log = Child<GameLogScript>(board, "GameLog");
+        log.ui = Child(log.gameObject, "LogPanel", false);
+        log.scroller = Child<ScrollRect>(log.ui, "Scroller");
+        log.listHolder = Child(log.ui, "Lines");
+        GameObject line = new GameObject("LogLine");
+        line.AddComponent<TMPro.TextMeshProUGUI>();
+        log.listItem = EngineLoop.MarkPrefab(line);
+        menu.LogScript = log;
+    }
+
+    // The board console: its window raises the input handler's event, which the board console reads.
+    private static void BuildConsole(GameObject board, AppUi ui)
+    {
+        AppUiConsole boardConsole = Child<AppUiConsole>(board, "BoardConsole");
+        boardConsole.ui = ui;
+        ConsoleInputHandler input = boardConsole.gameObject.AddComponent<ConsoleInputHandler>();
+        input.OnConsoleEvent = new ConsoleInputHandler.ConsoleEvent();
+        input.OnConsoleEvent.AddListener(boardConsole.ConsoleInput);
+        Child<Console>(board, "Console").OnInput = input;
+    }
+
+    private static void BuildAchievementPanel(GameObject board)
+    {
+        AchievementPanel panel = Child<AchievementPanel>(board, "AchievementPanel");
+        panel.panel = Child(panel.gameObject, "Stars", false);
+        panel.nostars = Enumerable.Range(0, 3).Select(i => Child(panel.panel, "NoStar" + i)).ToArray();
+        panel.stars = Enumerable.Range(0, 3).Select(i => Child(panel.panel, "Star" + i)).ToArray();
+        panel.text = Enumerable.Range(0, 3).Select(i => Child<Text>(panel.panel, "Achievement" + i)).ToArray();
+        panel.sounds = Enumerable.Range(0, 3).Select(i => Child<AudioSource>(panel.panel, "Sound" + i)).ToArray();
     }
 
     private static MissionStarIcon Star(GameObject parent, string name)

@@ -182,6 +182,10 @@ public static class Program
     {
         StringBuilder sb = new StringBuilder();
         sb.AppendLine("scene " + EngineLoop.ActiveScene + " (time " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + "s)");
+        AppUi board = UnityEngine.Object.FindObjectOfType<AppUi>();
+        if (board != null && board.game != null)
+            sb.AppendLine("  board: turn " + board.game.Tracker.Turn + ", " + board.game.CurrentPlayer.name + " to play, input "
+                + board.cardSystem.InputManager.PeekName() + (board.game.IsEnded ? ", game over" : ""));
         foreach (GameObject root in EngineLoop.Roots()) Describe(root, 1, sb);
         foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui " + drawn);
         return sb.ToString();
@@ -199,6 +203,7 @@ public static class Program
             return;
         }
         sb.AppendLine();
+        if (go.GetComponent<QualeniaBaseScroller>() != null) return;
         foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb);
     }
 }

@@ -14,7 +14,50 @@ public static class Scenes
     {
         EngineLoop.SceneFallback = GenericScene;
         BoardScene.Register();
+        ShellScenes.Register();
         Resources.RegisterPrefab("prefabs/SMFadeTransition", () => Blank("SMFadeTransition", typeof(SMTransition)));
+    }
+
+    /// <summary>
+    /// The objects that live across scenes (made by the first scene of a run).
+    /// </summary>
+    public static void Globals()
+    {
+        if (OnlineInfoManager.Instance != null)
+        {
+            return;
+        }
+        GameObject globals = new GameObject("Globals");
+        UnityEngine.Object.DontDestroyOnLoad(globals);
+        globals.AddComponent<OnlineInfoManager>();
+        globals.AddComponent<com.belvaro.SoundEffectsController>();
+    }
+
+    /// <summary>
+    /// An expansion chooser: a toggle button for each expansion with a server name.
+    /// </summary>
+    public static SelectedExpansionsScriptUI Expansions(GameObject parent, string prefPrefix)
+    {
+        GameObject button = new GameObject("ExpansionButton");
+        ExpansionToggleButtonUI toggle = button.AddComponent<ExpansionToggleButtonUI>();
+        toggle.button = button.AddComponent<UnityEngine.UI.Button>();
+        toggle.label = new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>();
+        toggle.label.transform.SetParent(button.transform);
+        toggle.lockIcon = new GameObject("Lock");
+        toggle.lockIcon.transform.SetParent(button.transform);
+        GameObject go = new GameObject("Expansions");
+        go.transform.SetParent(parent.transform);
+        go.SetActive(false);
+        SelectedExpansionsScriptUI exp = go.AddComponent<SelectedExpansionsScriptUI>();
+        exp.prefPrefix = prefPrefix;
+        exp.buttonPrefab = EngineLoop.MarkPrefab(button);
+        exp.buttonInfo = StarRealmsExpansionNames.ServerNames.Keys
+            .Select(e => new ExpansionButtonInfo { expansion = e, lockType = PackageNames.None }).ToArray();
+        GameObject either = new GameObject("EitherMode");
+        either.transform.SetParent(go.transform);
+        exp.toggleWithMultiStates = either.AddComponent<ToggleWithMultiStates>();
+        go.SetActive(true);
+        return exp;
     }
 
     public static Type ScreenType(string scene)

@@ -52,7 +52,7 @@ namespace UnityEngine
         /// <summary>Clears the whole world: objects, coroutines, clock and scene.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in Roots().ToList()) Destroy(go);
+            foreach (GameObject go in Objects().Where(g => g.transform.parent == null)) Destroy(go);
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
@@ -75,7 +75,8 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Objects() { return objects.Where(g => !g.destroyed).ToList(); }
 
-        public static IEnumerable<GameObject> Roots() { return Objects().Where(g => g.transform.parent == null); }
+        /// <summary>The root objects of the scene (prefabs are not in it).</summary>
+        public static IEnumerable<GameObject> Roots() { return Objects().Where(g => g.transform.parent == null && !g.isPrefab); }
 
         internal static IEnumerable<Object> FindObjects(Type type)
         {

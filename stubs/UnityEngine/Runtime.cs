@@ -125,7 +125,7 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception)
         {
-            Write(LogType.Exception, "Exception: ", exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
+            Write(LogType.Exception, "Exception: ", exception.ToString(), exception.StackTrace);
         }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
