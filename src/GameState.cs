@@ -915,17 +915,21 @@ public class GameState : IGameState
         ResetTurnTracking();
         Tracker.Turn++;
         currentPlayer = GetOppPlayer(p);
-        StartTurn();
+        StartTurn(true);
         return true;
     }
 
-    private void StartTurn()
+    // The board shows the first turn as it sets itself up, so only later turns are announced.
+    private void StartTurn(bool announce)
     {
         GamePlayer p = currentPlayer;
         Campaign.StartTurn(this);
         Tracker.BaseFactionsInPlayThisTurn = new HashSet<StarRealmsFaction>(p.mPermanents.SelectMany(gc => gc.def.factions));
         Tracker.MaxBaseFactionsInPlayInOneTurn = Math.Max(Tracker.MaxBaseFactionsInPlayInOneTurn, Tracker.BaseFactionsInPlayThisTurn.Count);
-        mViewActions.Add(new PlayerTurnChangedAction(p));
+        if (announce)
+        {
+            mViewActions.Add(new PlayerTurnChangedAction(p));
+        }
         if (p.discardAtStart > 0)
         {
             if (p.hand.Count == 0)
@@ -972,7 +976,7 @@ public class GameState : IGameState
         }
         Campaign.StartGameAction(this);
         Tracker.Turn = 1;
-        StartTurn();
+        StartTurn(false);
     }
 
     /// <summary>

@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The board ("gameboard2") as the host builds it, driven through the device and the board's
+/// own entry points.
+/// </summary>
+public class BoardTests : EngineTest
+{
+    private static AppUi Board { get { return AppUi.Instance; } }
+
+    private static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 1f) EngineLoop.Run(1f);
+        return done();
+    }
+
+    private static bool LocalTurnReady()
+    {
+        return Board != null && Board.game != null && Board.game.CurrentPlayer == Board.LocalPlayer
+            && Board.cardSystem.InputManager.PeekName() == "StandardInput" && !Board.IsAnimating;
+    }
+
+    // End turn the way the board's button does: the discard prompt, then OK.
+    private static void EndTurnByHand()
+    {
+        Program.Command("send Board PromptForceEndTurn");
+        Assert.Contains("button OK", GUI.Drawn);
+        Program.Command("click OK");
+    }
+
+    [Fact]
+    public void AiVsAiPlaysToTheEndAndStartsAgain()
+    {
+        Open("gameboard2", ("defaultLevel", "aivsai"));
+        Assert.True(RunUntil(() => Board.game != null && Board.game.IsEnded && !Board.IsAnimating, 6000));
+        GameState first = Board.game;
+        Assert.Contains(Board.cardSystem.InputManager.PeekName(), new[] { "WinInput", "LossInput" });
+        EngineLoop.Run(4f);
+        Assert.NotSame(first, Board.game);
+        Assert.False(Board.game.IsEnded);
+    }
+
+    [Fact]
+    public void AGameAgainstTheComputerIsSavedAndResumed()
+    {
+        Open("gameboard2", ("defaultLevel", "vsai"));
+        Assert.True(RunUntil(LocalTurnReady, 600));
+        EndTurnByHand();
+        Assert.True(RunUntil(() => Board.game.Tracker.Turn >= 3 && LocalTurnReady(), 600));
+        string[] lines = File.ReadAllLines(SaveGameManager.VsAi.Filename);
+        Assert.True(lines.Length > 3);
+        string before = GameStateDebug.Serialize(Board.game);
+
+        Open("gameboard2", ("defaultLevel", "loadvsai"));
+        Assert.True(RunUntil(LocalTurnReady, 600));
+        Assert.Equal(before, GameStateDebug.Serialize(Board.game));
+        Assert.Equal(Board.game.CurrentPlayer.hand.Select(c => c.gameObject.name), Board.ScrollerInfo
+            .First(s => s.Loc == CardLoc.Hand && s.Player == SrScrollerPlayer.Me).Scroller.elements.Select(e => e.name));
+    }
+
+    [Fact]
+    public void PassAndPlaySwapsThePlayersAndResumes()
+    {
+        Scenes.Globals();
+        AppUi.SetStartup(new BattleboardPassAndPlayHandler("Ann", "Bob", new SelectedExpansions { CoreSet = true }, SaveGameManager.PassPlay));
+        Open("gameboard2");
+        Assert.True(RunUntil(LocalTurnReady, 60));
+        string first = Board.LocalPlayer.name;
+        EndTurnByHand();
+        Assert.True(RunUntil(() => LocalTurnReady() && Board.LocalPlayer.name != first, 60));
+        string before = GameStateDebug.Serialize(Board.game);
+
+        AppUi.LoadPassPlay();
+        Open("gameboard2");
+        Assert.True(RunUntil(LocalTurnReady, 60));
+        Assert.Equal(before, GameStateDebug.Serialize(Board.game));
+    }
+
+    [Fact]
+    public void ConcedingAsksThenLoses()
+    {
+        Open("gameboard2", ("defaultLevel", "vsai"));
+        Assert.True(RunUntil(LocalTurnReady, 600));
+        Program.Command("send Board Concede");
+        Program.Command("click Cancel");
+        Assert.False(Board.game.IsEnded);
+        Program.Command("send Board Concede");
+        Program.Command("click OK");
+        Assert.True(Board.game.IsEnded);
+        Assert.True(Board.lostScreen.activeSelf);
+        Assert.False(File.Exists(SaveGameManager.VsAi.Filename));
+    }
+
+    [Fact]
+    public void TheBoardConsoleWorksOnlyInADevBuild()
+    {
+        bool dev = PlatformSpecificObject.IsDevBuild;
+        try
+        {
+            Open("gameboard2", ("defaultLevel", "vsai"));
+            Assert.True(RunUntil(LocalTurnReady, 600));
+            foreach (bool devBuild in new[] { false, true })
+            {
+                PlatformSpecificObject.IsDevBuild = devBuild;
+                Program.Command("key BackQuote");
+                Program.Command("type textfield1 createbase Junkyard");
+                Program.Command("click Enter");
+                Assert.Equal(devBuild, Board.game.CurrentPlayer.mPermanents.Any(c => c.def.name == "Junkyard"));
+            }
+        }
+        finally
+        {
+            PlatformSpecificObject.IsDevBuild = dev;
+        }
+    }
+}
