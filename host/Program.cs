@@ -30,7 +30,14 @@ public static class Program
             System.Console.Error.WriteLine("error: there is no scene named '" + scene + "'");
             return 1;
         }
-        Dictionary<string, string> fields = args.Skip(1).Select(a => a.Split('=', 2))
+        // @Type.Method calls a static method of the game first (what a menu does before it opens the scene).
+        foreach (string call in args.Skip(1).Where(a => a.StartsWith("@")))
+        {
+            Scenes.Globals();
+            string[] tm = call.Substring(1).Split('.');
+            typeof(AppUi).Assembly.GetType(tm[0]).GetMethod(tm[1], Type.EmptyTypes).Invoke(null, null);
+        }
+        Dictionary<string, string> fields = args.Skip(1).Where(a => !a.StartsWith("@")).Select(a => a.Split('=', 2))
             .ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
         EngineLoop.SceneBuilt = name =>
         {
