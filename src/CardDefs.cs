@@ -86,8 +86,8 @@ public class CardDefs
         Add("Blob World", 1, B, "Blob", 8, 7, false, Action(Choice(Combat(5), new DrawForEachBlobPlayedAbility())));
 
         Add("Cutter", 3, S, "Federation", 2, 0, false, Play(Seq(Trade(2), Auth(4))), Ally(Combat(4)));
-        Add("Embassy Yacht", 2, S, "Federation", 3, 0, false, Play(Seq(Auth(3), Trade(2))));
-        Add("Freighter", 2, S, "Federation", 4, 0, false, Play(Trade(4)));
+        Add("Embassy Yacht", 2, S, "Federation", 3, 0, false, Play(Seq(Auth(3), Trade(2), new MinBasesAbility(2, Draw(2)))));
+        Add("Freighter", 2, S, "Federation", 4, 0, false, Play(Trade(4)), Ally(new NextAcquireTopDeckAbility()));
         Add("Barter World", 1, B, "Federation", 4, 4, false, Action(Choice(Auth(2), Trade(2))), Scrap(Combat(5)));
         Add("Defense Center", 1, B, "Federation", 5, 5, true, Action(Choice(Auth(3), Combat(2))), Ally(Combat(2)));
         Add("Port of Call", 1, B, "Federation", 6, 6, true, Action(Trade(3)), Scrap(Seq(Draw(1), new DestroyTargetBaseAbility())));
@@ -95,15 +95,17 @@ public class CardDefs
         Add("Imperial Frigate", 3, S, "Star Empire", 3, 0, false, Play(Seq(Combat(4), new DiscardCardAbility(1))), Ally(Combat(2)), Scrap(Draw(1)));
         Add("Survey Ship", 3, S, "Star Empire", 3, 0, false, Play(Seq(Trade(1), Draw(1))), Scrap(new DiscardCardAbility(1)));
         Add("Space Station", 2, B, "Star Empire", 4, 4, true, Action(Combat(2)), Ally(Combat(2)), Scrap(Trade(4)));
-        Add("Recycling Station", 2, B, "Star Empire", 4, 4, true, Action(Choice(Trade(1), Draw(1))));
+        Add("Recycling Station", 2, B, "Star Empire", 4, 4, true, Action(Choice(Trade(1), new DiscardHandAndRedrawAbility("Recycling Station", 2))));
         Add("Battlecruiser", 1, S, "Star Empire", 6, 0, false, Play(Seq(Combat(5), Draw(1))), Ally(new DiscardCardAbility(1)), Scrap(Seq(Draw(1), new DestroyTargetBaseAbility())));
         Add("Dreadnaught", 1, S, "Star Empire", 7, 0, false, Play(Seq(Combat(7), Draw(1))), Scrap(Combat(5)));
+        Add("Fleet HQ", 1, B, "Star Empire", 8, 8, false, Play(new AddCombatPerShipTriggerAbility()));
 
         Add("Trade Bot", 3, S, "Machine Cult", 1, 0, false, Play(Seq(Trade(1), new ScrapHandDiscardAbility())), Ally(Combat(2)));
         Add("Missile Bot", 3, S, "Machine Cult", 2, 0, false, Play(Seq(Combat(2), new ScrapHandDiscardAbility())), Ally(Draw(1)));
         Add("Patrol Mech", 2, S, "Machine Cult", 4, 0, false, Play(Choice(Trade(3), Combat(5))), Ally(new ScrapHandDiscardAbility()));
         Add("Junkyard", 1, B, "Machine Cult", 6, 5, true, Action(new ScrapHandDiscardAbility()));
-        Add("Machine Base", 1, B, "Machine Cult", 7, 6, true, Action(Draw(1)));
+        Add("Machine Base", 1, B, "Machine Cult", 7, 6, true, Action(new DrawAndDiscardAbility(1, true)));
+        Add("Stealth Needle", 1, S, "Machine Cult", 4, 0, false, Play(new StealthNeedleAbility()));
         Add("Brain World", 1, B, "Machine Cult", 8, 6, true, Action(Seq(new ScrapHandDiscardAbility(), Draw(1))));
         Add("Mech World", 1, B, "Machine Cult", 5, 6, true, Action(Combat(2)));
     }

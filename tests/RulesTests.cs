@@ -152,4 +152,22 @@ public class RulesTests
         Assert.Equal(CardLoc.Discard, discarded.loc);
         Assert.Equal(0, opp.discardAtStart);
     }
+
+    [Fact]
+    public void CopiesAndTriggers()
+    {
+        var game = NewGame(17);
+        var p = game.currentPlayer;
+        // Fleet HQ in play: every ship played adds one combat more.
+        game.CreateCard(p, -1, p.mPermanents, "Fleet HQ", CardLoc.Base);
+        var fighter = game.CreateCard(p, -1, p.hand, "Blob Fighter", CardLoc.Hand);
+        new PlayCardMove(fighter, CardAbilityInputMap.Empty).Execute(game);
+        Assert.Equal(4, p.combat);
+        // A Stealth Needle becomes a copy of a played ship and plays its abilities.
+        var needle = game.CreateCard(p, -1, p.hand, "Stealth Needle", CardLoc.Hand);
+        new PlayCardMove(needle, CardAbilityInputMap.Empty.AddCards(new[] { fighter })).Execute(game);
+        Assert.Equal("Blob Fighter", needle.def.name);
+        Assert.Equal("Stealth Needle", needle.origDef.name);
+        Assert.Equal(8, p.combat);
+    }
 }
