@@ -32,16 +32,39 @@ public class BoardTests : EngineTest
         Program.Command("click OK");
     }
 
-    [Fact]
-    public void AiVsAiPlaysToTheEndAndStartsAgain()
+    [Theory]
+    [InlineData("aivsai")]
+    [InlineData("aivsaimed")]
+    [InlineData("aivsaihard")]
+    public void AiVsAiPlaysToTheEndAndStartsAgain(string level)
     {
-        Open("gameboard2", ("defaultLevel", "aivsai"));
+        Open("gameboard2", ("defaultLevel", level));
         Assert.True(RunUntil(() => Board.game != null && Board.game.IsEnded && !Board.IsAnimating, 6000));
         GameState first = Board.game;
         Assert.Contains(Board.cardSystem.InputManager.PeekName(), new[] { "WinInput", "LossInput" });
         EngineLoop.Run(4f);
         Assert.NotSame(first, Board.game);
         Assert.False(Board.game.IsEnded);
+    }
+
+    [Fact]
+    public void AMissingAiFileIsReported()
+    {
+        var log = new System.Collections.Generic.List<string>();
+        Application.LogCallback record = (text, trace, type) => log.Add(text);
+        Application.logMessageReceived += record;
+        try
+        {
+            Scenes.Globals();
+            AppUi.StartAiVsAi("nosuch", new SelectedExpansions { CoreSet = true });
+            Open("gameboard2");
+            EngineLoop.Run(5f);
+        }
+        finally
+        {
+            Application.logMessageReceived -= record;
+        }
+        Assert.Contains(log, l => l.Contains("Unable to load ai/nosuch_ai"));
     }
 
     [Fact]
