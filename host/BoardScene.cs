@@ -49,6 +49,8 @@ public static class BoardScene
             Child<QualeniaInputMode>(board, "StandardInput"),
             Child<MessageBoxInputMode>(board, "MessageBoxInputMode")
         };
+        ui.inputModes[0].handler = new NullInputHandler();
+        ui.inputModes[1].handler = new StandardInputHandler(ui);
         ui.missionsInput = Child<QualeniaInputMode>(board, "MissionsInput");
 
         // One scroller a zone: mine, the opponent's, and the neutral rows.
@@ -100,6 +102,8 @@ public static class BoardScene
         ui.achievementButton = Child<AchievementButton>(board, "AchievementButton");
         ui.LocalPlayerScript = Child<PlayerClick>(board, "LocalPlayer");
         ui.OppPlayerScript = Child<PlayerClick>(board, "OppPlayer");
+        ui.LocalPlayerScript.gameObject.AddComponent<FlexEventTrigger>();
+        ui.OppPlayerScript.gameObject.AddComponent<FlexEventTrigger>();
         ui.tradeCounter = Child<TextSetter>(Child(board, "TradeIcon"), "Trade");
         ui.combatCounter = Child<TextSetter>(Child(board, "CombatIcon"), "Combat");
         ui.localDeckCounter = Child<TextSetter>(board, "LocalDeck");
@@ -119,6 +123,7 @@ public static class BoardScene
         Child<AppUiCardActions>(board, "CardActions");
         Child<EndGameScreen>(board, "EndGameScreen");
         BuildMenu(board, ui);
+        BuildCardMenu(board, ui);
         BuildConsole(board, ui);
         BuildAchievementPanel(board);
         return board;
@@ -148,6 +153,22 @@ public static class BoardScene
         line.AddComponent<TMPro.TextMeshProUGUI>();
         log.listItem = EngineLoop.MarkPrefab(line);
         menu.LogScript = log;
+    }
+
+    // The ability menu of a card: its camera, the plane that cancels it and the places of 1-3 choices.
+    private static void BuildCardMenu(GameObject board, AppUi ui)
+    {
+        CardMenuSystem menu = Child<CardMenuSystem>(board, "CardMenu");
+        menu.ui = ui;
+        menu.cardPrefab = ui.cardFab;
+        menu.mMenuCamera = Child<Camera>(menu.gameObject, "MenuCamera");
+        menu.cancelPlane = Child<CardMenuPlane>(menu.gameObject, "CardMenuPlane").gameObject;
+        menu.cancelPlane.GetComponent<CardMenuPlane>().ui = ui;
+        menu.cancelPlane.AddComponent<BoxCollider>().enabled = false;
+        menu.cancelPlane.AddComponent<Renderer>().enabled = false;
+        for (int i = 1; i < 4; i++)
+            for (int j = 0; j < i; j++) Child(menu.gameObject, "MenuLoc" + i + "-" + j);
+        ui.cardMenuSystem = menu;
     }
 
     // The board console: its window raises the input handler's event, which the board console reads.

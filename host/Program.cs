@@ -93,6 +93,25 @@ public static class Program
                 if (GameObject.Find(rest) == null && GUI.Click(rest)) break;
                 Click(Find(rest));
                 break;
+            case "doubleclick":
+                Gesture(Find(rest), "OnMouseDown", "OnMouseUp", "OnMouseDown", "OnMouseUp");
+                break;
+            case "rightclick":
+                Gesture(Find(rest), "OnRightClick");
+                break;
+            case "longpress":
+                Gesture(Find(rest), "OnMouseDown");
+                EngineLoop.Run(0.6f);
+                Gesture(Find(rest), "OnMouseUp");
+                break;
+            case "drag":
+                string[] g = rest.Split(' ');
+                GameObject dragged = Find(string.Join(" ", g.Take(g.Length - 2)));
+                Gesture(dragged, "OnMouseDown");
+                Input.mousePosition += new Vector3(float.Parse(g[g.Length - 2], CultureInfo.InvariantCulture), float.Parse(g[g.Length - 1], CultureInfo.InvariantCulture), 0);
+                EngineLoop.Frame();
+                Gesture(dragged, "OnMouseUp");
+                break;
             case "type":
                 string[] t = rest.Split(' ', 2);
                 string text = t.Length > 1 ? t[1] : "";
@@ -135,6 +154,12 @@ public static class Program
             go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
             go.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
         }
+    }
+
+    // A pointer gesture on an object: its mouse messages in one frame (a double click is down, up, down, up).
+    private static void Gesture(GameObject go, params string[] messages)
+    {
+        foreach (string m in messages) go.SendMessage(m, null, SendMessageOptions.DontRequireReceiver);
     }
 
     private static void TypeText(GameObject go, string text)

@@ -15,6 +15,8 @@ public static class Scenes
         EngineLoop.SceneFallback = GenericScene;
         BoardScene.Register();
         ShellScenes.Register();
+        StoreScenes.Register();
+        OnlineScenes.Register();
         Resources.RegisterPrefab("prefabs/SMFadeTransition", () => Blank("SMFadeTransition", typeof(SMTransition)));
     }
 

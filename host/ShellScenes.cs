@@ -10,18 +10,17 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The menu screens' scenes: each screen's root holds its script and NavManagerBridge, a child for
-/// each widget field (the game's own widgets too, wired a level down), the sound controllers, and
+/// each widget field (the game's own widgets too, wired a level down), the globals and the music, and
 /// the buttons the scene files would wire to the screen's methods.
 /// </summary>
 public static class ShellScenes
 {
     /// <summary>Screens that need nothing beyond their wired fields, by scene name.</summary>
     private static readonly string[] Plain = {
-        "CreditsScreenScript", "EULAPopupGUIManager", "PushNotifSettingsScreen", "UserProfileScreenUI",
-        "UserProfileScreen", "UserProfileScreenUxml", "MissionIntroScreen2", "SettingsQuality",
-        "SettingsResolution", "RadioButtonScript", "TextScroller", "MissionIntroZoomCardScript", "AvatarManager",
+        "CreditsScreenScript", "SettingsQuality",
+        "SettingsResolution", "RadioButtonScript", "TextScroller", "MissionIntroZoomCardScript",
         "VaultAnimController", "RealtimeTimerManager", "SettingsQualityScroller", "SettingsResolutionScroller",
-        "SelectedExpansionsScriptUI", "PassAndPlayScreen"
+        "PassAndPlayScreen"
     };
 
     public static void Register()
@@ -40,11 +39,16 @@ public static class ShellScenes
         EngineLoop.RegisterScene("MissionIntroScreen", () => MissionIntroG1());
         EngineLoop.RegisterScene("MainMenu", () => MainMenuG1());
         EngineLoop.RegisterScene("CutsceneScript", () => Cutscene());
-        EngineLoop.RegisterScene("gameboard", () => BoardScene.Build());
+        EngineLoop.RegisterScene("gameboard", () => OldBoard());
         EngineLoop.RegisterScene("PerformNetworkScreen", () => Network(typeof(PerformNetworkScreen)));
         EngineLoop.RegisterScene("PerformNetworkScript", () => Network(typeof(PerformNetworkScript)));
-        EngineLoop.RegisterScene("TermsOfServiceScreen", () => Terms());
-        EngineLoop.RegisterScene("TermsOfServiceScript", () => Terms());
+        EngineLoop.RegisterScene("MissionIntroScreen2", () => MissionIntro2());
+        EngineLoop.RegisterScene("EULAPopupGUIManager", () => Eula());
+        EngineLoop.RegisterScene("PushNotifSettingsScreen", () => PushNotif());
+        EngineLoop.RegisterScene("RadioButtonScript", () => Radio());
+        EngineLoop.RegisterScene("AvatarManager", () => AvatarTile());
+        EngineLoop.RegisterScene("UserProfileScreen", () => ProfileG2());
+        EngineLoop.RegisterScene("SelectedExpansionsScriptUI", () => ExpansionPicker());
     }
 
     /// <summary>A screen's root: the script, its bridge, the sound, and its widget fields filled.</summary>
@@ -54,8 +58,8 @@ public static class ShellScenes
         Component screen = root.AddComponent(type);
         root.AddComponent<NavManagerBridge>();
         Wire(screen, root, 1);
-        GameObject audio = new GameObject("Audio");
-        audio.AddComponent<SoundEffectsController>();
+        Scenes.Globals();
+        GameObject audio = new GameObject("Music");
         MusicController music = audio.AddComponent<MusicController>();
         music.source = audio.AddComponent<AudioSource>();
         music.mixer = new AudioMixer();
@@ -77,7 +81,7 @@ public static class ShellScenes
             }
             bool widget = typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(UiNavManager)
                 && !typeof(ScreenHelper).IsAssignableFrom(t) && !typeof(StartMenuScreen).IsAssignableFrom(t);
-            if (!widget && t != typeof(GameObject)) continue;
+            if (!widget && (t != typeof(GameObject) || parent.transform.parent != null)) continue;
             GameObject child = new GameObject(f.Name);
             child.transform.SetParent(parent.transform);
             if (t == typeof(GameObject)) { f.SetValue(c, child); continue; }
@@ -163,10 +167,16 @@ public static class ShellScenes
         q.scrollerElement = Row(q.gameObject, "QualityRow");
         q.elementsHolder = q.transform;
         q.applyQualityDialog = Popup(s.gameObject, "ApplyQuality");
+        q.applyQualityDialog.descriptionLabel.text = "The game quits to apply the new quality. Apply it?";
+        q.applyQualityDialog.yesLabel.text = "Yes";
+        q.applyQualityDialog.noLabel.text = "No";
+        q.gameObject.AddComponent<CloneNames>();
         SettingsResolutionScroller r = Child<SettingsResolutionScroller>(s.gameObject, "Resolution");
         r.scrollerElement = Row(r.gameObject, "ResolutionRow");
         r.elementsHolder = r.transform;
         r.fullScreenCheckbox = Child<Toggle>(r.gameObject, "FullScreen");
+        r.fullScreenCheckbox.onValueChanged.AddListener(r.OnFullScreenCheckboxClick);
+        r.gameObject.AddComponent<CloneNames>();
         Button(s.gameObject, "Store", s.GoStore);
         Button(s.gameObject, "Contact", s.ContactUs);
         Button(s.gameObject, "Back", s.GoBack);
@@ -194,32 +204,14 @@ public static class ShellScenes
         return p;
     }
 
-    /// <summary>The expansion picker: one toggle button per expansion the game knows by name.</summary>
-    private static SelectedExpansionsScriptUI Expansions(ScreenHelper screen, string prefPrefix)
-    {
-        SelectedExpansionsScriptUI e = Child<SelectedExpansionsScriptUI>(screen.gameObject, "Expansions");
-        e.screenHelper = screen;
-        e.prefPrefix = prefPrefix;
-        e.toggleWithMultiStates = Child<ToggleWithMultiStates>(e.gameObject, "Either");
-        e.buttonInfo = StarRealmsExpansionNames.ServerNames.Keys.Select(x => new ExpansionButtonInfo
-            { expansion = x, lockType = x == StarRealmsExpansion.CoreSet ? PackageNames.None : PackageNames.MainPackage }).ToArray();
-        GameObject fab = new GameObject("Expansion");
-        fab.AddComponent<Button>();
-        ExpansionToggleButtonUI t = fab.AddComponent<ExpansionToggleButtonUI>();
-        t.label = Child<TextMeshProUGUI>(fab, "Label");
-        t.lockIcon = new GameObject("Lock");
-        t.lockIcon.transform.SetParent(fab.transform);
-        e.buttonPrefab = EngineLoop.MarkPrefab(fab);
-        e.gameObject.AddComponent<CloneNames>();
-        return e;
-    }
-
     private static void PassAndPlay()
     {
         PassAndPlayScreenUI s = (PassAndPlayScreenUI)Screen("PassAndPlayScreenUI", typeof(PassAndPlayScreenUI));
         UnityEngine.Object.Destroy(s.expansions.gameObject);
         UnityEngine.Object.Destroy(s.warningBox.gameObject);
-        s.expansions = Expansions(s, SelectedExpansionsScriptUI.prefPrefixPassPlay);
+        s.expansions = Scenes.Expansions(s.gameObject, SelectedExpansionsScriptUI.prefPrefixPassPlay);
+        s.expansions.screenHelper = s;
+        s.expansions.gameObject.AddComponent<CloneNames>();
         s.warningBox = Popup(s.gameObject, "WarningBox");
         Button(s.gameObject, "Start", s.StartGame);
         Button(s.gameObject, "Back", s.GoBack);
@@ -304,6 +296,13 @@ public static class ShellScenes
         GuiButton(s.gameObject, "Back", s.gameObject, "OnBackClick");
     }
 
+    /// <summary>The G1 board scene: the board, starting the level the cutscene showed.</summary>
+    private static void OldBoard()
+    {
+        AppUi ui = BoardScene.Build().GetComponent<AppUi>();
+        ui.defaultLevel = (CutsceneScript.InitLevel ?? "levels/level1").Replace("levels/", "");
+    }
+
     private static void Network(Type type)
     {
         PerformNetworkScript s = (PerformNetworkScript)Screen("PerformNetworkScreen", type);
@@ -312,25 +311,101 @@ public static class ShellScenes
         s.cancelBtn.targetMessage = "GoBack";
     }
 
-    private static void Terms()
+    private static void MissionIntro2()
     {
-        TermsOfServiceScript s = (TermsOfServiceScript)Screen("TermsOfServiceScreen", typeof(TermsOfServiceScript));
-        s.submitBtn.text = "Submit";
-        s.submitBtn.target = s.gameObject;
-        s.submitBtn.targetMessage = "Submit";
-        s.browserBtn.text = "Open in browser";
-        s.browserBtn.target = s.gameObject;
-        s.browserBtn.targetMessage = "Browser";
+        MissionIntroScreen2 s = (MissionIntroScreen2)Screen("MissionIntroScreen2", typeof(MissionIntroScreen2));
+        s.buttonInfo = Enumerable.Range(1, 5).Select(i => new MissionButtonInfo
+            { buttonName = "mission" + i, normalSprite = new Sprite { name = "mission" + i }, lockedSprite = new Sprite { name = "locked" } }).ToArray();
+        GameObject fab = new GameObject("MissionButton");
+        fab.AddComponent<GuiImage>();
+        fab.AddComponent<MissionButtonScript>().stars = Enumerable.Range(1, 3).Select(i => Child<GuiImage>(fab, "Star" + i).gameObject).ToArray();
+        s.missionButtonPrefab = EngineLoop.MarkPrefab(fab);
+        GuiElement story = Child<GuiElement>(s.gameObject, "StoryPage");
+        GuiElement rules = Child<GuiElement>(s.gameObject, "RulesPage");
+        GuiElement challenges = Child<GuiElement>(s.gameObject, "ChallengesPage");
+        s.storyLabel.transform.SetParent(story.transform);
+        s.rulesLabel.transform.SetParent(rules.transform);
+        s.achievementsHeader.transform.SetParent(challenges.transform);
+        s.pages = new GuiElement[] { story, rules, s.playerScreen, s.aiScreen, challenges };
+        s.coloredElements = new GuiElement[0];
+        s.achievementLines = new AchievementLine[0];
+        s.normalModeText = "Normal";
+        s.hardModeText = "Hard";
+        s.nextButton = GuiButton(s.gameObject, "Next", s.gameObject, "NextPage").gameObject;
+        s.prevButton = GuiButton(s.gameObject, "Prev", s.gameObject, "PrevPage").gameObject;
+        Target(s.acceptButton, "Accept", s.gameObject, "AcceptMission");
+        Target(s.difficultyButton, "Normal", s.gameObject, "ToggleDifficulty");
+        GuiButton(s.gameObject, "Back", s.gameObject, "GoBack");
     }
 
-    /// <summary>Names the picker's cloned buttons after their expansion (exp.CoreSet, ...), as distinct scene objects.</summary>
+    private static void Target(GuiButton b, string text, GameObject target, string message)
+    {
+        b.text = text;
+        b.target = target;
+        b.targetMessage = message;
+    }
+
+    private static void Eula()
+    {
+        EULAPopupGUIManager e = (EULAPopupGUIManager)Screen("EULAPopupGUIManager", typeof(EULAPopupGUIManager));
+        e.skin = GUI.skin;
+        e.createAccoutForm.SetActive(false);
+        Child<GuiLabel>(e.createAccoutForm, "Form").text = "Create your account";
+    }
+
+    private static void PushNotif()
+    {
+        PushNotifSettingsScreen s = (PushNotifSettingsScreen)Screen("PushNotifSettingsScreen", typeof(PushNotifSettingsScreen));
+        Child<GcmManager>(s.gameObject, "Gcm");
+        GuiButton(s.gameObject, "Back", s.gameObject, "GoBack");
+    }
+
+    private static void ProfileG2()
+    {
+        UserProfileScreen s = (UserProfileScreen)Screen("UserProfileScreen", typeof(UserProfileScreen));
+        Target(s.syncButton, "Sync campaign", s.gameObject, "OnSyncGameData");
+        Target(s.restorePurchasesBtn, "Restore purchases", s.gameObject, "SyncPurchases");
+        Target(s.okButton, "OK", s.gameObject, "GoBack");
+    }
+
+    /// <summary>One avatar tile, as the avatar picker would fill it (locked here).</summary>
+    private static void AvatarTile()
+    {
+        AvatarManager a = (AvatarManager)Screen("AvatarManager", typeof(AvatarManager));
+        a.Avatar = new Avatar { name = "Scout", text = "Scout", isLocked = true };
+    }
+
+    private static void Radio()
+    {
+        RadioButtonScript r = (RadioButtonScript)Screen("RadioButtonScript", typeof(RadioButtonScript));
+        r.PrefName = "radio.selected";
+        r.OnClick = new UnityEvent();
+        r.radios = Enumerable.Range(0, 3).Select(i => GuiButton(r.gameObject, "Option " + i, r.gameObject, "Select", i.ToString())).ToArray();
+    }
+
+    private static void ExpansionPicker()
+    {
+        ScreenHelper s = (ScreenHelper)Screen("SelectedExpansionsScriptUI", typeof(ScreenHelper));
+        SelectedExpansionsScriptUI e = Scenes.Expansions(s.gameObject, SelectedExpansionsScriptUI.prefPrefixVsAi);
+        e.screenHelper = s;
+        e.gameObject.AddComponent<CloneNames>();
+    }
+
+    /// <summary>Names the clones a screen makes at its start after what they show (exp.CoreSet, "1920 x 1080", ...), as distinct scene objects.</summary>
     public class CloneNames : MonoBehaviour
     {
-        void Start()
+        private bool mDone;
+
+        void Update()
         {
-            foreach (ExpansionToggleButtonUI t in GetComponentsInChildren<ExpansionToggleButtonUI>(true))
+            if (mDone) return;
+            mDone = true;
+            foreach (Transform child in transform)
             {
-                t.gameObject.name = "exp." + t.bi.expansion;
+                ExpansionToggleButtonUI t = child.GetComponent<ExpansionToggleButtonUI>();
+                TextMeshProUGUI text = child.GetComponent<TextMeshProUGUI>();
+                if (t != null) child.gameObject.name = "exp." + t.bi.expansion;
+                else if (text != null && child.gameObject.name.EndsWith("(Clone)")) child.gameObject.name = text.text;
             }
         }
     }

@@ -134,6 +134,7 @@ public class AppUi : MonoBehaviour, IAppUi
     public void SetupGame(GameState game, GamePlayer localPlayer, int seed)
     {
         this.game = game;
+        game.Board = this;
         LocalPlayer = localPlayer;
         RemotePlayer = game.GetOppPlayer(localPlayer);
         SetMissionStars(game.usingMissions);
@@ -173,6 +174,58 @@ public class AppUi : MonoBehaviour, IAppUi
     public void PopInputHandler()
     {
         cardSystem.PopInputMode();
+    }
+
+    // The older InputHandler family on the input mode stack.
+    public void PushInputHandler(InputHandler inp)
+    {
+        QualeniaInputMode mode = new GameObject(inp.GetType().Name).AddComponent<QualeniaInputMode>();
+        mode.transform.SetParent(transform);
+        mode.handler = inp;
+        mode.transient = true;
+        cardSystem.PushInputMode(mode);
+    }
+
+    public InputHandler TopInputHandler {
+        get { return cardSystem.InputManager.Top != null ? cardSystem.InputManager.Top.handler : null; }
+    }
+
+    public bool IsStandardInputMode {
+        get { return cardSystem.InputManager.PeekName() == "StandardInput"; }
+    }
+
+    public CardMenuSystem cardMenuSystem;
+
+    public void PlayCard(GameCard gc, PlayCardMode mode) {
+        AppUiCardActions.Instance.PlayCard(gc);
+    }
+
+    public void SelectCards(List<GameCard> cards) {
+        AppUiCardActions.Instance.CardsSelected(cards);
+    }
+
+    public void CancelPlayCard() {
+        AppUiCardActions.Instance.Cancel();
+    }
+
+    // The "play all" control: the cards PlayAllLogic picks, in one move.
+    public void PlayAll() {
+        PlayAllResult res = PlayAllLogic.GetPlayAllCards(game);
+        if (TopInputHandler != null && TopInputHandler.HasPlayAll() && res.error == null) {
+            gameController.ExecuteMove(new PlayAll2Move(res.cards));
+        }
+    }
+
+    // Zoom: the cards shown large over the board until Unzoom.
+    public List<GameCard> ZoomedCards;
+    public bool IsZoomed { get { return ZoomedCards != null; } }
+    public void ZoomCard(GameCard gc) { Zoom(new List<GameCard> { gc }); }
+    public void ZoomDeck(GamePlayer pl) { Zoom(pl.deck.OrderBy(c => c.def.name).ToList()); }
+    public void ZoomDiscard(GamePlayer pl) { Zoom(pl.discard.ToList()); }
+    public void Unzoom() { ZoomedCards = null; }
+    void Zoom(List<GameCard> cards) {
+        ZoomedCards = cards;
+        mLog.Log("Zoom: " + string.Join(", ", cards.Select(c => c.def.name).ToArray()));
     }
 
     public GameObject TradeIcon {

@@ -15,8 +15,8 @@ public class CardMenuSystem : MonoBehaviour {
 	PromptCallback mCallback;
 
 	public void Start() {
-        mLocs = new SaveTransform[3][];
-        for (int i = 0; i < 3; i++) {
+        mLocs = new SaveTransform[4][];
+        for (int i = 0; i < 4; i++) {
             mLocs[i] = new SaveTransform[i];
             for (int j = 0; j < i; j++) {
                 string name = "MenuLoc" + i + "-" + j;
@@ -39,8 +39,8 @@ public class CardMenuSystem : MonoBehaviour {
         mCallback = callback;
         mData = adata;
         mMenuCamera.enabled = true;
-        cancelPlane.collider.enabled = true;
-        cancelPlane.renderer.enabled = true;
+        cancelPlane.GetComponent<Collider>().enabled = true;
+        cancelPlane.GetComponent<Renderer>().enabled = true;
         ui.EnableGrayScale = true;
         Vector3 srcScreen = Camera.main.WorldToScreenPoint(srcCard.gameObject.transform.position);
         Vector3 menuPos = mMenuCamera.ScreenToWorldPoint(srcScreen);
@@ -50,6 +50,7 @@ public class CardMenuSystem : MonoBehaviour {
             GameObject nextObj = (GameObject)Instantiate(cardPrefab,menuPos,srcCard.gameObject.transform.rotation);
             nextObj.transform.localScale = srcCard.gameObject.transform.localScale;
             nextObj.layer = 10;
+            nextObj.name = choices[i].name;
             CardScript cs = nextObj.GetComponent<CardScript>();
             cs.ui = ui;
             cs.SetFront(choices[i]);
@@ -88,8 +89,8 @@ public class CardMenuSystem : MonoBehaviour {
     }
 
     public void HideMenu() {
-        cancelPlane.renderer.enabled = false; 
-        cancelPlane.collider.enabled = false;
+        cancelPlane.GetComponent<Renderer>().enabled = false; 
+        cancelPlane.GetComponent<Collider>().enabled = false;
 
         mMenuCamera.enabled = false;
         ui.EnableGrayScale = false;

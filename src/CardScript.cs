@@ -33,6 +33,9 @@ public class CardScript : MonoBehaviour, ISelectHandler, IDeselectHandler {
 
     bool mZooming = false;
 
+    // Where the old card menu places this card.
+    public SaveTransform DestLoc;
+
     #region IDeselectHandler implementation
 
     public void OnDeselect(BaseEventData eventData)
@@ -78,7 +81,27 @@ public class CardScript : MonoBehaviour, ISelectHandler, IDeselectHandler {
     }
 
     public void SetHidden() {
+        mHidden = true;
         SetFront(LoadCardTexture("cardback25"));
+    }
+
+    public bool Hidden {
+        get { return mHidden; }
+    }
+
+    // The ability menu of an own base or played card: its usable ally, scrap and action abilities.
+    public void ShowCardMenu() {
+        List<Texture2D> textures = new List<Texture2D>();
+        List<string> data = new List<string>();
+        foreach (CardAbilityHolder h in card.Abilities) {
+            if (h.trigger != CardAbilityTrigger.Play && h.IsUsable(card.game)) {
+                LoadTexture(textures, card.def.name + " " + card.CardId + " " + h.trigger);
+                data.Add(h.CardAbilityHolderId.ToString());
+            }
+        }
+        if (data.Count > 0) {
+            ui.cardMenuSystem.ShowMenu(card, new CardCallbackData(card, data), textures.ToArray(), cardCallback, true);
+        }
     }
 
     public static CardScript GetScript(GameObject go) {
@@ -144,11 +167,12 @@ public class CardScript : MonoBehaviour, ISelectHandler, IDeselectHandler {
         }
         CardCallbackData data = (CardCallbackData)adata;
         string name = data.data[result];
+        AppUiCardActions.Instance.UseAbility(data.card, int.Parse(name));
 
     }
 
     void LoadTexture(List<Texture2D> dest, string texname) {
-        Texture2D txt = (Texture2D)Resources.Load(texname);
+        Texture2D txt = Resources.Load<Texture2D>(texname);
         if (txt == null) {
             QualeniaLogger.Log(texname + " Not Loaded");
         }

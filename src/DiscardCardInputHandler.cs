@@ -69,19 +69,8 @@ public class DiscardCardInputHandler : SelectCardInputHandler2
     protected override void CompleteSelect()
     {
         ui.Unzoom();
-        foreach (GameCard gc in mSelectedCards)
-        {
-            if (mScrap)
-            {
-                ui.game.ScrapCard(gc);
-            }
-            else
-            {
-                ui.game.DiscardCard(gc);
-            }
-        }
         ui.PopInputHandler();
-        ui.game.PopEffect(mPlayer);
+        ui.gameController.ExecuteMove(new ResolveEffectMove(CardAbilityInputMap.Empty.AddCards(mSelectedCards)));
     }
 
     public override bool IsDraggable(GameCard gc)
@@ -98,16 +87,10 @@ public class DiscardCardInputHandler : SelectCardInputHandler2
         RaycastHit hitInfo;
         if(Physics.Raycast(ray, out hitInfo, 100, mask))
         {
-            ui.game.DiscardCard(cs.card);
-            mSelectedCards.Clear();
-            PreInput.MinCount--;
-            PreInput.Count--;
-            PreInput.Message = calc_title(mScrap, PreInput.Count);
-            if(PreInput.Count == 0)
-            {
-                ui.PopInputHandler();
-                ui.game.PopEffect(mPlayer);
-            }
+            if (!mSelectedCards.Contains(cs.card))
+                mSelectedCards.Add(cs.card);
+            if (mSelectedCards.Count >= PreInput.MinCount)
+                CompleteSelect();
             return true;
         }
         else

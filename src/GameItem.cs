@@ -51,7 +51,7 @@ public class GameItem
         WinPlayerIdx = g.winneridx;
         Status = g.endreason;
         IsRaidGame = g.isleaguegame;
-		TurnTime = g.timing == SrNetworkTimingEnum.quick ? OnlineGameTurnTime.Quick : OnlineGameTurnTime.Leisurely;
+		TurnTime = g.timing == SrNetworkTimingEnum.async ? OnlineGameTurnTime.Long : OnlineGameTurnTime.None;
 		PlayerTimerValue = p1 == OnlineInfoManager.Instance.PlayerName ? g.player1secondsleft : g.player2secondsleft;
 		OppTimerValue = p1 == OnlineInfoManager.Instance.PlayerName ? g.player2secondsleft : g.player1secondsleft;
 

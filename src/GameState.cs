@@ -73,6 +73,19 @@ public class GameState : IGameState
         get { return NextPlayer; }
     }
 
+    // The board that set the game up (AppUi.SetupGame): its local and remote player.
+    public AppUi Board;
+
+    public GamePlayer localPlayer
+    {
+        get { return Board != null ? Board.LocalPlayer : HumanPlayer; }
+    }
+
+    public GamePlayer remotePlayer
+    {
+        get { return Board != null ? Board.RemotePlayer : GetOppPlayer(localPlayer); }
+    }
+
     public GamePlayer GetOppPlayer(GamePlayer p)
     {
         return players[0] == p ? players[1] : players[0];

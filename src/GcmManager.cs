@@ -5,7 +5,7 @@ using UnityEngine;
 /// ("gcm.notification", "gcm.sound", "gcm.vibrate", "gcm.light"; notifications on by default) and
 /// sends nothing.
 /// </summary>
-public class GcmManager : MonoBehaviour, IGcmManager
+public class GcmManager : MonoBehaviour, IGcmManager, IDescribed
 {
     private static bool Get(string key, bool def)
     {
@@ -40,5 +40,11 @@ public class GcmManager : MonoBehaviour, IGcmManager
     {
         get { return Get("gcm.light", true); }
         set { Set("gcm.light", value); }
+    }
+
+    public string Describe()
+    {
+        return "notifications " + (Notification ? "on" : "off") + ", sound " + (NotificationSound ? "on" : "off")
+            + ", vibrate " + (NotificationVibrate ? "on" : "off") + ", light " + (NotificationLight ? "on" : "off");
     }
 }

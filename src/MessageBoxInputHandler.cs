@@ -12,18 +12,21 @@ public class MessageBoxInputHandler : InputHandler
 
     MessageBoxHandler mYesHandler;
 
+    MessageBoxHandler mNoHandler;
+
     AppUi ui;
 
     public GameCard[] tintCards = new GameCard[0];
 
     // Simple yes/no message box
-	public MessageBoxInputHandler(AppUi aui, string atitle, string okmsg, string cancelmsg, MessageBoxHandler yesHandler)
+	public MessageBoxInputHandler(AppUi aui, string atitle, string okmsg, string cancelmsg, MessageBoxHandler yesHandler, MessageBoxHandler noHandler = null)
 	{
         ui = aui;
         mTitle = atitle;
         mYesTitle = okmsg;
         mNoTitle = cancelmsg;
         mYesHandler = yesHandler;
+        mNoHandler = noHandler;
     }
 
     public override void OnGui()
@@ -47,6 +50,7 @@ public class MessageBoxInputHandler : InputHandler
             if(GUILayout.Button(mNoTitle))
             {
                 ui.PopInputHandler();
+                if (mNoHandler != null) mNoHandler();
             }
         }
         GUILayout.EndHorizontal();

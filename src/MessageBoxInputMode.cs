@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A yes/no prompt over the board. While it is the top mode it shows the message and its
-/// buttons; a button pops the mode, then runs its action.
+/// A yes/no prompt over the board, hosting a MessageBoxInputHandler: while it is the top mode it
+/// shows the message and its buttons; a button pops the mode, then runs its action.
 /// </summary>
 public class MessageBoxInputMode : QualeniaInputMode
 {
@@ -22,6 +22,7 @@ public class MessageBoxInputMode : QualeniaInputMode
         mYesAction = yesAction;
         mNoAction = noAction;
         this.anchor = anchor;
+        handler = new MessageBoxInputHandler(AppUi.Instance, message, yes, no, () => Run(yesAction), () => Run(noAction));
     }
 
     public void Setup(string message, string yes, string no, Action yesAction, MessageBoxInputPopupAnchor anchor)
@@ -34,26 +35,8 @@ public class MessageBoxInputMode : QualeniaInputMode
         Setup(message, yes, null, yesAction, null, anchor);
     }
 
-    void OnGUI()
+    private static void Run(Action action)
     {
-        if (!IsTop)
-        {
-            return;
-        }
-        GUILayout.Label(message);
-        if (GUILayout.Button(yes))
-        {
-            Answer(mYesAction);
-        }
-        else if (no != null && GUILayout.Button(no))
-        {
-            Answer(mNoAction);
-        }
-    }
-
-    private void Answer(Action action)
-    {
-        manager.Pop();
         if (action != null)
         {
             action();

@@ -9,4 +9,14 @@ public class PlatformSpecificObject
 #else
     public static bool IsDevBuild = false;
 #endif
+
+    public static bool IsAndroidPlatform
+    {
+        get { return UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android; }
+    }
+
+    public static bool IsSteamBuild
+    {
+        get { return SteamInterface.IsSteamBuild; }
+    }
 }

@@ -9,6 +9,21 @@ public class PlayerClick : MonoBehaviour, IDescribed
     public string avatar;
     public string authority;
     public int discard;
+    public bool glow;
+
+    public void GlowOn()
+    {
+        glow = true;
+    }
+
+    public void GlowOff()
+    {
+        glow = false;
+    }
+
+    public void ZoomGlow()
+    {
+    }
 
     public void SetAuthority(int value, bool stealth)
     {
@@ -32,6 +47,6 @@ public class PlayerClick : MonoBehaviour, IDescribed
 
     public string Describe()
     {
-        return playerName + " (" + avatar + ") authority " + authority + (discard > 0 ? " discarding " + discard : "");
+        return playerName + " (" + avatar + ") authority " + authority + (discard > 0 ? " discarding " + discard : "") + (glow ? " (attackable)" : "");
     }
 }

@@ -54,7 +54,7 @@ public class SaveTransform {
         return save;
     }
     public void TweenTo(GameCard acard, float time) {
-        ui.AddAnim(new CardAnim(this, acard, time));
+        ui.animController.Add(() => CreateTweener(acard.gameObject, time));
     }
     public IHOTweenComponent CreateTweener(GameObject target,float time) {
         TweenParms parms = new TweenParms();

@@ -25,7 +25,7 @@ public class StandardInputHandler : CardInputHandler
     {
         if (pl == ui.game.remotePlayer)
         {
-            ui.game.AttackCard(null);
+            ui.gameController.ExecuteMove(new AttackCardMove(null));
         }
     }
 
@@ -50,7 +50,7 @@ public class StandardInputHandler : CardInputHandler
     {
         if (gc.loc == CardLoc.CenterRow || gc.loc == CardLoc.ExplorerRow)
         {
-            gc.game.AcquireCard(gc);
+            ui.gameController.ExecuteMove(new AcquireCardMove(gc));
             return true;
         }
 
@@ -68,7 +68,7 @@ public class StandardInputHandler : CardInputHandler
                     string msg = cd.def.name + " can destroy target base. Do you want to continue using your combat?";
                     MessageBoxInputHandler.MessageBoxHandler ok = () =>
                     {
-                        gc.game.AttackCard(gc);
+                        ui.gameController.ExecuteMove(new AttackCardMove(gc));
                     };
                     MessageBoxInputHandler mb = new MessageBoxInputHandler(ui, msg, "OK", "Cancel", ok);
                     ui.PushInputHandler(mb);
@@ -76,7 +76,7 @@ public class StandardInputHandler : CardInputHandler
                 }
             }
 
-            gc.game.AttackCard(gc);
+            ui.gameController.ExecuteMove(new AttackCardMove(gc));
             return true;
         }
         return false;
@@ -96,8 +96,7 @@ public class StandardInputHandler : CardInputHandler
         {
             if (mouseDiff.y < -20f)
             {
-                if(!ui.game.AcquireCard(gc))
-                    return false;
+                ui.gameController.ExecuteMove(new AcquireCardMove(gc));
             }
         }
         return false;

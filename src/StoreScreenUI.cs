@@ -1,9 +1,11 @@
 using UnityEngine;
+using com.belvaro;
 
 /// <summary>
-/// The store screen: where it was opened from, and the package it was opened for.
+/// The store screen ("BuyMainPackageScreen"): a markup page whose buy buttons the StoreController
+/// runs. It records where it was opened from ("settings", "ad") and the package it was opened for.
 /// </summary>
-public class StoreScreenUI : MonoBehaviour
+public class StoreScreenUI : ScreenHelper
 {
     public static string prevScreen;
     public static PackageNames prevPackage;
@@ -13,5 +15,11 @@ public class StoreScreenUI : MonoBehaviour
     {
         prevPackage = package;
         prevPackageOwned = owned;
+    }
+
+    public override void Start()
+    {
+        base.Start();
+        QualeniaLogger.Log("[StoreScreenUI] opened from " + prevScreen + " for " + prevPackage);
     }
 }

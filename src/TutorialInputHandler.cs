@@ -45,8 +45,8 @@ public class TutorialInputHandler : InputHandler
          return false;
 
       if (gc.owner == gc.game.remotePlayer && gc.loc == CardLoc.Base) {
-         gc.game.AttackCard (gc);
          ui.PopInputHandler ();
+         ui.gameController.ExecuteMove (new AttackCardMove (gc));
          return true;
       }
       return false;
@@ -61,8 +61,10 @@ public class TutorialInputHandler : InputHandler
       }
       else if (gc.loc == CardLoc.CenterRow || gc.loc == CardLoc.ExplorerRow) {
          if (mouseDiff.y < -20) {
-            if (ui.game.AcquireCard (gc))
+            if (ui.game.GetAcquireCost (gc) <= ui.game.currentPlayer.trade) {
                ui.PopInputHandler ();
+               ui.gameController.ExecuteMove (new AcquireCardMove (gc));
+            }
          }
       }
       return false;
@@ -112,8 +114,8 @@ public class TutorialInputHandler : InputHandler
    public override void PlayerDoubleClicked (GamePlayer pl)
    {
       if (pl == ui.game.remotePlayer && IsPlayerAttackable) {
-         ui.game.AttackCard (null);
          ui.PopInputHandler ();
+         ui.gameController.ExecuteMove (new AttackCardMove (null));
       }
    }
 

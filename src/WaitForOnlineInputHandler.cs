@@ -16,7 +16,7 @@ public class WaitForOnlineInputHandler : InputHandler
 
     public override bool HasNextGame()
     {
-        return ui.IsOnline && !NetworkManager.Instance.ReplayMode;
+        return ui.IsOnline;
     }
 
     public override bool CardClicked(CardScript cs)

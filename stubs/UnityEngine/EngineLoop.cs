@@ -228,9 +228,33 @@ namespace UnityEngine
                     if (!(engineType || (serialized && !f.IsNotSerialized)) || f.DeclaringType == typeof(MonoBehaviour)) continue;
                     object value = f.GetValue(from);
                     if (value is Object o && map.TryGetValue(o, out Object mapped)) value = mapped;
+                    else if (value is Object[] arr) value = RemapArray(arr, map);
+                    else if (value is Events.UnityEventBase ev) value = CopyEvent(ev);
                     f.SetValue(to, value);
                 }
             }
+        }
+
+        // A serialized array of references into the copied tree points into the copy, as the engine's does.
+        private static Array RemapArray(Object[] arr, Dictionary<Object, Object> map)
+        {
+            Array copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
+            for (int i = 0; i < arr.Length; i++)
+                copy.SetValue(arr[i] != null && map.TryGetValue(arr[i], out Object m) ? m : arr[i], i);
+            return copy;
+        }
+
+        // A copied event starts with the original's listeners (its wiring) but takes its own from then on.
+        private static object CopyEvent(Events.UnityEventBase ev)
+        {
+            object copy = Activator.CreateInstance(ev.GetType());
+            for (Type t = ev.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                    foreach (object l in (IList)f.GetValue(ev)) ((IList)f.GetValue(copy)).Add(l);
+            }
+            return copy;
         }
 
         // ---- messages ----

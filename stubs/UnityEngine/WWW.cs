@@ -20,6 +20,7 @@ namespace UnityEngine
         private readonly CancellationTokenSource cancel = new CancellationTokenSource();
         private readonly Task task;
         private bool looked;
+        private readonly int bornFrame = EngineLoop.FrameCount;
         private byte[] mBytes = new byte[0];
         private string mError;
 
@@ -64,6 +65,8 @@ namespace UnityEngine
 
         private bool Done()
         {
+            // As in the engine, a request is never done in the frame that made it.
+            if (EngineLoop.FrameCount == bornFrame) return false;
             if (!looked)
             {
                 looked = true;

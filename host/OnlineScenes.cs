@@ -1,0 +1,261 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using TMPro;
+using com.belvaro;
+using com.belvaro.rtnetwork;
+
+/// <summary>
+/// The online screens' scenes: each screen with its navigation bridge, the session
+/// (OnlineInfoManager, kept across scenes), its widgets, its WwwCalls with their server paths (the
+/// paths were inspector values) and a button for each thing the screen's buttons did. The calls go
+/// to OnlineInfoManager.ServerUrl (GAME_SERVER_URL). The board gets its online parts too.
+/// </summary>
+public static class OnlineScenes
+{
+    public static void Register()
+    {
+        WwwCallSettings.Default = ScriptableObject.CreateInstance<WwwStarRealmsSettings>();
+        EngineLoop.RegisterScene("OnlineLoginScreen", () => Login());
+        EngineLoop.RegisterScene("OnlineRegisterScreen", () => RegisterScreen());
+        EngineLoop.RegisterScene("OnlineMainScriptUI", () => Lobby("OnlineMainScriptUI"));
+        EngineLoop.RegisterScene("OnlineMainMenuUI", () => Lobby("OnlineMainMenuUI"));
+        EngineLoop.RegisterScene("OnlineStartChallengeScreenUI", () => Challenge());
+        EngineLoop.RegisterScene("OnlineAcceptChallengeScreenUI", () => AcceptChallenge());
+        EngineLoop.RegisterScene("TermsOfServiceScreen", () => Terms());
+        EngineLoop.RegisterScene("UserProfileScreenUI", () => Profile());
+        EngineLoop.RegisterScene("gameboard2", () => Board(BoardScene.Build()));
+    }
+
+    // ---- helpers ----
+
+    static GameObject Screen(string name, Type type)
+    {
+        return ShellScenes.Screen(name, type).gameObject;
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    static WwwCall Call(GameObject parent, string path)
+    {
+        return Path(Child<WwwCall>(parent, "call " + path), path);
+    }
+
+    /// <summary>A call the screen's builder has made: its path on the server.</summary>
+    static WwwCall Path(WwwCall call, string path)
+    {
+        call.path = path;
+        return call;
+    }
+
+    static Button Button(GameObject parent, string name, UnityAction onClick)
+    {
+        Button b = Child<Button>(parent, name);
+        b.onClick.AddListener(onClick);
+        return b;
+    }
+
+    static GuiButton GuiButton(GameObject parent, string caption, string message)
+    {
+        GuiButton b = Child<GuiButton>(parent, caption);
+        b.text = caption;
+        b.target = parent;
+        b.targetMessage = message;
+        return b;
+    }
+
+    // ---- screens ----
+
+    static void Login()
+    {
+        GameObject root = Screen("OnlineLoginScreen", typeof(OnlineLoginScript));
+        OnlineLoginScript s = root.GetComponent<OnlineLoginScript>();
+        Path(s.loginCall, "/login");
+        GuiButton(root, "Sign In", "PerformLogin");
+    }
+
+    static void RegisterScreen()
+    {
+        GameObject root = Screen("OnlineRegisterScreen", typeof(OnlineRegisterScript));
+        OnlineRegisterScript s = root.GetComponent<OnlineRegisterScript>();
+        GuiButton(root, "Register", "PerformRegister");
+    }
+
+    static void Lobby(string name)
+    {
+        GameObject root = Screen(name, typeof(OnlineMainScriptUI));
+        OnlineMainScriptUI s = root.GetComponent<OnlineMainScriptUI>();
+        Path(s.listActivityCall, "/listactivity");
+        Path(s.gameMovesCall, "/gamemoves");
+        Path(s.cancelChallengeCall, "/cancelchallenge");
+        Path(s.leaveQueueCall, "/leavequeue");
+        Path(s.addFriendCall, "/addfriend");
+        s.rows = Enumerable.Range(0, 4).Select(i =>
+        {
+            LobbyButtonUI row = Child<LobbyButtonUI>(root, "Row" + i);
+            row.screen = s;
+            row.button = row.gameObject.AddComponent<Button>();
+            row.titleLabel = Child<TextMeshProUGUI>(row.gameObject, "Title");
+            row.subtitleLabel = Child<TextMeshProUGUI>(row.gameObject, "Subtitle");
+            row.myTurnMarker = new GameObject("MyTurn");
+            row.myTurnMarker.transform.SetParent(row.transform);
+            return row;
+        }).ToArray();
+        s.PromptEndedGameMsgBox.SetActive(false);
+        Button(s.PromptEndedGameMsgBox, "Replay", s.EndedGame_Replay);
+        Button(s.PromptEndedGameMsgBox, "ReplayAll", s.EndedGame_ReplayAll);
+        Button(s.PromptEndedGameMsgBox, "Rechallenge", s.EndedGame_Rechallenge);
+        Button(s.PromptEndedGameMsgBox, "AddFavorite", s.AddFriend);
+        Button(s.PromptEndedGameMsgBox, "Close", s.EndedGame_Close);
+        s.CancelPopupMsgBox.SetActive(false);
+        s.CancelButton.transform.SetParent(s.CancelPopupMsgBox.transform);
+        Button(s.CancelPopupMsgBox, "Close", s.CancelPopupClose);
+        s.scenarioLoadingMessage.SetActive(false);
+        s.scenarioLoadErrorBox.SetActive(false);
+        Button(root, "SignIn", () => s.LoadMenu("OnlineLoginScreen"));
+        Button(root, "GetAccount", () => s.LoadMenu("OnlineRegisterScreen"));
+        Button(root, "Challenge", () => s.LoadMenu("OnlineStartChallengeScreenUI"));
+        Button(root, "Profile", () => s.LoadMenu("UserProfileScreenUI"));
+        Button(root, "Refresh", s.RefreshList);
+        Button(root, "Back", s.GoBack);
+    }
+
+    static void Challenge()
+    {
+        GameObject root = Screen("OnlineStartChallengeScreenUI", typeof(OnlineStartChallengeScreenUI));
+        OnlineStartChallengeScreenUI s = root.GetComponent<OnlineStartChallengeScreenUI>();
+        Path(s.startChallengeCall, "/startchallenge");
+        Path(s.friendsListCall, "/friends");
+        Path(s.addFriendCall, "/addfriend");
+        Path(s.removeFriendCall, "/removefriend");
+        UnityEngine.Object.Destroy(s.selexp.gameObject);
+        s.selexp = Scenes.Expansions(root, SelectedExpansionsScriptUI.prefPrefixChallenge);
+        s.selexp.screenHelper = s;
+        s.friendsList = new List<OnlineStartChallengeScreenUI.FriendsListItem>();
+        s.friendsListUIItems = Enumerable.Range(0, 4).Select(i =>
+        {
+            FriendsListItemUI item = Child<FriendsListItemUI>(s.friendsListPopup, "Favorite" + i);
+            item.screen = s;
+            item.nameLabel = Child<TextMeshProUGUI>(item.gameObject, "Name");
+            item.recordLabel = Child<TextMeshProUGUI>(item.gameObject, "Record");
+            return item;
+        }).ToList();
+        UnityEngine.Object.Destroy(s.addFriendPopup.gameObject);
+        UnityEngine.Object.Destroy(s.removeFriendPopup.gameObject);
+        s.addFriendPopup = Popup(root, "AddFavoritePopup");
+        s.removeFriendPopup = Popup(root, "RemoveFavoritePopup");
+        s.addFriendBtn.onClick.AddListener(s.AddFriendClick);
+        Button(root, "ChallengeAsync", () => s.StartChallenge(false));
+        Button(root, "ChallengeLive", () => s.StartChallenge(true));
+        Button(root, "Back", s.GoBack);
+    }
+
+    static MessageBoxInputPopup Popup(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        MessageBoxInputPopup p = go.AddComponent<MessageBoxInputPopup>();
+        p.descriptionLabel = Child<TextMeshProUGUI>(go, "Description");
+        p.yesButton = Child<Button>(go, "Yes");
+        p.noButton = Child<Button>(go, "No");
+        go.SetActive(false);
+        return p;
+    }
+
+    static void AcceptChallenge()
+    {
+        GameObject root = Screen("OnlineAcceptChallengeScreenUI", typeof(OnlineAcceptChallengeScreenUI));
+        OnlineAcceptChallengeScreenUI s = root.GetComponent<OnlineAcceptChallengeScreenUI>();
+        Path(s.acceptChallengeCall, "/acceptchallenge");
+        Path(s.declineChallengeCall, "/declinechallenge");
+        Button(root, "Accept", s.Accept);
+        Button(root, "Decline", s.Decline);
+        Button(root, "Back", s.GoBack);
+    }
+
+    static void Terms()
+    {
+        GameObject root = Screen("TermsOfServiceScreen", typeof(TermsOfServiceScript));
+        TermsOfServiceScript s = root.GetComponent<TermsOfServiceScript>();
+        s.submitBtn.text = "Submit";
+        s.submitBtn.target = root;
+        s.submitBtn.targetMessage = "Submit";
+        s.browserBtn.text = "Read in Browser";
+        s.browserBtn.target = root;
+        s.browserBtn.targetMessage = "Browser";
+        Child<Toggle>(root, "Agree").onValueChanged.AddListener(on => s.AgreeCheckbox = on);
+        Toggle news = Child<Toggle>(root, "News");
+        news.isOn = true;
+        news.onValueChanged.AddListener(on => s.NewsCheckbox = on);
+    }
+
+    static void Profile()
+    {
+        GameObject root = Screen("UserProfileScreenUI", typeof(UserProfileScreenUI));
+        UserProfileScreenUI s = root.GetComponent<UserProfileScreenUI>();
+        Path(s.getProfileCall, "/profile");
+        Path(s.getPurchasesCall, "/purchases");
+        Button(root, "RestorePurchases", s.SyncPurchases);
+        Button(root, "SyncCampaign", s.OnSyncGameData);
+        Button(root, "Logout", s.Logout);
+        Button(root, "Back", s.GoBack);
+    }
+
+    /// <summary>The board's online parts, where the board's own builder has not put them.</summary>
+    static void Board(GameObject board)
+    {
+        Scenes.Globals();
+        AppUi ui = board.GetComponent<AppUi>();
+        if (board.GetComponent<UiScreen>() == null) board.AddComponent<UiScreen>();
+        if (board.GetComponent<NetworkGameController>() == null) board.AddComponent<NetworkGameController>();
+        if (ui.concedeCall == null) ui.concedeCall = Call(board, "/concede");
+        if (ui.onlineConcedePopup == null)
+        {
+            ui.onlineConcedePopup = new GameObject("OnlineConcedePopup");
+            ui.onlineConcedePopup.transform.SetParent(board.transform);
+            ui.onlineConcedeText = Child<Text>(ui.onlineConcedePopup, "Text");
+            ui.onlineConcedeButton = Button(ui.onlineConcedePopup, "OK", ui.CloseConcedePopup);
+            ui.onlineConcedePopup.SetActive(false);
+        }
+        if (board.GetComponentInChildren<NetworkBattleBoard>() == null)
+        {
+            NetworkBattleBoard net = Child<NetworkBattleBoard>(board, "Network");
+            net.networkManager = Child<SrNetworkManager>(net.gameObject, "Moves");
+            net.networkManager.sendMoveCall = Call(net.gameObject, "/move");
+            net.receiver = Child<SrReceiver>(net.gameObject, "GameSocket");
+            net.Timer = Child<RealtimeTimerManager>(net.gameObject, "Clocks");
+            net.Timer.PlayerTimer = Child<BattleboardClock>(net.Timer.gameObject, "PlayerClock");
+            net.Timer.PlayerTimer.label = Child<TextMeshProUGUI>(net.Timer.PlayerTimer.gameObject, "Time");
+            net.Timer.OpponentTimer = Child<BattleboardClock>(net.Timer.gameObject, "OpponentClock");
+            net.Timer.OpponentTimer.label = Child<TextMeshProUGUI>(net.Timer.OpponentTimer.gameObject, "Time");
+            net.Timer.gameObject.SetActive(false);
+            net.leaveButton = Button(net.gameObject, "Leave", ui.BackToMainMenu).gameObject;
+            net.nextGameButton = Button(net.gameObject, "NextGame", net.GoNextGame).gameObject;
+        }
+        BattleboardUIController panels = board.GetComponentInChildren<BattleboardUIController>();
+        if (panels == null)
+        {
+            panels = Child<BattleboardUIController>(board, "Panels");
+            GameObject menu = Scenes.Blank("GameMenu", typeof(GameMenuUI));
+            menu.transform.SetParent(panels.transform);
+            GameMenuUI m = menu.GetComponent<GameMenuUI>();
+            m.Ui = ui;
+            m.expansions = Scenes.Expansions(menu, SelectedExpansionsScriptUI.prefPrefixOnline);
+            m.ui.SetActive(false);
+            panels.panels.gameMenu = m;
+            Button(board, "Menu", m.ShowMenu);
+            Button(board, "Concede", ui.Concede);
+        }
+        GameMenuUI gameMenu = panels.panels.gameMenu;
+        if (gameMenu.getProfileCall == null) gameMenu.getProfileCall = Call(gameMenu.gameObject, "/opponentdetails");
+        else if (string.IsNullOrEmpty(gameMenu.getProfileCall.path)) Path(gameMenu.getProfileCall, "/opponentdetails");
+    }
+}

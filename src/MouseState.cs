@@ -1,0 +1,10 @@
+/// <summary>
+/// Where a pointer gesture on an object is (MouseHandlerScript).
+/// </summary>
+public enum MouseState
+{
+    NoState,
+    MouseDown,
+    Drag,
+    LongPress
+}

@@ -1,0 +1,10 @@
+namespace Utils
+{
+    /// <summary>
+    /// UxmlHeader imports this namespace but uses nothing from it; a namespace exists only with a
+    /// type in it.
+    /// </summary>
+    internal static class Placeholder
+    {
+    }
+}

@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The online jobs through the client's screens and classes, against the server stand-in started
+/// on a free loopback port. One process plays both players by switching the session.
+/// </summary>
+public class OnlineTests : EngineTest, IDisposable
+{
+    private readonly GameServer server = GameServer.Start(0);
+    private static readonly HttpClient http = new HttpClient();
+
+    public OnlineTests()
+    {
+        OnlineInfoManager.ServerUrl = server.Url;
+    }
+
+    public new void Dispose()
+    {
+        OnlineInfoManager.ServerUrl = null;
+        server.Stop();
+        base.Dispose();
+    }
+
+    // ---- helpers ----
+
+    private string Post(string path, string form, string token = null)
+    {
+        var req = new HttpRequestMessage(HttpMethod.Post, server.Url + path) { Content = new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded") };
+        if (token != null) req.Headers.Add("Auth", token);
+        return http.Send(req).Content.ReadAsStringAsync().Result;
+    }
+
+    /// <summary>An account made on another device: registered, terms accepted; its token.</summary>
+    private string Account(string name)
+    {
+        string token = Post("/register", "name=" + name + "&password=pw").Split(' ')[1];
+        Post("/acceptterms", "news=0", token);
+        return token;
+    }
+
+    private void SignedInAs(string name, string token)
+    {
+        Scenes.Globals();
+        OnlineInfoManager.Instance.SetSession(name, token, token);
+    }
+
+    private static bool RunUntil(Func<bool> done, float seconds = 30)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.5f) EngineLoop.Run(0.5f);
+        return done();
+    }
+
+    private static string Text(string name)
+    {
+        return GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
+    }
+
+    private static string Row0()
+    {
+        GameObject row = GameObject.Find("Row0");
+        return row != null ? row.GetComponent<LobbyButtonUI>().subtitleLabel.text : null;
+    }
+
+    private static bool Shows(string text)
+    {
+        return Program.Look().Contains(text);
+    }
+
+    private void Lobby()
+    {
+        Open("OnlineMainScriptUI");
+        Assert.True(RunUntil(() =>
+        {
+            TextMeshProUGUI wait = GameObject.Find("waitLabel").GetComponent<TextMeshProUGUI>();
+            return wait.text.Length > 0 && (!wait.enabled || wait.text != "Refreshing...");
+        }));
+    }
+
+    private AppUi Board { get { return AppUi.Instance; } }
+
+    private bool BoardReady()
+    {
+        return EngineLoop.ActiveScene == "gameboard2" && Board != null && Board.game != null && !Board.IsAnimating
+            && (Board.cardSystem.InputManager.PeekName() != "NullInput" || Board.game.CurrentPlayer != Board.LocalPlayer);
+    }
+
+    /// <summary>Alice challenges bob, bob accepts: the game's id.</summary>
+    private int StartedGame(string alice, string bob)
+    {
+        SignedInAs("alice", alice);
+        Lobby();
+        Program.Command("click Challenge");
+        Program.Command("type playerField bob");
+        Program.Command("click ChallengeAsync");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainMenuUI" || EngineLoop.ActiveScene == "OnlineMainScriptUI"));
+        Assert.True(RunUntil(() => Row0() == "Challenge sent"));
+
+        SignedInAs("bob", bob);
+        Lobby();
+        Assert.Equal("You have been challenged", Row0());
+        Program.Command("click Row0");
+        Program.Command("click Accept");
+        Assert.True(RunUntil(() => Row0() == "alice's Turn"));
+        return JObject.Parse(Get("/listactivity", bob))["games"][0]["gameid"].Value<int>();
+    }
+
+    private string Get(string path, string token)
+    {
+        var req = new HttpRequestMessage(HttpMethod.Get, server.Url + path);
+        req.Headers.Add("Auth", token);
+        return http.Send(req).Content.ReadAsStringAsync().Result;
+    }
+
+    private void EndTurn()
+    {
+        Program.Command("send Board PromptForceEndTurn");
+        Program.Command("click OK");
+    }
+
+    // ---- jobs ----
+
+    [Fact]
+    public void SignInAcceptTermsAndSeeTheLobby()
+    {
+        Post("/register", "name=carol&password=pw");
+        Open("OnlineMainScriptUI");
+        Assert.True(RunUntil(() => Text("waitLabel") == "EX Please sign in first."));
+        Program.Command("click SignIn");
+        Program.Command("type textfield1 carol");
+        Program.Command("type textfield2 pw");
+        Program.Command("click Sign In");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "TermsOfServiceScreen"));
+        Assert.Equal("carol", OnlineInfoManager.Instance.PlayerName);
+        Program.Command("click Agree");
+        Program.Command("click Submit");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainMenuUI" && Text("profileBtn").Contains("carol")));
+    }
+
+    [Fact]
+    public void AWrongPasswordShowsTheServersMessage()
+    {
+        Post("/register", "name=carol&password=pw");
+        Open("OnlineLoginScreen");
+        EngineLoop.Run(1);
+        Program.Command("type textfield1 carol");
+        Program.Command("type textfield2 nope");
+        Program.Command("click Sign In");
+        Assert.True(RunUntil(() => Shows("Error: Wrong name or password.")));
+        Assert.False(OnlineInfoManager.Instance.IsLoggedIn);
+    }
+
+    [Fact]
+    public void RegisterKeepsTheNewSession()
+    {
+        Open("OnlineRegisterScreen");
+        EngineLoop.Run(1);
+        Program.Command("type textfield3 pw");
+        Program.Command("type textfield4 dave");
+        Program.Command("click Register");
+        Assert.True(RunUntil(() => OnlineInfoManager.Instance.IsLoggedIn));
+        Assert.Equal("dave", OnlineInfoManager.Instance.PlayerName);
+        Open("OnlineRegisterScreen");
+        EngineLoop.Run(1);
+        Program.Command("type textfield3 pw");
+        OnlineInfoManager.Instance.Logout();
+        Program.Command("type textfield4 dave");
+        Program.Command("click Register");
+        Assert.True(RunUntil(() => Shows("The name dave is taken.")));
+    }
+
+    [Fact]
+    public void ChallengingSomeoneUnknownShowsTheError()
+    {
+        SignedInAs("alice", Account("alice"));
+        Lobby();
+        Program.Command("click Challenge");
+        Program.Command("type playerField zed");
+        Program.Command("click ChallengeAsync");
+        Assert.True(RunUntil(() => Shows("Error: There is no player named zed.")));
+    }
+
+    [Fact]
+    public void ChallengeAcceptAndPlayTurnsEachSeeingTheOthersMoves()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        int game = StartedGame(alice, bob);
+
+        SignedInAs("alice", alice);
+        Lobby();
+        Assert.Equal("My Turn", Row0());
+        Program.Command("click Row0");
+        Assert.True(RunUntil(BoardReady));
+        Assert.Equal("alice", Board.game.CurrentPlayer.name);
+        EndTurn();
+        Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "bob" && NetworkBattleBoard.Instance.networkManager.AllSent));
+
+        // bob opens the game and sees alice's turn; then alice's next move arrives live on his board
+        SignedInAs("bob", bob);
+        Lobby();
+        Assert.Equal("My Turn", Row0());
+        Program.Command("click Row0");
+        Assert.True(RunUntil(() => BoardReady() && Board.game.Tracker.Turn == 2));
+        Assert.Equal("bob", Board.game.CurrentPlayer.name);
+        GameMenuUI menu = BattleboardUIController.Instance.panels.gameMenu;
+        menu.ShowMenu();
+        Assert.True(RunUntil(() => menu.OnlineLabel.text.StartsWith("alice  Level 1")));
+        menu.CloseMenu();
+        EndTurn();
+        Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "alice" && NetworkBattleBoard.Instance.networkManager.AllSent));
+        Assert.True(RunUntil(() => NetworkBattleBoard.Instance.receiver.IsConnected));
+        Assert.Contains("\"ok\"", Post("/move", "gameid=" + game + "&moveorder=3&rowversion=r2&movedata={\"move\":\"EndTurnMove\"}&log={}", alice));
+        Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "bob" && Board.game.Tracker.Turn == 4));
+
+        // a move out of order is refused
+        Assert.Contains("out of order", Post("/move", "gameid=" + game + "&moveorder=9&rowversion=r3&movedata={\"move\":\"EndTurnMove\"}&log={}", bob));
+    }
+
+    [Fact]
+    public void ConcedeEndsTheGameAndTheLobbyAndProfileShowIt()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        StartedGame(alice, bob);
+        Program.Command("click Row0");
+        Assert.True(RunUntil(BoardReady));
+        Program.Command("send Board Concede");
+        Program.Command("click OK");
+        Assert.True(RunUntil(() => Board.game.IsEnded));
+        Assert.True(RunUntil(() => Board.cardSystem.InputManager.PeekName() == "LossInput"));
+
+        Lobby();
+        Assert.Equal("You conceded", Row0());
+        SignedInAs("alice", alice);
+        Lobby();
+        Assert.Equal("Your opponent conceded", Row0());
+        Open("UserProfileScreenUI");
+        Assert.True(RunUntil(() => Text("detailLabel").Contains("1 Total Wins")));
+    }
+
+    [Fact]
+    public void CampaignProgressSyncsUpAndDown()
+    {
+        string token = Account("erin");
+        SignedInAs("erin", token);
+        DataManager.Instance.SetData("level3", 2);
+        DataManager.Instance.SaveData();
+        Open("UserProfileScreenUI");
+        Program.Command("click SyncCampaign");
+        Assert.True(RunUntil(() => PlayerPrefs.GetInt("campaign_synced") == 1), Program.Look());
+        Assert.NotEmpty(Get("/sync", token));
+
+        // another device: its own data folder, the same account
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir + "-b");
+        EngineLoop.Reset();
+        Scenes.Register();
+        typeof(DataManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        try
+        {
+            SignedInAs("erin", token);
+            Assert.False(PlayerPrefs.HasKey("SyncedData"));
+            Open("UserProfileScreenUI");
+            Program.Command("click SyncCampaign");
+            Assert.True(RunUntil(() => PlayerPrefs.GetInt("campaign_synced") == 1));
+            Assert.Contains("level3", MiniJSON.Json.Serialize(MiniJSON.Json.Deserialize(SecurityUtils.Decrypt(PlayerPrefs.GetString("SyncedData")))));
+        }
+        finally
+        {
+            typeof(DataManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            if (Directory.Exists(DataDir + "-b")) Directory.Delete(DataDir + "-b", true);
+        }
+    }
+}

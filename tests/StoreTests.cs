@@ -1,0 +1,94 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The store: buying through the billing stand-in (always unpaid), the ads each purchase state
+/// shows, and the hard-mode gate. Purchases are set here by the test alone.
+/// </summary>
+public class StoreTests : EngineTest
+{
+    private static void Click(string name)
+    {
+        GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+        EngineLoop.Run(1);
+    }
+
+    private static string Status()
+    {
+        return GameObject.Find("status").GetComponent<TextMeshProUGUI>().text;
+    }
+
+    [Fact]
+    public void BuyingTheMainPackageIsRefusedAndUnlocksNothing()
+    {
+        Open("SettingsScreen");
+        EngineLoop.Run(1);
+        Object.FindObjectOfType<SettingsScreen>().GoStore();
+        EngineLoop.Run(1);
+        Assert.Equal("BuyMainPackageScreen", EngineLoop.ActiveScene);
+        Assert.Equal("settings", StoreScreenUI.prevScreen);
+        Assert.Equal("Buy the full game", GameObject.Find("buy").GetComponentInChildren<TextMeshProUGUI>().text);
+
+        Click("buy");
+
+        Assert.Equal("Purchase failed: " + GoogleIAB.NotSupported, Status());
+        Assert.False(Registration.Instance.IsPurchase(PackageNames.MainPackage));
+    }
+
+    [Fact]
+    public void AnExpansionAdOpensItsPageAndBuyingItIsRefused()
+    {
+        Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
+        Open("AdScriptHandlerUI");
+        EngineLoop.Run(1);
+        Assert.Equal("#ColonyWars", Object.FindObjectOfType<AdRotation>().current.url);
+
+        Click("AdScriptHandlerUI");
+        Assert.Equal("BuyExpansionScreenUI", EngineLoop.ActiveScene);
+        Assert.Equal(PackageNames.ColonyWars, BuyExpansionScreenUI.InitPackage);
+        Click("buy");
+
+        Assert.StartsWith("Purchase failed", Status());
+        Assert.False(Registration.Instance.IsPurchase(PackageNames.ColonyWars));
+    }
+
+    [Theory]
+    [InlineData("AdScriptHandlerUI", false, false, "#MainPackage")]
+    [InlineData("AdScriptHandlerUI", true, false, "#ColonyWars")]
+    [InlineData("AdScriptHandlerUI", true, true, "")]
+    [InlineData("AdScriptHandler", false, false, "#MainPackage")]
+    [InlineData("AdScriptHandler", true, false, "#ColonyWars")]
+    [InlineData("AdScriptHandler", true, true, "")]
+    public void TheAdsShownFollowWhatIsOwned(string scene, bool main, bool expansion, string shown)
+    {
+        Registration.Instance.SetPurchased(PackageNames.MainPackage, main);
+        Registration.Instance.SetPurchased(PackageNames.ColonyWars, expansion);
+        Open(scene);
+        EngineLoop.Run(1);
+
+        AdRotation rotation = Object.FindObjectOfType<AdRotation>();
+        Assert.Equal(2, rotation.ads.Count);
+        Assert.Equal(shown, string.Join(" ", rotation.ads.Where(a => a.IsEnabled).Select(a => a.url)));
+    }
+
+    [Fact]
+    public void HardModeNeedsTheMainPackage()
+    {
+        BoolPrefBackedVar hard = new BoolPrefBackedVar("chapterone.hardmode", false);
+        hard.Value = true;
+        Open("MissionIntroScreenUI");
+        EngineLoop.Run(1);
+        MissionIntroScreenUI screen = Object.FindObjectOfType<MissionIntroScreenUI>();
+        Assert.False(hard.Value);
+
+        screen.ToggleDifficulty();
+        Assert.False(hard.Value);
+
+        Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
+        screen.ToggleDifficulty();
+        Assert.True(hard.Value);
+    }
+}
