@@ -28,6 +28,29 @@ public static class OnlineScenes
         EngineLoop.RegisterScene("TermsOfServiceScreen", () => Terms());
         EngineLoop.RegisterScene("UserProfileScreenUI", () => Profile());
         EngineLoop.RegisterScene("gameboard2", () => Board(BoardScene.Build()));
+        EngineLoop.RegisterScene("RaidWaitScreenUI", () => RaidWait());
+        foreach (string name in new[] { "VaultAnimController", "UserProfileScreen" })
+        {
+            string n = name;
+            EngineLoop.RegisterScene(n, () => Paths(ShellScenes.Screen(n, Scenes.ScreenType(n))));
+        }
+    }
+
+    /// <summary>The server path of each call field, by the field's name.</summary>
+    static readonly Dictionary<string, string> CallPaths = new Dictionary<string, string>
+    {
+        { "listActivityCall", "/listactivity" }, { "gameMovesCall", "/gamemoves" }, { "leaveQueueCall", "/leavequeue" },
+        { "dismissCall", "/dismissrewards" }, { "getProfileCall", "/profile" }, { "getPurchasesCall", "/purchases" },
+    };
+
+    /// <summary>A plain screen's calls get their paths.</summary>
+    static void Paths(Component screen)
+    {
+        foreach (var f in screen.GetType().GetFields().Where(f => f.FieldType == typeof(WwwCall) && CallPaths.ContainsKey(f.Name)))
+        {
+            WwwCall call = (WwwCall)f.GetValue(screen);
+            if (call != null) Path(call, CallPaths[f.Name]);
+        }
     }
 
     // ---- helpers ----
@@ -156,6 +179,13 @@ public static class OnlineScenes
         Button(root, "ChallengeAsync", () => s.StartChallenge(false));
         Button(root, "ChallengeLive", () => s.StartChallenge(true));
         Button(root, "Back", s.GoBack);
+    }
+
+    static void RaidWait()
+    {
+        RaidWaitScreenUI s = (RaidWaitScreenUI)ShellScenes.Screen("RaidWaitScreenUI", typeof(RaidWaitScreenUI));
+        Paths(s);
+        s.tips = new List<string> { "Bases stay in play until they are destroyed.", "Allies help each other: play cards of one faction together." };
     }
 
     static MessageBoxInputPopup Popup(GameObject parent, string name)

@@ -119,11 +119,6 @@ public static class ShellScenes
         return b;
     }
 
-    private static void Caption(Button b, string text)
-    {
-        Child<TextMeshProUGUI>(b.gameObject, "Label").text = text;
-    }
-
     private static string[] MenuTargets = { "MissionIntroScreenUI", "PassAndPlayScreenUI", "SettingsScreen", "CreditsScreenScript", "UserProfileScreenUI" };
 
     private static void MenuRoot()

@@ -16,7 +16,14 @@ public abstract class EngineTest : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         EngineLoop.Reset();
+        ForgetProgress();
         Scenes.Register();
+    }
+
+    // The progress store is a process-wide singleton; a restart reads it afresh from the prefs.
+    protected static void ForgetProgress()
+    {
+        typeof(DataManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
     /// <summary>Loads a scene as the host does, with inspector values set before it wakes.</summary>
@@ -33,6 +40,7 @@ public abstract class EngineTest : IDisposable
     public void Dispose()
     {
         EngineLoop.Reset();
+        ForgetProgress();
         if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
     }
 }

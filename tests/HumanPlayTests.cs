@@ -211,4 +211,15 @@ public class HumanPlayTests : EngineTest
         Assert.Equal(before, GameStateDebug.Serialize(Game));
         Assert.Equal(3, Me.played.Count);
     }
+
+    [Fact]
+    public void PlayAllPlaysTheHandAndZoomsShowCards()
+    {
+        StartVsAi();
+        Program.Command("longpress " + Name(Game.CenterRowCardList[0]));
+        Assert.Equal(new[] { Game.CenterRowCardList[0] }, Board.ZoomedCards);
+        Program.Command("send Board PlayAll");
+        Assert.Empty(Me.hand);
+        Assert.Equal(5, Me.played.Count);
+    }
 }

@@ -147,6 +147,14 @@ public class OnlineTests : EngineTest, IDisposable
     }
 
     [Fact]
+    public void WithNoServerTheLobbySaysSo()
+    {
+        OnlineInfoManager.ServerUrl = "http://127.0.0.1:1";
+        Open("OnlineMainScriptUI");
+        Assert.True(RunUntil(() => Text("waitLabel").StartsWith("Servers are currently down.")));
+    }
+
+    [Fact]
     public void AWrongPasswordShowsTheServersMessage()
     {
         Post("/register", "name=carol&password=pw");
@@ -201,8 +209,13 @@ public class OnlineTests : EngineTest, IDisposable
         Program.Command("click Row0");
         Assert.True(RunUntil(BoardReady));
         Assert.Equal("alice", Board.game.CurrentPlayer.name);
+        Program.Command("send Board PlayAll");
+        Assert.True(RunUntil(BoardReady));
+        string played = string.Join(",", Board.game.CurrentPlayer.played.Select(c => c.gameObject.name));
+        Assert.NotEmpty(played);
         EndTurn();
         Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "bob" && NetworkBattleBoard.Instance.networkManager.AllSent));
+        string alicesView = GameStateDebug.Serialize(Board.game);
 
         // bob opens the game and sees alice's turn; then alice's next move arrives live on his board
         SignedInAs("bob", bob);
@@ -211,6 +224,7 @@ public class OnlineTests : EngineTest, IDisposable
         Program.Command("click Row0");
         Assert.True(RunUntil(() => BoardReady() && Board.game.Tracker.Turn == 2));
         Assert.Equal("bob", Board.game.CurrentPlayer.name);
+        Assert.Equal(alicesView, GameStateDebug.Serialize(Board.game));
         GameMenuUI menu = BattleboardUIController.Instance.panels.gameMenu;
         menu.ShowMenu();
         Assert.True(RunUntil(() => menu.OnlineLabel.text.StartsWith("alice  Level 1")));
@@ -218,11 +232,12 @@ public class OnlineTests : EngineTest, IDisposable
         EndTurn();
         Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "alice" && NetworkBattleBoard.Instance.networkManager.AllSent));
         Assert.True(RunUntil(() => NetworkBattleBoard.Instance.receiver.IsConnected));
-        Assert.Contains("\"ok\"", Post("/move", "gameid=" + game + "&moveorder=3&rowversion=r2&movedata={\"move\":\"EndTurnMove\"}&log={}", alice));
+        int next = NetworkBattleBoard.Instance.networkManager.lastMoveOrder + 1;
+        Assert.Contains("\"ok\"", Post("/move", "gameid=" + game + "&moveorder=" + next + "&rowversion=r" + (next - 1) + "&movedata={\"move\":\"EndTurnMove\"}&log={}", alice));
         Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "bob" && Board.game.Tracker.Turn == 4));
 
         // a move out of order is refused
-        Assert.Contains("out of order", Post("/move", "gameid=" + game + "&moveorder=9&rowversion=r3&movedata={\"move\":\"EndTurnMove\"}&log={}", bob));
+        Assert.Contains("out of order", Post("/move", "gameid=" + game + "&moveorder=" + (next + 5) + "&rowversion=r" + next + "&movedata={\"move\":\"EndTurnMove\"}&log={}", bob));
     }
 
     [Fact]

@@ -10,25 +10,8 @@ using Xunit;
 /// <summary>
 /// The menu screens as the host builds them, driven through their own methods and the device.
 /// </summary>
-public class ShellTests : EngineTest, IDisposable
+public class ShellTests : EngineTest
 {
-    public ShellTests()
-    {
-        ForgetProgress();
-    }
-
-    void IDisposable.Dispose()
-    {
-        Dispose();
-        ForgetProgress();
-    }
-
-    // The progress store is a process-wide singleton; a restart reads it afresh from the prefs.
-    private static void ForgetProgress()
-    {
-        typeof(DataManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     private static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>();
