@@ -42,6 +42,7 @@ public static class BoardScene
         board.AddComponent<AiGameController>();
         board.AddComponent<GameAiScript>();
         board.AddComponent<PassAndPlayGameController>();
+        board.AddComponent<TutorialGameController>();
 
         ui.cardSystem = Child<QualeniaCardSystem>(board, "CardSystem");
         ui.inputModes = new QualeniaInputMode[] {
@@ -126,6 +127,7 @@ public static class BoardScene
         BuildCardMenu(board, ui);
         BuildConsole(board, ui);
         BuildAchievementPanel(board);
+        BuildTutorial(board, ui);
         return board;
     }
 
@@ -186,10 +188,32 @@ public static class BoardScene
     {
         AchievementPanel panel = Child<AchievementPanel>(board, "AchievementPanel");
         panel.panel = Child(panel.gameObject, "Stars", false);
-        panel.nostars = Enumerable.Range(0, 3).Select(i => Child(panel.panel, "NoStar" + i)).ToArray();
-        panel.stars = Enumerable.Range(0, 3).Select(i => Child(panel.panel, "Star" + i)).ToArray();
+        panel.nostars = Enumerable.Range(0, 3).Select(i => Child<RawImage>(panel.panel, "NoStar" + i).gameObject).ToArray();
+        panel.stars = Enumerable.Range(0, 3).Select(i => Child<RawImage>(panel.panel, "Star" + i).gameObject).ToArray();
         panel.text = Enumerable.Range(0, 3).Select(i => Child<Text>(panel.panel, "Achievement" + i)).ToArray();
         panel.sounds = Enumerable.Range(0, 3).Select(i => Child<AudioSource>(panel.panel, "Sound" + i)).ToArray();
+        Child<Button>(panel.panel, "Done").onClick.AddListener(panel.Done);
+    }
+
+    // What the tutorials look up by name: two message boxes, the zoomed card and the glows they light.
+    private static void BuildTutorial(GameObject board, AppUi ui)
+    {
+        Child<MessageBoxScript>(board, "MsgBox1");
+        Child<MessageBoxScript>(board, "MsgBox2");
+        GameObject zoom = Child<ZoomCardScript2>(board, "ZoomCard").gameObject;
+        foreach (string part in new[] { "Icon", "Cost", "Scrap", "Shield" }) Glow(zoom, "ZoomCard-" + part + "Glow");
+        Glow(ui.OppPlayerScript.gameObject, "OppAuth");
+        Glow(ui.localDeckCounter.gameObject, "DeckGlow");
+        Glow(ui.TradeIcon, "CoinIcon");
+        Glow(ui.CombatIcon, "CombatGlow");
+    }
+
+    private static void Glow(GameObject parent, string name)
+    {
+        GlowScript glow = Child<GlowScript>(parent, name);
+        glow.Styles = new[] { new GlowColor() };
+        glow.gameObject.AddComponent<Renderer>().enabled = false;
+        glow.enabled = false;
     }
 
     private static MissionStarIcon Star(GameObject parent, string name)

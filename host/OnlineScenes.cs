@@ -169,6 +169,8 @@ public static class OnlineScenes
             item.screen = s;
             item.nameLabel = Child<TextMeshProUGUI>(item.gameObject, "Name");
             item.recordLabel = Child<TextMeshProUGUI>(item.gameObject, "Record");
+            item.contents = item.gameObject;
+            Button(item.gameObject, "Remove" + i, item.RemoveFriendClick);
             return item;
         }).ToList();
         UnityEngine.Object.Destroy(s.addFriendPopup.gameObject);

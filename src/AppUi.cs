@@ -45,7 +45,7 @@ public class AppUi : MonoBehaviour, IAppUi
     public QualeniaAnimHelper animController;
     public SpecialEffectsMap cosmeticsMap;
     public SrAnimator animator;
-    public string defaultLevel = "levels/level1";
+    public string defaultLevel = "level1";
 
 
     public AppUiCardAnimation[] cardAnimations;

@@ -67,7 +67,15 @@ public static class GameStateInitializer
         XmlElement ai = root.SelectNodes("player").Cast<XmlElement>().First(e => e.HasAttribute("ai"));
         g.players[0] = ParsePlayer(g, human);
         g.players[1] = ParsePlayer(g, ai);
-        Finish(g, new SelectedExpansions { CoreSet = true });
+        Finish(g, new SelectedExpansions { CoreSet = true }, root.GetAttribute("shuffle") != "false");
+        // A set-up board (the tutorials): the decks as listed, and the trade row's first cards.
+        XmlNode row = root.SelectSingleNode("traderow");
+        if (row != null)
+        {
+            var cards = new System.Collections.Generic.List<GameCard>();
+            AddCards(g, null, row, cards, CardLoc.MainDeck);
+            g.mainDeck.InsertRange(0, cards);
+        }
     }
 
     /// <summary>
@@ -127,6 +135,7 @@ public static class GameStateInitializer
         GamePlayer p = NewPlayer(g, XmlUtils.GetXmlAttr(e, "name", "Player"), XmlUtils.GetXmlAttr(e, "avatar", "Brain World"), ai,
             XmlUtils.GetIntAttr(e, "authority", StartAuthority));
         p.stealth = XmlUtils.GetBoolAttr(e, "stealth", false);
+        p.discardAtStart = XmlUtils.GetIntAttr(e, "discard", 0);
         XmlNode deck = e.SelectSingleNode("deck");
         if (deck == null)
         {
@@ -140,6 +149,11 @@ public static class GameStateInitializer
         if (bases != null)
         {
             AddCards(g, p, bases, p.mPermanents, CardLoc.Base);
+        }
+        XmlNode discard = e.SelectSingleNode("discard");
+        if (discard != null)
+        {
+            AddCards(g, p, discard, p.discard, CardLoc.Discard);
         }
         return p;
     }
@@ -156,13 +170,13 @@ public static class GameStateInitializer
         }
     }
 
-    private static void Finish(GameState g, SelectedExpansions exp)
+    private static void Finish(GameState g, SelectedExpansions exp, bool shuffle = true)
     {
         for (int i = 0; i < 2; i++)
         {
             g.players[i].PlayerId = i;
             g.players[i].game = g;
-            g.players[i].deck.Shuffle(g.Random);
+            if (shuffle) g.players[i].deck.Shuffle(g.Random);
         }
         g.StartExpansions = exp;
         g.Campaign.CreateTradeDeck(g, g.mainDeck, exp);

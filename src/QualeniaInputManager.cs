@@ -32,6 +32,12 @@ public class QualeniaInputManager
         get { return mStack.Count; }
     }
 
+    /// <summary>The modes on the stack, bottom first.</summary>
+    public IEnumerable<QualeniaInputMode> Modes
+    {
+        get { foreach (Entry e in mStack) if (e.mode != null) yield return e.mode; }
+    }
+
     private void Activate(Entry e, bool resume)
     {
         if (e.mode != null)

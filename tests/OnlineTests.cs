@@ -124,7 +124,7 @@ public class OnlineTests : EngineTest, IDisposable
     private void EndTurn()
     {
         Program.Command("send Board PromptForceEndTurn");
-        Program.Command("click OK");
+        if (GUI.Drawn.Contains("button OK")) Program.Command("click OK");
     }
 
     // ---- jobs ----
@@ -216,6 +216,8 @@ public class OnlineTests : EngineTest, IDisposable
         EndTurn();
         Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "bob" && NetworkBattleBoard.Instance.networkManager.AllSent));
         string alicesView = GameStateDebug.Serialize(Board.game);
+        Program.Command("click NextGame");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI" && Row0() == "bob's Turn"));
 
         // bob opens the game and sees alice's turn; then alice's next move arrives live on his board
         SignedInAs("bob", bob);
@@ -238,6 +240,41 @@ public class OnlineTests : EngineTest, IDisposable
 
         // a move out of order is refused
         Assert.Contains("out of order", Post("/move", "gameid=" + game + "&moveorder=" + (next + 5) + "&rowversion=r" + next + "&movedata={\"move\":\"EndTurnMove\"}&log={}", bob));
+    }
+
+    [Fact]
+    public void FavoritesAreAddedAndRemoved()
+    {
+        Account("bob");
+        SignedInAs("alice", Account("alice"));
+        Open("OnlineStartChallengeScreenUI");
+        EngineLoop.Run(1);
+        Program.Command("type playerField zed");
+        Program.Command("click addFriendBtn");
+        Program.Command("click Yes");
+        Assert.True(RunUntil(() => Text("addFriendError") == "Error: There is no player named zed."));
+        Program.Command("type playerField bob");
+        Program.Command("click addFriendBtn");
+        Program.Command("click Yes");
+        Assert.True(RunUntil(() => Text("Name") == "bob"));
+        Program.Command("click Remove0");
+        Program.Command("click Yes");
+        Assert.True(RunUntil(() => GameObject.Find("Name") == null));
+    }
+
+    [Fact]
+    public void AChallengeIsCancelledFromTheLobby()
+    {
+        Account("bob");
+        SignedInAs("alice", Account("alice"));
+        Post("/startchallenge", "opponent=bob&timing=async", OnlineInfoManager.Instance.SecondaryToken);
+        Lobby();
+        Assert.Equal("Challenge sent", Row0());
+        Program.Command("click Row0");
+        Program.Command("click CancelButton");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI"
+            && !GameObject.Find("waitLabel").GetComponent<TextMeshProUGUI>().enabled && GameObject.Find("Row0") == null, 10));
+        Assert.Contains("\"challenges\":[]", Get("/listactivity", OnlineInfoManager.Instance.SecondaryToken));
     }
 
     [Fact]

@@ -63,7 +63,7 @@ namespace GameServerStandIn
         readonly Dictionary<string, User> mUsers = new Dictionary<string, User>(StringComparer.OrdinalIgnoreCase);
         readonly List<Challenge> mChallenges = new List<Challenge>();
         readonly Dictionary<int, Game> mGames = new Dictionary<int, Game>();
-        readonly Random mRandom = new Random();
+        readonly Random mRandom = new Random(20261218); // the same games each run
         int mNextId = 1;
         WebApplication mApp;
 
@@ -101,6 +101,9 @@ namespace GameServerStandIn
 
         public void Stop()
         {
+            lock (mLock)
+                foreach (Game g in mGames.Values)
+                    foreach (var s in g.sockets) s.Item2.Abort();
             mApp.StopAsync().Wait();
         }
 
