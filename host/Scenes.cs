@@ -54,12 +54,18 @@ public static class Scenes
         exp.prefPrefix = prefPrefix;
         exp.buttonPrefab = EngineLoop.MarkPrefab(button);
         exp.buttonInfo = StarRealmsExpansionNames.ServerNames.Keys
-            .Select(e => new ExpansionButtonInfo { expansion = e, lockType = PackageNames.None }).ToArray();
+            .Select(e => new ExpansionButtonInfo { expansion = e, lockType = LockOf(e) }).ToArray();
         GameObject either = new GameObject("EitherMode");
         either.transform.SetParent(go.transform);
         exp.toggleWithMultiStates = either.AddComponent<ToggleWithMultiStates>();
         go.SetActive(true);
         return exp;
+    }
+
+    // The package an expansion needs: the core set is free, Colony Wars is its own package, the rest come with the main package.
+    private static PackageNames LockOf(StarRealmsExpansion e)
+    {
+        return e == StarRealmsExpansion.CoreSet ? PackageNames.None : e == StarRealmsExpansion.ColonyWars ? PackageNames.ColonyWars : PackageNames.MainPackage;
     }
 
     public static Type ScreenType(string scene)

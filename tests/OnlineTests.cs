@@ -43,7 +43,8 @@ public class OnlineTests : EngineTest, IDisposable
     /// <summary>An account made on another device: registered, terms accepted; its token.</summary>
     private string Account(string name)
     {
-        string token = Post("/register", "name=" + name + "&password=pw").Split(' ')[1];
+        server.AddAccount(name, "pw");
+        string token = (string)Newtonsoft.Json.Linq.JObject.Parse(Post("/login", "name=" + name + "&password=pw"))["token"];
         Post("/acceptterms", "news=0", token);
         return token;
     }
@@ -132,7 +133,7 @@ public class OnlineTests : EngineTest, IDisposable
     [Fact]
     public void SignInAcceptTermsAndSeeTheLobby()
     {
-        Post("/register", "name=carol&password=pw");
+        server.AddAccount("carol", "pw");
         Open("OnlineMainScriptUI");
         Assert.True(RunUntil(() => Text("waitLabel") == "EX Please sign in first."));
         Program.Command("click SignIn");
@@ -157,7 +158,7 @@ public class OnlineTests : EngineTest, IDisposable
     [Fact]
     public void AWrongPasswordShowsTheServersMessage()
     {
-        Post("/register", "name=carol&password=pw");
+        server.AddAccount("carol", "pw");
         Open("OnlineLoginScreen");
         EngineLoop.Run(1);
         Program.Command("type textfield1 carol");
@@ -168,22 +169,16 @@ public class OnlineTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void RegisterKeepsTheNewSession()
+    public void RegisteringNeedsAPurchaseTheServerCanVerify()
     {
         Open("OnlineRegisterScreen");
         EngineLoop.Run(1);
         Program.Command("type textfield3 pw");
         Program.Command("type textfield4 dave");
         Program.Command("click Register");
-        Assert.True(RunUntil(() => OnlineInfoManager.Instance.IsLoggedIn));
-        Assert.Equal("dave", OnlineInfoManager.Instance.PlayerName);
-        Open("OnlineRegisterScreen");
-        EngineLoop.Run(1);
-        Program.Command("type textfield3 pw");
-        OnlineInfoManager.Instance.Logout();
-        Program.Command("type textfield4 dave");
-        Program.Command("click Register");
-        Assert.True(RunUntil(() => Shows("The name dave is taken.")));
+        Assert.True(RunUntil(() => Shows("The purchase could not be verified.")));
+        Assert.False(OnlineInfoManager.Instance.IsLoggedIn);
+        Assert.False(Registration.Instance.IsPurchase(PackageNames.MainPackage));
     }
 
     [Fact]

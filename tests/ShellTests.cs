@@ -55,8 +55,7 @@ public class ShellTests : EngineTest
         EngineLoop.Run(0.5f);
         Program.Command("click Difficulty");
         Assert.Equal("Normal", Find<MissionIntroScreenUI>().difficultyButtonText.text);
-        Program.Command("open ScreenHelper");
-        Program.Command("send ScreenHelper ConsoleInput exp MainPackage");
+        Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
         Program.Command("open MissionIntroScreenUI");
         Program.Command("click Difficulty");
         Assert.Equal("Hard", Find<MissionIntroScreenUI>().difficultyButtonText.text);
@@ -86,6 +85,9 @@ public class ShellTests : EngineTest
         Assert.True(Find<PassAndPlayScreenUI>().warningBox.gameObject.activeSelf);
         Program.Command("click Yes");
         Program.Command("type p2 Bob");
+        Program.Command("click exp.ColonyWars");
+        Assert.Equal(0, PlayerPrefs.GetInt("selexp.passplay.ColonyWars"));
+        Registration.Instance.SetPurchased(PackageNames.ColonyWars, true);
         Program.Command("click exp.ColonyWars");
         Program.Command("click Start");
         Assert.Equal("gameboard2", EngineLoop.ActiveScene);

@@ -78,6 +78,9 @@ namespace GameServerStandIn
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--port") port = int.Parse(args[i + 1]);
             GameServer server = Start(port);
+            // Accounts are made by the server's operator: --account NAME:PASSWORD (repeatable).
+            for (int i = 0; i + 1 < args.Length; i++)
+                if (args[i] == "--account") server.AddAccount(args[i + 1].Split(':')[0], args[i + 1].Split(':', 2)[1]);
             System.Console.WriteLine("game server stand-in listening on " + server.Url);
             server.mApp.WaitForShutdown();
             return 0;
@@ -181,7 +184,8 @@ namespace GameServerStandIn
         {
             switch (path)
             {
-                case "/register": return Register(args);
+                case "/register":
+                case "/registerpurchase": return Register(args);
                 case "/login": return Login(args);
                 case "/account": return Text("Account management is not part of the stand-in.");
             }
@@ -220,14 +224,22 @@ namespace GameServerStandIn
 
         // ---- accounts ----
 
+        /// <summary>
+        /// Registering (and buying more with an account) comes with a store's purchase receipt,
+        /// which only the store could verify; the stand-in has no store, so it always refuses.
+        /// </summary>
         Answer Register(Dictionary<string, string> args)
         {
-            string name = (Arg(args, "name") ?? string.Empty).Trim();
-            string pwd = Arg(args, "password") ?? string.Empty;
-            if (name.Length == 0 || pwd.Length == 0) return Text("EX Name and password are required.");
-            if (mUsers.ContainsKey(name)) return Text("EX The name " + name + " is taken.");
-            User u = NewUser(name, pwd, Arg(args, "email"));
-            return Text("OK " + u.token + " " + u.token);
+            return Text("EX The purchase could not be verified.");
+        }
+
+        /// <summary>An account made by the server's operator (not through the game).</summary>
+        public void AddAccount(string name, string password)
+        {
+            lock (mLock)
+            {
+                NewUser(name, password, null);
+            }
         }
 
         Answer Login(Dictionary<string, string> args)
