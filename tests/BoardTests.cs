@@ -10,20 +10,6 @@ using Xunit;
 /// </summary>
 public class BoardTests : EngineTest
 {
-    private static AppUi Board { get { return AppUi.Instance; } }
-
-    private static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 1f) EngineLoop.Run(1f);
-        return done();
-    }
-
-    private static bool LocalTurnReady()
-    {
-        return Board != null && Board.game != null && Board.game.CurrentPlayer == Board.LocalPlayer
-            && Board.cardSystem.InputManager.PeekName() == "StandardInput" && !Board.IsAnimating;
-    }
-
     // End turn the way the board's button does: the discard prompt, then OK.
     private static void EndTurnByHand()
     {

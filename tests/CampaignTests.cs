@@ -9,20 +9,6 @@ using Xunit;
 /// </summary>
 public class CampaignTests : EngineTest
 {
-    private static AppUi Board { get { return AppUi.Instance; } }
-
-    private static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 1f) EngineLoop.Run(1f);
-        return done();
-    }
-
-    private static bool LocalTurnReady()
-    {
-        return Board != null && Board.game != null && Board.game.CurrentPlayer == Board.LocalPlayer
-            && Board.cardSystem.InputManager.PeekName() == "StandardInput" && !Board.IsAnimating;
-    }
-
     [Fact]
     public void SurvivingLevel3WinsItsStarsAndItsRewardOnce()
     {

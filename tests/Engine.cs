@@ -37,6 +37,24 @@ public abstract class EngineTest : IDisposable
         Assert.True(EngineLoop.LoadNow(scene));
     }
 
+    // ---- the board ----
+
+    protected static AppUi Board { get { return AppUi.Instance; } }
+
+    /// <summary>Runs the simulated clock a second at a time until done, at most the seconds given.</summary>
+    protected static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 1f) EngineLoop.Run(1f);
+        return done();
+    }
+
+    /// <summary>The local player's turn, the board at rest and waiting for them.</summary>
+    protected static bool LocalTurnReady()
+    {
+        return Board != null && Board.game != null && Board.game.CurrentPlayer == Board.LocalPlayer
+            && Board.cardSystem.InputManager.PeekName() == "StandardInput" && !Board.IsAnimating;
+    }
+
     public void Dispose()
     {
         EngineLoop.Reset();

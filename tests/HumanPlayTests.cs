@@ -9,15 +9,8 @@ using Xunit;
 /// </summary>
 public class HumanPlayTests : EngineTest
 {
-    private static AppUi Board { get { return AppUi.Instance; } }
     private static GameState Game { get { return Board.game; } }
     private static GamePlayer Me { get { return Board.LocalPlayer; } }
-
-    private static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 1f) EngineLoop.Run(1f);
-        return done();
-    }
 
     private static string Input { get { return Board.cardSystem.InputManager.PeekName(); } }
 
