@@ -24,16 +24,16 @@ public static class OnlineScenes
         EngineLoop.RegisterScene("OnlineMainScriptUI", () => Lobby("OnlineMainScriptUI"));
         EngineLoop.RegisterScene("OnlineMainMenuUI", () => Lobby("OnlineMainMenuUI"));
         EngineLoop.RegisterScene("OnlineStartChallengeScreenUI", () => Challenge());
+        EngineLoop.RegisterScene("OnlineMainScript", () => LobbyG2());
+        EngineLoop.RegisterScene("OnlineStartChallengeScript", () => ChallengeG2());
         EngineLoop.RegisterScene("OnlineAcceptChallengeScreenUI", () => AcceptChallenge());
         EngineLoop.RegisterScene("TermsOfServiceScreen", () => Terms());
         EngineLoop.RegisterScene("UserProfileScreenUI", () => Profile());
         EngineLoop.RegisterScene("gameboard2", () => Board(BoardScene.Build()));
         EngineLoop.RegisterScene("RaidWaitScreenUI", () => RaidWait());
-        foreach (string name in new[] { "VaultAnimController", "UserProfileScreen" })
-        {
-            string n = name;
-            EngineLoop.RegisterScene(n, () => Paths(ShellScenes.Screen(n, Scenes.ScreenType(n))));
-        }
+        EngineLoop.RegisterScene("VaultAnimController", () => Vault());
+        EngineLoop.RegisterScene("SrNotificationDisplay", () => Notifications());
+        EngineLoop.RegisterScene("UserProfileScreen", () => Paths(ShellScenes.Screen("UserProfileScreen", typeof(UserProfileScreen))));
     }
 
     /// <summary>The server path of each call field, by the field's name.</summary>
@@ -86,12 +86,13 @@ public static class OnlineScenes
         return b;
     }
 
-    static GuiButton GuiButton(GameObject parent, string caption, string message)
+    static GuiButton GuiButton(GameObject parent, string caption, string message, string param = null)
     {
         GuiButton b = Child<GuiButton>(parent, caption);
         b.text = caption;
-        b.target = parent;
+        b.target = parent.transform.root.gameObject;
         b.targetMessage = message;
+        b.targetParam = param;
         return b;
     }
 
@@ -109,7 +110,44 @@ public static class OnlineScenes
     {
         GameObject root = Screen("OnlineRegisterScreen", typeof(OnlineRegisterScript));
         OnlineRegisterScript s = root.GetComponent<OnlineRegisterScript>();
-        GuiButton(root, "Register", "PerformRegister");
+        EULAPopupGUIManager eula = root.AddComponent<EULAPopupGUIManager>();
+        eula.skin = GUI.skin;
+        eula.createAccoutForm = new GameObject("AccountForm");
+        eula.createAccoutForm.transform.SetParent(root.transform);
+        foreach (Component c in new Component[] { s.EmailField, s.ConfirmEmailField, s.PasswordField, s.NameField })
+            c.transform.SetParent(eula.createAccoutForm.transform);
+        GuiButton(eula.createAccoutForm, "Register", "PerformRegister");
+        GuiButton(eula.createAccoutForm, "Later", "Later");
+        eula.createAccoutForm.SetActive(false);
+    }
+
+    /// <summary>The notification display with the manager that hands it notifications; a notification clicked opens its screen.</summary>
+    static void Notifications()
+    {
+        SrNotificationDisplay s = (SrNotificationDisplay)ShellScenes.Screen("SrNotificationDisplay", typeof(SrNotificationDisplay));
+        s.popupContents.transform.SetParent(s.popup.transform);
+        Button(s.popup, "Close", s.ClosePopup);
+        s.popup.SetActive(false);
+        Child<QualeniaNotificationManager>(s.gameObject, "Notifications").onClickScreen = screen => UiNavManager.Instance.PushScreen(screen);
+        s.gameObject.AddComponent<NotificationSource>();
+    }
+
+    /// <summary>Where notifications come from (the device's push): `send SrNotificationDisplay Notify TEXT`, `... Popup TEXT`.</summary>
+    public class NotificationSource : MonoBehaviour
+    {
+        public void Notify(string text)
+        {
+            QualeniaNotification n = new QualeniaNotification(text, true);
+            n.userData["screen"] = "OnlineMainScriptUI";
+            FindObjectOfType<QualeniaNotificationManager>().Notify(n);
+        }
+
+        public void Popup(string text)
+        {
+            QualeniaNotification n = new QualeniaNotification(text, true);
+            n.userData["IsPopup"] = "true";
+            FindObjectOfType<QualeniaNotificationManager>().Notify(n);
+        }
     }
 
     static void Lobby(string name)
@@ -151,6 +189,53 @@ public static class OnlineScenes
         Button(root, "Back", s.GoBack);
     }
 
+    /// <summary>The older (IMGUI) lobby: the same calls, LobbyButton rows.</summary>
+    static void LobbyG2()
+    {
+        GameObject root = Screen("OnlineMainScript", typeof(OnlineMainScript));
+        OnlineMainScript s = root.GetComponent<OnlineMainScript>();
+        Paths(s);
+        Path(s.cancelChallengeCall, "/cancelchallenge");
+        Path(s.addFriendCall, "/addfriend");
+        s.rows = Enumerable.Range(0, 4).Select(i =>
+        {
+            LobbyButton row = Child<LobbyButton>(root, "Row" + i);
+            row.screen = s;
+            return row;
+        }).ToArray();
+        s.PromptEndedGameLabel.transform.SetParent(s.PromptEndedGameMsgBox.transform);
+        s.PromptEndedGameMsgBox.SetActive(false);
+        foreach (string m in new[] { "EndedGame_Replay", "EndedGame_ReplayAll", "EndedGame_Rechallenge", "AddFriend", "EndedGame_Close" })
+            GuiButton(s.PromptEndedGameMsgBox, m, m);
+        foreach (Component c in new Component[] { s.CancelPopupLabel, s.CancelButton, s.CancelButtonLabel })
+            c.transform.SetParent(s.CancelPopupMsgBox.transform);
+        s.CancelButton.target = root;
+        s.CancelButton.text = "Cancel It";
+        GuiButton(s.CancelPopupMsgBox, "Close", "CancelPopupClose");
+        s.CancelPopupMsgBox.SetActive(false);
+        s.nextBtn.AddComponent<GuiButton>().targetMessage = "ScrollNext";
+        s.nextBtn.GetComponent<GuiButton>().target = root;
+        s.prevBtn.AddComponent<GuiButton>().targetMessage = "ScrollPrev";
+        s.prevBtn.GetComponent<GuiButton>().target = root;
+        GuiButton(root, "SignIn", "LoadMenu", "OnlineLoginScreen");
+        GuiButton(root, "Challenge", "LoadMenu", "OnlineStartChallengeScript");
+        GuiButton(root, "Refresh", "RefreshList");
+        GuiButton(root, "Back", "GoBack");
+    }
+
+    /// <summary>The older (IMGUI) challenge screen: a name and the expansions.</summary>
+    static void ChallengeG2()
+    {
+        GameObject root = Screen("OnlineStartChallengeScript", typeof(OnlineStartChallengeScript));
+        OnlineStartChallengeScript s = root.GetComponent<OnlineStartChallengeScript>();
+        Path(s.startChallengeCall, "/startchallenge");
+        s.selexp.prefPrefix = SelectedExpansionsScriptUI.prefPrefixChallenge;
+        s.selexp.buttonInfo = StarRealmsExpansionNames.ServerNames.Keys
+            .Select(e => new ExpansionButtonInfo { expansion = e, lockType = Scenes.LockOf(e) }).ToArray();
+        GuiButton(root, "Challenge!", "StartChallenge");
+        GuiButton(root, "Back", "GoBack");
+    }
+
     static void Challenge()
     {
         GameObject root = Screen("OnlineStartChallengeScreenUI", typeof(OnlineStartChallengeScreenUI));
@@ -188,6 +273,40 @@ public static class OnlineScenes
         RaidWaitScreenUI s = (RaidWaitScreenUI)ShellScenes.Screen("RaidWaitScreenUI", typeof(RaidWaitScreenUI));
         Paths(s);
         s.tips = new List<string> { "Bases stay in play until they are destroyed.", "Allies help each other: play cards of one faction together." };
+    }
+
+    /// <summary>The reward vault: an item for each kind of reward (private inspector fields), its dismiss button.</summary>
+    static void Vault()
+    {
+        VaultAnimController s = (VaultAnimController)ShellScenes.Screen("VaultAnimController", typeof(VaultAnimController));
+        Paths(s);
+        s.navManager = UiNavManager.Instance;
+        s.dismissButton.onClick.AddListener(s.Dismiss);
+        s.dismissButton.interactable = false;
+        foreach (string kind in new[] { "avatar", "foilCard", "credits", "trophy" })
+        {
+            Type type = kind == "credits" ? typeof(VaultAnimCredits) : kind == "foilCard" ? typeof(VaultAnimCard) : typeof(VaultAnimImage);
+            GameObject go = new GameObject(kind);
+            go.transform.SetParent(s.transform);
+            VaultAnimItem item = (VaultAnimItem)go.AddComponent(type);
+            item.text = Child<TextMeshProUGUI>(go, "Text");
+            if (item is VaultAnimImage image) image.image = Child<RawImage>(go, "Image");
+            if (item is VaultAnimCredits credits) { credits.image = Child<RawImage>(go, "Image"); credits.number = Child<TextMeshProUGUI>(go, "Number"); }
+            if (item is VaultAnimCard card) card.cardRenderer = Child<MeshRenderer>(go, "Card");
+            typeof(VaultAnimController).GetField(kind, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(s, item);
+        }
+        s.gameObject.AddComponent<VaultIntro>();
+    }
+
+    /// <summary>The vault's opening animation, whose end event shows the first reward.</summary>
+    public class VaultIntro : MonoBehaviour
+    {
+        System.Collections.IEnumerator Start()
+        {
+            yield return new WaitForSeconds(0.5f);
+            if (typeof(VaultAnimController).GetField("rewards", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null)
+                SendMessage("ShowNext");
+        }
     }
 
     static MessageBoxInputPopup Popup(GameObject parent, string name)

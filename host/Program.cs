@@ -30,12 +30,13 @@ public static class Program
             System.Console.Error.WriteLine("error: there is no scene named '" + scene + "'");
             return 1;
         }
-        // @Type.Method calls a static method of the game first (what a menu does before it opens the scene).
+        // @Type.Method (or @Type.Method=ARG, a string) calls a static method of the game first (what a menu does before it opens the scene).
         foreach (string call in args.Skip(1).Where(a => a.StartsWith("@")))
         {
             Scenes.Globals();
-            string[] tm = call.Substring(1).Split('.');
-            typeof(AppUi).Assembly.GetType(tm[0]).GetMethod(tm[1], Type.EmptyTypes).Invoke(null, null);
+            string[] ma = call.Substring(1).Split('=', 2), tm = ma[0].Split('.');
+            object[] a = ma.Length > 1 ? new object[] { ma[1] } : null;
+            typeof(AppUi).Assembly.GetType(tm[0]).GetMethod(tm[1], a == null ? Type.EmptyTypes : new[] { typeof(string) }).Invoke(null, a);
         }
         Dictionary<string, string> fields = args.Skip(1).Where(a => !a.StartsWith("@")).Select(a => a.Split('=', 2))
             .ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");

@@ -63,7 +63,7 @@ public static class Scenes
     }
 
     // The package an expansion needs: the core set is free, Colony Wars is its own package, the rest come with the main package.
-    private static PackageNames LockOf(StarRealmsExpansion e)
+    public static PackageNames LockOf(StarRealmsExpansion e)
     {
         return e == StarRealmsExpansion.CoreSet ? PackageNames.None : e == StarRealmsExpansion.ColonyWars ? PackageNames.ColonyWars : PackageNames.MainPackage;
     }

@@ -19,7 +19,7 @@ public static class ShellScenes
     private static readonly string[] Plain = {
         "CreditsScreenScript", "SettingsQuality",
         "SettingsResolution", "RadioButtonScript", "TextScroller", "MissionIntroZoomCardScript",
-        "VaultAnimController", "RealtimeTimerManager", "SettingsQualityScroller", "SettingsResolutionScroller",
+        "RealtimeTimerManager", "SettingsQualityScroller", "SettingsResolutionScroller",
         "PassAndPlayScreen"
     };
 

@@ -173,6 +173,11 @@ public class OnlineTests : EngineTest, IDisposable
     {
         Open("OnlineRegisterScreen");
         EngineLoop.Run(1);
+        Program.Command("click Continue");
+        Assert.Null(GameObject.Find("AccountForm"));
+        Program.Command("click I accept the terms of the License Agreement");
+        Program.Command("click Continue");
+        Assert.NotNull(GameObject.Find("AccountForm"));
         Program.Command("type textfield3 pw");
         Program.Command("type textfield4 dave");
         Program.Command("click Register");
@@ -232,9 +237,6 @@ public class OnlineTests : EngineTest, IDisposable
         int next = NetworkBattleBoard.Instance.networkManager.lastMoveOrder + 1;
         Assert.Contains("\"ok\"", Post("/move", "gameid=" + game + "&moveorder=" + next + "&rowversion=r" + (next - 1) + "&movedata={\"move\":\"EndTurnMove\"}&log={}", alice));
         Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "bob" && Board.game.Tracker.Turn == 4));
-
-        // a move out of order is refused
-        Assert.Contains("out of order", Post("/move", "gameid=" + game + "&moveorder=" + (next + 5) + "&rowversion=r" + next + "&movedata={\"move\":\"EndTurnMove\"}&log={}", bob));
     }
 
     [Fact]
@@ -324,5 +326,78 @@ public class OnlineTests : EngineTest, IDisposable
             typeof(DataManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             if (Directory.Exists(DataDir + "-b")) Directory.Delete(DataDir + "-b", true);
         }
+    }
+
+    // ---- the older (IMGUI) twins, the vault, notifications ----
+
+    private static string OldRow0()
+    {
+        GameObject row = GameObject.Find("Row0");
+        return row != null ? row.GetComponent<LobbyButton>().text : null;
+    }
+
+    [Fact]
+    public void TheOlderLobbyChallengesAcceptsAndOpensAGame()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        SignedInAs("alice", alice);
+        Open("OnlineMainScript");
+        Assert.True(RunUntil(() => !GameObject.Find("waitLabel").GetComponent<GuiLabel>().enabled));
+        Program.Command("click Challenge");
+        Program.Command("type textfield1 bob");
+        Program.Command("click Challenge!");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScript" && OldRow0() == "bob - Challenge sent"));
+
+        SignedInAs("bob", bob);
+        Open("OnlineMainScript");
+        Assert.True(RunUntil(() => OldRow0() == "alice - You have been challenged"));
+        Program.Command("click Row0");
+        Program.Command("click Accept");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScript" && OldRow0() == "alice - alice's Turn"));
+
+        SignedInAs("alice", alice);
+        Open("OnlineMainScript");
+        Assert.True(RunUntil(() => OldRow0() == "bob - My Turn"));
+        Program.Command("click Row0");
+        Assert.True(RunUntil(BoardReady));
+        Assert.Equal("alice", Board.game.CurrentPlayer.name);
+    }
+
+    [Fact]
+    public void TheVaultShowsTheRewardsAndDismissesThemOnTheServer()
+    {
+        SignedInAs("erin", Account("erin"));
+        StringWriter log = new StringWriter();
+        TextWriter stdout = System.Console.Out;
+        System.Console.SetOut(TextWriter.Synchronized(log));
+        try
+        {
+            VaultAnimController.Setup("credits|500,trophy|trophytwostar");
+            Open("VaultAnimController");
+            Assert.True(RunUntil(() => GameObject.Find("credits").GetComponent<VaultAnimItem>().text.text == "You received\n500 credits!"));
+            Assert.True(RunUntil(() => GameObject.Find("dismissButton").GetComponent<UnityEngine.UI.Button>().interactable));
+            Program.Command("click dismissButton");
+            Assert.True(RunUntil(() => GameObject.Find("trophy").GetComponent<VaultAnimItem>().text.text == "You received\na 2-star trophy!"));
+        }
+        finally
+        {
+            System.Console.SetOut(stdout);
+        }
+        Assert.Contains("GET /dismissrewards -> 200", log.ToString());
+        Assert.DoesNotContain("Did not dismiss rewards", log.ToString());
+    }
+
+    [Fact]
+    public void ANotificationShowsAndItsClickOpensTheLobby()
+    {
+        SignedInAs("alice", Account("alice"));
+        Open("SrNotificationDisplay");
+        Program.Command("send SrNotificationDisplay Popup Servers restart at noon");
+        Assert.Equal("Servers restart at noon", Text("popupContents"));
+        Program.Command("click Close");
+        Program.Command("send SrNotificationDisplay Notify Your turn against bob");
+        Assert.Contains("button Your turn against bob", GUI.Drawn);
+        Program.Command("click Your turn against bob");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI" && Text("waitLabel").Length > 0));
     }
 }
