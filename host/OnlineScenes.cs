@@ -33,7 +33,7 @@ public static class OnlineScenes
         EngineLoop.RegisterScene("RaidWaitScreenUI", () => RaidWait());
         EngineLoop.RegisterScene("VaultAnimController", () => Vault());
         EngineLoop.RegisterScene("SrNotificationDisplay", () => Notifications());
-        EngineLoop.RegisterScene("UserProfileScreen", () => Paths(ShellScenes.Screen("UserProfileScreen", typeof(UserProfileScreen))));
+        EngineLoop.RegisterScene("UserProfileScreen", () => Paths(ShellScenes.ProfileG2()));
     }
 
     /// <summary>The server path of each call field, by the field's name.</summary>

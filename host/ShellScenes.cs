@@ -355,12 +355,13 @@ public static class ShellScenes
         GuiButton(s.gameObject, "Back", s.gameObject, "GoBack");
     }
 
-    private static void ProfileG2()
+    internal static UserProfileScreen ProfileG2()
     {
         UserProfileScreen s = (UserProfileScreen)Screen("UserProfileScreen", typeof(UserProfileScreen));
         Target(s.syncButton, "Sync campaign", s.gameObject, "OnSyncGameData");
         Target(s.restorePurchasesBtn, "Restore purchases", s.gameObject, "SyncPurchases");
         Target(s.okButton, "OK", s.gameObject, "GoBack");
+        return s;
     }
 
     /// <summary>One avatar tile, as the avatar picker would fill it (locked here).</summary>
