@@ -187,6 +187,7 @@ public static class OnlineScenes
         Button(root, "Profile", () => s.LoadMenu("UserProfileScreenUI"));
         Button(root, "Refresh", s.RefreshList);
         Button(root, "Back", s.GoBack);
+        Child<RaidRadar>(root, "RaidRadar");
     }
 
     /// <summary>The older (IMGUI) lobby: the same calls, LobbyButton rows.</summary>
@@ -273,6 +274,38 @@ public static class OnlineScenes
         RaidWaitScreenUI s = (RaidWaitScreenUI)ShellScenes.Screen("RaidWaitScreenUI", typeof(RaidWaitScreenUI));
         Paths(s);
         s.tips = new List<string> { "Bases stay in play until they are destroyed.", "Allies help each other: play cards of one faction together." };
+        Button(s.gameObject, "Back", s.BackButtonPressed);
+        Button(s.messageBoxLeaveQueue, "Yes", s.GoBack);
+        Button(s.messageBoxLeaveQueue, "No", s.CloseMessageBox);
+        Button(s.messageBoxError, "OK", s.CloseMessageBox);
+        s.messageBoxLeaveQueue.SetActive(false);
+        s.messageBoxError.SetActive(false);
+        Child<RaidQueueEntry>(s.gameObject, "RaidQueueEntry").joinQueueCall = Call(s.gameObject, "/joinqueue");
+    }
+
+    /// <summary>
+    /// What the leagues screen (not in the code) did before it pushed the wait screen: with
+    /// `league=NAME` it joins that raid queue (joinqueue, mmdata with the league) and hands the
+    /// queue's id to the screen, which then waits for a game.
+    /// </summary>
+    public class RaidQueueEntry : MonoBehaviour
+    {
+        public string league;
+        public WwwCall joinQueueCall;
+
+        System.Collections.IEnumerator Start()
+        {
+            if (string.IsNullOrEmpty(league)) yield break;
+            WWWForm f = new WWWForm();
+            f.AddField("mmdata", Newtonsoft.Json.JsonConvert.SerializeObject(new { league = league, expansions = new[] { "coreset" } }));
+            f.AddField("timing", "async");
+            WwwRun run = new WwwRun(joinQueueCall.Generate(f.data));
+            yield return StartCoroutine(joinQueueCall.RunWww(run));
+            Debug.Log("joinqueue: " + run.TextOrError);
+            RaidWaitScreenUI.SetLoadedGameId(-1);
+            RaidWaitScreenUI.SetQueueId(run.IsGood ? (int)Newtonsoft.Json.Linq.JObject.Parse(run.Text)["queueid"] : -1);
+            GetComponentInParent<RaidWaitScreenUI>().RefreshList();
+        }
     }
 
     /// <summary>The reward vault: an item for each kind of reward (private inspector fields), its dismiss button.</summary>

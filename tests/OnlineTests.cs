@@ -328,6 +328,36 @@ public class OnlineTests : EngineTest, IDisposable
         }
     }
 
+    [Fact]
+    public void AQueueIsLeftFromTheLobbyTheRadarFlashesAndTwoInTheRaidQueueGetTheScenarioGame()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        SignedInAs("alice", alice);
+        Post("/joinqueue", "mmdata={\"expansions\":[\"coreset\"]}&timing=async", alice);
+        Lobby();
+        Assert.Equal("Searching for opponent", Row0());
+        Program.Command("click Row0");
+        Program.Command("click CancelButton");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI"
+            && !GameObject.Find("waitLabel").GetComponent<TextMeshProUGUI>().enabled && GameObject.Find("Row0") == null, 10));
+        Assert.Contains("\"queues\":[]", Get("/listactivity", alice));
+
+        // bob enters the raid queue on his device: alice's lobby hears it on the raid radar
+        Assert.True(RunUntil(() => ((com.belvaro.rtnetwork.SrWebSocket)typeof(com.belvaro.rtnetwork.RaidRadar).GetField("mSocket", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(GameObject.Find("RaidRadar").GetComponent<com.belvaro.rtnetwork.RaidRadar>())).IsConnected));
+        Post("/joinqueue", "mmdata={\"league\":\"raid\",\"expansions\":[\"coreset\"]}&timing=async", bob);
+        Assert.True(RunUntil(() => GameObject.Find("flashRaidBtn").GetComponent<FlashingUIElementScript>().enabled, 5));
+
+        // alice joins it too: the two are paired and the scenario's game opens
+        Open("RaidWaitScreenUI", ("league", "raid"));
+        Assert.True(RunUntil(BoardReady));
+        Assert.True(Board.game.IsScenario && Board.game.IsRaidGame);
+        Assert.Equal(new[] { "bob", "alice" }, Board.game.players.Select(p => p.name));
+        Assert.All(Board.game.players, p => Assert.Equal(30, p.authority));
+        Assert.All(Board.game.players, p => Assert.Equal("Blob Wheel", p.mPermanents.Single().def.name));
+        Assert.StartsWith("Raid: both players start with 30 authority", Board.game.LevelStr);
+    }
+
     // ---- the older (IMGUI) twins, the vault, notifications ----
 
     private static string OldRow0()

@@ -1,6 +1,7 @@
 // Stand-in for the game's online server (which can't be had): accounts and tokens, terms
-// acceptance, challenges, games with their move lists, favourites, profiles, synced campaign data
-// and the per-game websocket, all in memory, answering in the shapes the client parses
+// acceptance, challenges, games with their move lists, favourites, profiles, synced campaign data,
+// the raid queue (two players in it get a scenario game), the raid radar and the per-game websocket,
+// all in memory, answering in the shapes the client parses
 // (shared/reference/5-online.md §2, §4). It replays each game's moves with the project's own rules
 // to know whose turn it is and who won. Bound to 127.0.0.1; the port is a setting:
 //     dotnet run --project stubs/Server -- [--port N]     (else GAME_SERVER_PORT, else 5180)
@@ -42,6 +43,12 @@ namespace GameServerStandIn
             public string challenger, opponent, mmdata, timing, status = "pending";
         }
 
+        class Queue
+        {
+            public int id;
+            public string player, mmdata, timing;
+        }
+
         class Game
         {
             public int id, seed, current = 1, winner;
@@ -59,10 +66,18 @@ namespace GameServerStandIn
 
         public const int ClockSeconds = 900;
 
+        /// <summary>The raid scenario (GET /scenarios/raid.xml): its player element is both players.</summary>
+        public const string RaidScenario = @"<scenario>
+  <player authority=""30""><bases><card name=""Blob Wheel""/></bases></player>
+  <ingametext><p>Raid: both players start with 30 authority and a Blob Wheel.</p></ingametext>
+</scenario>";
+
         readonly object mLock = new object();
         readonly Dictionary<string, User> mUsers = new Dictionary<string, User>(StringComparer.OrdinalIgnoreCase);
         readonly List<Challenge> mChallenges = new List<Challenge>();
         readonly Dictionary<int, Game> mGames = new Dictionary<int, Game>();
+        readonly List<Queue> mQueues = new List<Queue>();
+        readonly List<Tuple<string, WebSocket>> mRadars = new List<Tuple<string, WebSocket>>();
         readonly Random mRandom = new Random(20261218); // the same games each run
         int mNextId = 1;
         WebApplication mApp;
@@ -107,6 +122,8 @@ namespace GameServerStandIn
             lock (mLock)
                 foreach (Game g in mGames.Values)
                     foreach (var s in g.sockets) s.Item2.Abort();
+            lock (mLock)
+                foreach (var s in mRadars) s.Item2.Abort();
             mApp.StopAsync().Wait();
         }
 
@@ -139,6 +156,11 @@ namespace GameServerStandIn
             if (path == "/ws/game")
             {
                 await GameSocket(ctx, args, token);
+                return;
+            }
+            if (path == "/ws/raids")
+            {
+                await RadarSocket(ctx, token);
                 return;
             }
             Answer a;
@@ -188,6 +210,7 @@ namespace GameServerStandIn
                 case "/registerpurchase": return Register(args);
                 case "/login": return Login(args);
                 case "/account": return Text("Account management is not part of the stand-in.");
+                case "/scenarios/raid.xml": return Text(RaidScenario);
             }
             User me = ByToken(token);
             if (me == null)
@@ -203,7 +226,8 @@ namespace GameServerStandIn
                 case "/cancelchallenge": return AnswerChallenge(me, args, false, "cancelled");
                 case "/declinechallenge": return AnswerChallenge(me, args, false, "rejected");
                 case "/acceptchallenge": return AnswerChallenge(me, args, true, "accepted");
-                case "/leavequeue": return Ok();
+                case "/joinqueue": return JoinQueue(me, args);
+                case "/leavequeue": mQueues.RemoveAll(q => q.id == IntArg(args, "queueid") && q.player == me.name); return Ok();
                 case "/gamemoves": return GameMoves(me, args);
                 case "/move": return Move(me, args);
                 case "/concede": return Concede(me, args);
@@ -294,10 +318,11 @@ namespace GameServerStandIn
                     won = !g.Running && g.winner == g.Idx(me.name),
                     actionneeded = g.Running && g.current == g.Idx(me.name)
                 });
+            var queues = mQueues.Where(q => q.player == me.name).Select(q => new { queueid = q.id, timing = q.timing, mmdata = q.mmdata });
             return Json(new
             {
                 result = "ok", acceptedterms = me.acceptedterms, avatar = me.avatar, rankstars = me.wins % 3, ranktotalstars = 3,
-                arenatrophystars = 0, level = Level(me), queues = new object[0], challenges = challenges.ToArray(), games = games.ToArray()
+                arenatrophystars = 0, level = Level(me), queues = queues.ToArray(), challenges = challenges.ToArray(), games = games.ToArray()
             });
         }
 
@@ -323,17 +348,60 @@ namespace GameServerStandIn
             bool mine = c.challenger == me.name;
             if (status == "cancelled" ? !mine : c.opponent != me.name) return Err("That is not your challenge to answer.");
             c.status = status;
-            if (accept)
-            {
-                var g = new Game
-                {
-                    id = mNextId++, seed = mRandom.Next(1, int.MaxValue), p1 = c.challenger, p2 = c.opponent, source = "challenge",
-                    timing = c.timing, mmdata = c.mmdata, secondsleft = c.timing == "rt" ? new[] { ClockSeconds, ClockSeconds } : new[] { -1, -1 }
-                };
-                g.rules = NewRules(g);
-                mGames[g.id] = g;
-            }
+            if (accept) NewGame(c.challenger, c.opponent, "challenge", c.timing, c.mmdata);
             return Ok();
+        }
+
+        void NewGame(string p1, string p2, string source, string timing, string mmdata)
+        {
+            var g = new Game
+            {
+                id = mNextId++, seed = mRandom.Next(1, int.MaxValue), p1 = p1, p2 = p2, source = source,
+                timing = timing, mmdata = mmdata, secondsleft = timing == "rt" ? new[] { ClockSeconds, ClockSeconds } : new[] { -1, -1 }
+            };
+            g.rules = NewRules(g);
+            mGames[g.id] = g;
+        }
+
+        /// <summary>
+        /// Joins the queue that mmdata names (a "league" in it: the raid queue); with someone else
+        /// waiting in the same queue, the two get a game at once. Others hear of a raid entry on the radar.
+        /// </summary>
+        Answer JoinQueue(User me, Dictionary<string, string> args)
+        {
+            var q = new Queue { id = mNextId++, player = me.name, mmdata = Arg(args, "mmdata") ?? "{\"expansions\":[\"coreset\"]}", timing = Arg(args, "timing") == "rt" ? "rt" : "async" };
+            mQueues.RemoveAll(o => o.player == me.name);
+            Queue other = mQueues.FirstOrDefault(o => o.mmdata == q.mmdata && o.timing == q.timing);
+            if (other != null)
+            {
+                mQueues.Remove(other);
+                NewGame(other.player, me.name, "mm", q.timing, q.mmdata);
+            }
+            else
+            {
+                mQueues.Add(q);
+                if (League(q.mmdata)) Radar(me.name, JsonConvert.SerializeObject(new { raid = q.id, waiting = mQueues.Count(o => League(o.mmdata)) }));
+            }
+            return Json(new { result = "ok", queueid = q.id });
+        }
+
+        static bool League(string mmdata)
+        {
+            try
+            {
+                return JObject.Parse(mmdata)["league"] != null;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        void Radar(string sender, string text)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            foreach (var s in mRadars.Where(s => s.Item1 != sender && s.Item2.State == WebSocketState.Open).ToList())
+                s.Item2.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
         }
 
         // ---- games ----
@@ -375,6 +443,17 @@ namespace GameServerStandIn
             try
             {
                 var rules = new GameState();
+                if (League(g.mmdata))
+                {
+                    // as the client does with the scenario (RaidWaitScreenUI.LoadScenario)
+                    var doc = new System.Xml.XmlDocument();
+                    doc.LoadXml(RaidScenario);
+                    rules.rand = new com.belvaro.QualeniaRandom(g.seed);
+                    rules.mCampaignSetting = new CampaignSetter();
+                    rules.IsScenario = true;
+                    GameStateInitializer.SetupRules(rules, doc);
+                    for (int i = 0; i < 2; i++) rules.players[i] = rules.parseRaidPlayer((System.Xml.XmlElement)doc.DocumentElement.SelectSingleNode("player"));
+                }
                 var infos = new[] { new InitGamePlayerInfo(g.p1, "Scout", new com.belvaro.SpecialEffect[0]), new InitGamePlayerInfo(g.p2, "Viper", new com.belvaro.SpecialEffect[0]) };
                 GameStateInitializer.StartGame(rules, GameMode.MultiHost, infos, new SelectedExpansions(Expansions(g)), g.seed);
                 rules.StartGameEvents();
@@ -401,12 +480,12 @@ namespace GameServerStandIn
                     gameseed = g.seed, lastmoveorder = g.moves.Count, currentplayeridx = g.current, winneridx = g.winner, endreason = g.endreason,
                     source = g.source, timing = g.timing, player1avatar = mUsers[g.p1].avatar, player2avatar = mUsers[g.p2].avatar,
                     player1cosmetics = new object[0], player2cosmetics = new object[0], clientdata = ClientData(g),
-                    mmdata = new { expansions = Expansions(g) }, isleaguegame = false,
+                    mmdata = new { expansions = Expansions(g) }, isleaguegame = League(g.mmdata),
                     player1secondsleft = g.secondsleft[0], player2secondsleft = g.secondsleft[1]
                 },
                 rowversion = g.RowVersion,
                 websocketgameurl = "ws://127.0.0.1:" + Port + "/ws/game?gameid=" + g.id,
-                scenariourl = (string)null,
+                scenariourl = League(g.mmdata) ? Url + "/scenarios/raid.xml" : null,
                 moves = g.moves.Select((m, i) => new JObject { ["moveorder"] = i + 1, ["movedata"] = m }).ToArray()
             };
             string text = JsonConvert.SerializeObject(payload);
@@ -504,6 +583,34 @@ namespace GameServerStandIn
             if (g == null) return error;
             User them = mUsers[g.Other(me.name)];
             return Json(new { result = "ok", opponentdetails = string.Format("{0}  Level {1}  {2} wins, {3} losses", them.name, Level(them), them.wins, them.losses) });
+        }
+
+        /// <summary>The raid radar: each raid queue entry of another player is one message.</summary>
+        async Task RadarSocket(HttpContext ctx, string token)
+        {
+            User me;
+            lock (mLock) me = ByToken(token);
+            if (!ctx.WebSockets.IsWebSocketRequest || me == null)
+            {
+                ctx.Response.StatusCode = 400;
+                return;
+            }
+            WebSocket ws = await ctx.WebSockets.AcceptWebSocketAsync();
+            var entry = Tuple.Create(me.name, ws);
+            lock (mLock) mRadars.Add(entry);
+            var buffer = new byte[1024];
+            try
+            {
+                while (ws.State == WebSocketState.Open)
+                {
+                    var r = await ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                    if (r.MessageType == WebSocketMessageType.Close) break;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            lock (mLock) mRadars.Remove(entry);
         }
 
         async Task GameSocket(HttpContext ctx, Dictionary<string, string> args, string token)
