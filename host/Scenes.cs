@@ -88,9 +88,18 @@ public static class Scenes
         Component screen = root.AddComponent(type);
         foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            bool widget = typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract
-                && f.FieldType.Assembly == typeof(GameObject).Assembly;
-            if ((!widget && f.FieldType != typeof(GameObject)) || f.GetValue(screen) as UnityEngine.Object != null) continue;
+            if (f.GetValue(screen) != null) continue;
+            bool engine = f.FieldType.Assembly == typeof(GameObject).Assembly && !f.FieldType.IsAbstract;
+            bool widget = engine && typeof(Component).IsAssignableFrom(f.FieldType);
+            // As the engine's serialization does: a blank asset, an empty array, a serializable class's defaults.
+            if (engine && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !widget && f.FieldType != typeof(GameObject))
+                f.SetValue(screen, Activator.CreateInstance(f.FieldType));
+            else if (f.FieldType.IsArray)
+                f.SetValue(screen, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+            else if (f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType.GetConstructor(Type.EmptyTypes) != null
+                && f.FieldType != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                f.SetValue(screen, Activator.CreateInstance(f.FieldType));
+            if (!widget && f.FieldType != typeof(GameObject)) continue;
             GameObject child = new GameObject(f.Name);
             child.transform.SetParent(root.transform);
             f.SetValue(screen, widget ? child.AddComponent(f.FieldType) : (object)child);
