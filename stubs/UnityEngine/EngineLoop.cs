@@ -39,7 +39,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float due;
-            public float repeat;
         }
 
         public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
@@ -292,7 +291,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { owner = owner, routine = routine };
+            Coroutine co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -304,16 +303,6 @@ namespace UnityEngine
             if (co == null) return;
             co.done = true;
             coroutines.Remove(co);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == owner && c.routine == routine).ToList()) StopCoroutine(co);
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == owner).ToList()) StopCoroutine(co);
         }
 
         private static void Step(Coroutine co)
@@ -376,19 +365,9 @@ namespace UnityEngine
                 if (Ready(co, endOfFrame)) Step(co);
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Now + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
+            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Now + time });
         }
 
         // ---- the frame ----
@@ -410,7 +389,7 @@ namespace UnityEngine
             foreach (InvokeEntry i in invokes.ToList())
             {
                 if (Now < i.due || !invokes.Contains(i)) continue;
-                if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (Alive(i.owner)) CallMessage(i.owner, i.method, null);
             }
             RunCoroutines(false);

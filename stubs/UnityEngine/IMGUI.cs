@@ -62,7 +62,7 @@ namespace UnityEngine
             Event e = new Event();
             foreach (KeyCode k in Enum.GetValues(typeof(KeyCode)))
             {
-                if (k == KeyCode.None || k >= KeyCode.Mouse0 || !Input.GetKeyDown(k)) continue;
+                if (k == KeyCode.None || !Input.GetKeyDown(k)) continue;
                 e.type = EventType.KeyDown;
                 e.keyCode = k;
                 break;

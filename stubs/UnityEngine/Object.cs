@@ -20,8 +20,6 @@ namespace UnityEngine
             set { mName = value; }
         }
 
-        public int GetInstanceID() { return GetHashCode(); }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -44,8 +42,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { EngineLoop.Destroy(obj); }
 
         public static void Destroy(Object obj, float t) { EngineLoop.Destroy(obj); }
-
-        public static void DestroyImmediate(Object obj) { EngineLoop.Destroy(obj); }
 
         public static void DontDestroyOnLoad(Object obj)
         {
@@ -183,11 +179,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
@@ -236,11 +227,6 @@ namespace UnityEngine
             return EngineLoop.Objects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return EngineLoop.Objects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
-
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -252,12 +238,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour && EngineLoop.CallMessage(c, methodName, value)) received = true;
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            foreach (MonoBehaviour c in GetComponentsInChildren<MonoBehaviour>())
-                EngineLoop.CallMessage(c, methodName, value);
         }
     }
 
@@ -318,30 +298,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = EngineLoop.FindMethod(GetType(), methodName);
-            object[] args = m.GetParameters().Length == 0 ? null : new object[] { value };
-            return StartCoroutine((IEnumerator)m.Invoke(this, args));
-        }
-
         public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutine(routine); }
 
-        public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutine(this, routine); }
-
-        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this); }
-
-        public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.Invoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -388,17 +347,11 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 lossyScale { get { return localScale; } }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 v) { localPosition += v; }
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-        public void SetAsFirstSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(0, this); } }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 
         public Transform Find(string n)
         {
@@ -411,21 +364,12 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentT) if (t == p) return true;
-            return false;
-        }
-
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta;
-        public Vector2 anchoredPosition;
-        public Vector2 anchorMin;
-        public Vector2 anchorMax;
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }

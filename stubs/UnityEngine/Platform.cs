@@ -20,13 +20,10 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         public static int targetFrameRate = -1;
         public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
-        public static bool runInBackground;
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string version { get { return "1.0"; } }
         public static bool isPlaying { get { return true; } }
-        public static string loadedLevelName { get { return EngineLoop.ActiveScene; } }
 
         /// <summary>The data folder: the GAME_DATA_DIR setting, else "data" under the working directory.</summary>
         public static string persistentDataPath
@@ -39,8 +36,6 @@ namespace UnityEngine
                 return dir;
             }
         }
-
-        public static string temporaryCachePath { get { return persistentDataPath; } }
 
         internal static void RaiseLog(string condition, string trace, LogType type)
         {
@@ -99,8 +94,6 @@ namespace UnityEngine
             o.name = Path.GetFileName(path);
             return o;
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     /// <summary>Key-value settings kept in PlayerPrefs.json under persistentDataPath, written on Save.</summary>
@@ -141,7 +134,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented)); }
     }
 
@@ -153,7 +145,6 @@ namespace UnityEngine
         public static bool fullScreen;
         public static int sleepTimeout;
         public static Resolution[] resolutions = { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
         public static void SetResolution(int w, int h, bool full)
         {
@@ -166,14 +157,12 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
     {
         public static string deviceModel { get { return "Engine stand-in"; } }
         public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
         public static int graphicsDeviceID { get { return 0; } }
         public static string graphicsDeviceName { get { return "none"; } }
         public static string graphicsDeviceVendor { get { return "none"; } }
@@ -233,7 +222,6 @@ namespace UnityEngine
         public Material() { }
         public Material(Material source) { mainTexture = source.mainTexture; color = source.color; }
         public void SetColor(string prop, Color value) { props[prop] = value; }
-        public Color GetColor(string prop) { object v; return props.TryGetValue(prop, out v) ? (Color)v : Color.white; }
         public void SetTexture(string prop, Texture value) { props[prop] = value; }
         public Texture GetTexture(string prop) { object v; return props.TryGetValue(prop, out v) ? (Texture)v : null; }
         public void SetFloat(string prop, float value) { props[prop] = value; }
@@ -243,7 +231,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -257,8 +244,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
         public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
         public Ray ScreenPointToRay(Vector3 pos) { return new Ray(new Vector3(pos.x, pos.y, -10f), Vector3.forward); }
@@ -278,13 +263,10 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class Animator : Behaviour
     {
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
         public void Play(string stateName) { }
     }
 
@@ -305,7 +287,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         private bool playing;
         public bool isPlaying { get { return playing; } }
@@ -313,8 +294,6 @@ namespace UnityEngine
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
         public void UnPause() { }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 }
 
@@ -329,7 +308,6 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer;
     }
 }
 

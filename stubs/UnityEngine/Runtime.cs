@@ -11,7 +11,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int lastFrame;
@@ -55,18 +54,13 @@ namespace UnityEngine
     {
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
-        public bool allowSceneActivation = true;
     }
 
     public static class Time
     {
         public static float time { get { return EngineLoop.Now; } }
         public static float deltaTime { get { return EngineLoop.FrameTime; } }
-        public static float unscaledDeltaTime { get { return EngineLoop.FrameTime; } }
         public static float realtimeSinceStartup { get { return EngineLoop.Now; } }
-        public static float timeSinceLevelLoad { get { return EngineLoop.Now; } }
-        public static int frameCount { get { return EngineLoop.FrameCount; } }
-        public static float timeScale = 1f;
     }
 
     public enum KeyCode
@@ -74,7 +68,7 @@ namespace UnityEngine
         None, Backspace, Tab, Return, Escape, Space, BackQuote, UpArrow, DownArrow, LeftArrow, RightArrow,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, Mouse0, Mouse1, Mouse2
+        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12
     }
 
     /// <summary>The device: the host presses keys and buttons and moves the pointer for the next frame.</summary>
@@ -82,31 +76,22 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         public static Vector3 mousePosition;
 
         public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
-        public static void ReleaseKey(KeyCode key) { if (held.Remove(key)) up.Add(key); }
+        public static void ReleaseKey(KeyCode key) { held.Remove(key); }
 
-        internal static void EndFrame() { down.Clear(); up.Clear(); }
-        internal static void Clear() { down.Clear(); held.Clear(); up.Clear(); mousePosition = Vector3.zero; }
+        internal static void EndFrame() { down.Clear(); }
+        internal static void Clear() { down.Clear(); held.Clear(); mousePosition = Vector3.zero; }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static int touchCount { get { return 0; } }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
-
         private static void Write(LogType type, string prefix, object message, string trace)
         {
             string text = message == null ? "Null" : message.ToString();
@@ -117,18 +102,15 @@ namespace UnityEngine
 
         public static void Log(object message) { Write(LogType.Log, "", message, null); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, "Warning: ", message, null); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(LogType.Error, "Error: ", message, null); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception)
         {
             Write(LogType.Exception, "Exception: ", exception.ToString(), exception.StackTrace);
         }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     /// <summary>A seeded xorshift128 generator: the same seed gives the same run.</summary>
@@ -177,23 +159,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
@@ -225,7 +192,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
@@ -235,7 +201,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
     }

@@ -36,13 +36,6 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position;
-        public Vector2 delta;
-        public int clickCount;
-    }
-
     public interface IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
@@ -63,7 +56,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -72,7 +64,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class RawImage : MaskableGraphic
@@ -97,7 +88,6 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
-        public Graphic targetGraphic;
     }
 
     public class Button : Selectable, IDescribed
@@ -194,11 +184,7 @@ namespace UnityEngine.UI
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         private string mText = "";
 
         public string text
@@ -219,7 +205,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         public Vector2 normalizedPosition;
-        public float verticalNormalizedPosition;
         public RectTransform content;
     }
 
