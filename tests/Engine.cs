@@ -41,10 +41,10 @@ public abstract class EngineTest : IDisposable
 
     protected static AppUi Board { get { return AppUi.Instance; } }
 
-    /// <summary>Runs the simulated clock a second at a time until done, at most the seconds given.</summary>
-    protected static bool RunUntil(Func<bool> done, float seconds)
+    /// <summary>Runs the simulated clock half a second at a time until done, at most the seconds given.</summary>
+    protected static bool RunUntil(Func<bool> done, float seconds = 30)
     {
-        for (float t = 0; t < seconds && !done(); t += 1f) EngineLoop.Run(1f);
+        for (float t = 0; t < seconds && !done(); t += 0.5f) EngineLoop.Run(0.5f);
         return done();
     }
 

@@ -55,12 +55,6 @@ public class OnlineTests : EngineTest, IDisposable
         OnlineInfoManager.Instance.SetSession(name, token, token);
     }
 
-    private static bool RunUntil(Func<bool> done, float seconds = 30)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.5f) EngineLoop.Run(0.5f);
-        return done();
-    }
-
     private static string Text(string name)
     {
         return GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
@@ -86,8 +80,6 @@ public class OnlineTests : EngineTest, IDisposable
             return wait.text.Length > 0 && (!wait.enabled || wait.text != "Refreshing...");
         }));
     }
-
-    private AppUi Board { get { return AppUi.Instance; } }
 
     private bool BoardReady()
     {
