@@ -598,18 +598,7 @@ namespace GameServerStandIn
             WebSocket ws = await ctx.WebSockets.AcceptWebSocketAsync();
             var entry = Tuple.Create(me.name, ws);
             lock (mLock) mRadars.Add(entry);
-            var buffer = new byte[1024];
-            try
-            {
-                while (ws.State == WebSocketState.Open)
-                {
-                    var r = await ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-                    if (r.MessageType == WebSocketMessageType.Close) break;
-                }
-            }
-            catch (Exception)
-            {
-            }
+            await ReadUntilClosed(ws);
             lock (mLock) mRadars.Remove(entry);
         }
 
@@ -631,6 +620,13 @@ namespace GameServerStandIn
             var entry = Tuple.Create(me.name, ws);
             lock (mLock) g.sockets.Add(entry);
             System.Console.WriteLine("websocket of game " + g.id + " open for " + me.name);
+            await ReadUntilClosed(ws);
+            lock (mLock) g.sockets.Remove(entry);
+        }
+
+        /// <summary>The clients send nothing on their sockets: reads until the socket closes.</summary>
+        static async Task ReadUntilClosed(WebSocket ws)
+        {
             var buffer = new byte[1024];
             try
             {
@@ -643,7 +639,6 @@ namespace GameServerStandIn
             catch (Exception)
             {
             }
-            lock (mLock) g.sockets.Remove(entry);
         }
     }
 }
