@@ -111,8 +111,14 @@ public static class BoardScene
         ui.remoteDeckCounter = Child<TextSetter>(board, "RemoteDeck");
         ui.LocalPlayerStars = Enumerable.Range(0, 3).Select(i => Star(board, "LocalStar" + i)).ToList();
         ui.RemotePlayerStars = Enumerable.Range(0, 3).Select(i => Star(board, "RemoteStar" + i)).ToList();
+        // End Turn and Play All: shown on the local player's turn, hidden on the opponent's.
+        GameObject endTurn = Child<Button>(board, "EndTurn").gameObject, playAll = Child<Button>(board, "PlayAll").gameObject;
+        endTurn.GetComponent<Button>().onClick.AddListener(ui.PromptForceEndTurn);
+        playAll.GetComponent<Button>().onClick.AddListener(ui.PlayAll);
         ui.localTurnEvents = new UnityEvent();
+        ui.localTurnEvents.AddListener(() => { endTurn.SetActive(true); playAll.SetActive(true); });
         ui.oppTurnEvents = new UnityEvent();
+        ui.oppTurnEvents.AddListener(() => { endTurn.SetActive(false); playAll.SetActive(false); });
         ui.localPlayerLoyalty = Child<Image>(board, "LocalLoyalty");
         ui.remotePlayerLoyalty = Child<Image>(board, "RemoteLoyalty");
         ui.centerInformer = Child(board, "CenterInformer");
@@ -142,10 +148,10 @@ public static class BoardScene
         menu.TurnLabel = Child<Text>(menu.ui, "TurnLabel");
         menu.MainLabel = Child<Text>(menu.ui, "MainLabel");
         menu.OnlineLabel = Child<Text>(menu.ui, "OnlineLabel");
-        menu.expansions = Scenes.Expansions(menu.ui, string.Empty);
-        menu.LeaveButton = Child<Button>(menu.gameObject, "LeaveButton").gameObject;
-        menu.LogButton = Child<Button>(menu.gameObject, "LogButton").gameObject;
-        menu.ConcedeButton = Child<Button>(menu.gameObject, "ConcedeButton").gameObject;
+        menu.expansions = Scenes.Expansions(menu.ui, string.Empty, true);
+        menu.LeaveButton = MenuButton(menu, "LeaveButton", menu.LeaveGame);
+        menu.LogButton = MenuButton(menu, "LogButton", menu.ShowGameLog);
+        menu.ConcedeButton = MenuButton(menu, "ConcedeButton", ui.Concede);
         menu.getProfileCall = Child<WwwCall>(menu.gameObject, "GetProfileCall");
         GameLogScript log = Child<GameLogScript>(board, "GameLog");
         log.ui = Child(log.gameObject, "LogPanel", false);
@@ -155,6 +161,13 @@ public static class BoardScene
         line.AddComponent<TMPro.TextMeshProUGUI>();
         log.listItem = EngineLoop.MarkPrefab(line);
         menu.LogScript = log;
+    }
+
+    private static GameObject MenuButton(GameMenuUI menu, string name, UnityAction click)
+    {
+        Button button = Child<Button>(menu.gameObject, name);
+        button.onClick.AddListener(click);
+        return button.gameObject;
     }
 
     // The ability menu of a card: its camera, the plane that cancels it and the places of 1-3 choices.

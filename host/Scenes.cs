@@ -38,7 +38,7 @@ public static class Scenes
     /// <summary>
     /// An expansion chooser: a toggle button for each expansion with a server name.
     /// </summary>
-    public static SelectedExpansionsScriptUI Expansions(GameObject parent, string prefPrefix)
+    public static SelectedExpansionsScriptUI Expansions(GameObject parent, string prefPrefix, bool displayOnly = false)
     {
         GameObject button = new GameObject("ExpansionButton");
         ExpansionToggleButtonUI toggle = button.AddComponent<ExpansionToggleButtonUI>();
@@ -52,6 +52,7 @@ public static class Scenes
         go.SetActive(false);
         SelectedExpansionsScriptUI exp = go.AddComponent<SelectedExpansionsScriptUI>();
         exp.prefPrefix = prefPrefix;
+        exp.displayOnly = exp.allowLockedAndActive = displayOnly;
         exp.buttonPrefab = EngineLoop.MarkPrefab(button);
         exp.buttonInfo = StarRealmsExpansionNames.ServerNames.Keys
             .Select(e => new ExpansionButtonInfo { expansion = e, lockType = LockOf(e) }).ToArray();

@@ -282,5 +282,9 @@ public class AppUiConsole : MonoBehaviour {
         {
             AppUi.Instance.ShowMessage("This is a test message");
         }
+        // What a command changed on the game shows at once, as a move's changes do.
+        foreach (var action in game.RetrieveViewActions()) {
+            action.TakeAction(ui);
+        }
     }
 }

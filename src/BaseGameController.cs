@@ -40,28 +40,32 @@ public class BaseGameController : MonoBehaviour, IGameController
 
     /// <summary>
     /// After the animations: the local player's turn gets the standard input (or the pending
-    /// effect to resolve); otherwise input is off.
+    /// effect to resolve); otherwise input is off. A prompt opened meanwhile stays on top.
     /// </summary>
     public virtual void HandleInputMode()
     {
+        int count = ui.cardSystem.InputManager.Count;
         ui.animController.Add(() =>
         {
             if (game.IsEnded)
             {
                 return;
             }
-            if (game.currentPlayer != ui.LocalPlayer)
+            ui.cardSystem.InputManager.Beneath(count, () =>
             {
-                ui.NullInput();
-            }
-            else if (game.currentPlayer.abilityEffects.Count > 0)
-            {
-                ui.ResolveEffects();
-            }
-            else
-            {
-                ui.StandardInput();
-            }
+                if (game.currentPlayer != ui.LocalPlayer)
+                {
+                    ui.NullInput();
+                }
+                else if (game.currentPlayer.abilityEffects.Count > 0)
+                {
+                    ui.ResolveEffects();
+                }
+                else
+                {
+                    ui.StandardInput();
+                }
+            });
         });
     }
 }

@@ -10,11 +10,11 @@ public static class EndTurnLogic
         GamePlayer p = g.currentPlayer;
         if (p.abilityEffects.Count > 0)
         {
-            return Option.Return("You still have effects to resolve. End turn anyway?");
+            return Option.Return("You still have effects to resolve");
         }
         if (p.combat > 0 && (g.IsPlayerAttackable(g.NextPlayer) || g.GetAttackableCards(g.NextPlayer, p.combat).Count > 0))
         {
-            return Option.Return("You have unused combat. End turn anyway?");
+            return Option.Return("You have unused combat");
         }
         return Option<string>.None;
     }

@@ -60,7 +60,7 @@ public class GameActionTaker : IAppUi
 
     public void CopyCardImage(GameCard target, GameCard copyTarget)
     {
-        mGame.QueueViewAction(new IAppUiViewAction(target.def.name + " copies " + copyTarget.def.name, ui => ui.CopyCardImage(target, copyTarget)));
+        mGame.QueueViewAction(new IAppUiViewAction((target.origDef ?? target.def).name + " copies " + copyTarget.def.name, ui => ui.CopyCardImage(target, copyTarget)));
     }
 
     public void ChangeCardOnTable(GameCard target, bool showFlip)

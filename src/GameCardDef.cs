@@ -54,7 +54,7 @@ public class GameCardDef
     private CardAbility Ability(CardAbilityTrigger t)
     {
         CardAbilityHolder h = Abilities.FirstOrDefault(a => a.trigger == t);
-        return h != null ? h.effect : null;
+        return h != null ? h.effect : NullAbility.Instance;
     }
 
     public CardAbility allyAbility

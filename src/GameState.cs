@@ -928,15 +928,16 @@ public class GameState : IGameState
         ResetTurnTracking();
         Tracker.Turn++;
         currentPlayer = GetOppPlayer(p);
+        Campaign.StartTurn(this);
         StartTurn(true);
         return true;
     }
 
-    // The board shows the first turn as it sets itself up, so only later turns are announced.
+    // The board shows the first turn as it sets itself up, so only later turns are announced; the
+    // campaign gives the first turn its start in OnGameCreated and each later one in StartTurn.
     private void StartTurn(bool announce)
     {
         GamePlayer p = currentPlayer;
-        Campaign.StartTurn(this);
         Tracker.BaseFactionsInPlayThisTurn = new HashSet<StarRealmsFaction>(p.mPermanents.SelectMany(gc => gc.def.factions));
         Tracker.MaxBaseFactionsInPlayInOneTurn = Math.Max(Tracker.MaxBaseFactionsInPlayInOneTurn, Tracker.BaseFactionsInPlayThisTurn.Count);
         if (announce)

@@ -100,6 +100,22 @@ public class QualeniaInputManager
     }
 
     /// <summary>
+    /// Changes the stack below the modes pushed since it held the given count: those stay on top.
+    /// </summary>
+    public void Beneath(int count, Action change)
+    {
+        int keep = Math.Max(0, mStack.Count - count);
+        List<Entry> above = mStack.GetRange(mStack.Count - keep, keep);
+        mStack.RemoveRange(mStack.Count - keep, keep);
+        change();
+        if (keep > 0)
+        {
+            if (mStack.Count > 0) Deactivate(mStack[mStack.Count - 1], false);
+            mStack.AddRange(above);
+        }
+    }
+
+    /// <summary>
     /// The mode becomes the only one.
     /// </summary>
     public void Set(QualeniaInputMode mode)
