@@ -229,7 +229,7 @@ public static class Program
         Component[] comps = go.GetComponents<Component>().Where(c => !(c is Transform)).ToArray();
         sb.Append(new string(' ', depth * 2)).Append("- ").Append(go.name);
         if (comps.Length > 0) sb.Append(" [").Append(string.Join(", ", comps.Select(c => c.GetType().Name))).Append("]");
-        foreach (IDescribed d in comps.OfType<IDescribed>()) sb.Append(' ').Append(d.Describe());
+        foreach (string shown in comps.Select(Shows).Where(t => t != null)) sb.Append(' ').Append(shown);
         if (!go.activeSelf)
         {
             sb.AppendLine(" (inactive)");
@@ -239,4 +239,27 @@ public static class Program
         if (go.GetComponent<QualeniaBaseScroller>() != null) return;
         foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb);
     }
+
+    // What a component shows: the stand-in's widgets tell it themselves, the game's own views are read here.
+    private static string Shows(Component c)
+    {
+        switch (c)
+        {
+            case IDescribed widget: return widget.Describe();
+            case TextSetter t: return "\"" + t.text + "\"";
+            case SrAnimator a: return a.lastText != null ? "\"" + a.lastText + "\"" : "";
+            case QualeniaBaseScroller s: return "(" + string.Join(", ", s.elements.Where(e => e != null).Select(e => e.name)) + ")";
+            case EndGameScreen e: return e.wonCard != null ? "won " + e.count + " x " + e.wonCard : "";
+            case PlayerClick p:
+                return p.playerName + " (" + p.avatar + ") authority " + p.authority + (p.discard > 0 ? " discarding " + p.discard : "") + (p.glow ? " (attackable)" : "");
+            case MissionButtonScript m:
+                int stars = new[] { AchievementData.star1(m.Stars), AchievementData.star2(m.Stars), AchievementData.star3(m.Stars) }.Count(lit => lit);
+                return "mission \"" + (m.icon != null && m.icon.sprite != null ? m.icon.sprite.name : "") + "\" stars " + stars;
+            case GcmManager g:
+                return "notifications " + OnOff(g.Notification) + ", sound " + OnOff(g.NotificationSound) + ", vibrate " + OnOff(g.NotificationVibrate) + ", light " + OnOff(g.NotificationLight);
+            default: return null;
+        }
+    }
+
+    private static string OnOff(bool on) { return on ? "on" : "off"; }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The screen that shows a card won at the end of a mission.
 /// </summary>
-public class EndGameScreen : MonoBehaviour, IDescribed
+public class EndGameScreen : MonoBehaviour
 {
     public string wonCard;
     public int count;
@@ -12,10 +12,5 @@ public class EndGameScreen : MonoBehaviour, IDescribed
     {
         wonCard = cardName;
         count = amount;
-    }
-
-    public string Describe()
-    {
-        return wonCard != null ? "won " + count + " x " + wonCard : "";
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// ("gcm.notification", "gcm.sound", "gcm.vibrate", "gcm.light"; notifications on by default) and
 /// sends nothing.
 /// </summary>
-public class GcmManager : MonoBehaviour, IGcmManager, IDescribed
+public class GcmManager : MonoBehaviour, IGcmManager
 {
     private static bool Get(string key, bool def)
     {
@@ -40,11 +40,5 @@ public class GcmManager : MonoBehaviour, IGcmManager, IDescribed
     {
         get { return Get("gcm.light", true); }
         set { Set("gcm.light", value); }
-    }
-
-    public string Describe()
-    {
-        return "notifications " + (Notification ? "on" : "off") + ", sound " + (NotificationSound ? "on" : "off")
-            + ", vibrate " + (NotificationVibrate ? "on" : "off") + ", light " + (NotificationLight ? "on" : "off");
     }
 }

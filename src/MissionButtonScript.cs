@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// A mission button of the mission screen: its icon and its three challenge stars (lit from the
 /// mission's achievement bits).
 /// </summary>
-public class MissionButtonScript : MonoBehaviour, IDescribed
+public class MissionButtonScript : MonoBehaviour
 {
     public Image icon;
     public GameObject[] stars = new GameObject[0];
@@ -28,13 +28,5 @@ public class MissionButtonScript : MonoBehaviour, IDescribed
                 stars[i].SetActive(lit[i]);
             }
         }
-    }
-
-    /// <summary>What the button shows: its sprite (the mission's, or the lock) and its stars.</summary>
-    public string Describe()
-    {
-        string sprite = icon != null && icon.sprite != null ? icon.sprite.name : "";
-        int n = (AchievementData.star1(mStars) ? 1 : 0) + (AchievementData.star2(mStars) ? 1 : 0) + (AchievementData.star3(mStars) ? 1 : 0);
-        return "mission \"" + sprite + "\" stars " + n;
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A player's panel: avatar, name, authority ("?" for a stealth player) and cards to discard.
 /// </summary>
-public class PlayerClick : MonoBehaviour, IDescribed
+public class PlayerClick : MonoBehaviour
 {
     public string playerName;
     public string avatar;
@@ -43,10 +43,5 @@ public class PlayerClick : MonoBehaviour, IDescribed
     public void SetDiscard(int value)
     {
         discard = value;
-    }
-
-    public string Describe()
-    {
-        return playerName + " (" + avatar + ") authority " + authority + (discard > 0 ? " discarding " + discard : "") + (glow ? " (attackable)" : "");
     }
 }

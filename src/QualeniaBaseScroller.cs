@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The card objects of one zone of the board, laid out in a row from left to right.
 /// </summary>
-public class QualeniaBaseScroller : MonoBehaviour, IDescribed
+public class QualeniaBaseScroller : MonoBehaviour
 {
     public List<GameObject> elements = new List<GameObject>();
     public float spacing = 1.2f;
@@ -68,10 +68,5 @@ public class QualeniaBaseScroller : MonoBehaviour, IDescribed
                 e.transform.localPosition = new Vector3(i * spacing, 0, 0);
             }
         }
-    }
-
-    public string Describe()
-    {
-        return "(" + string.Join(", ", elements.Where(e => e != null).Select(e => e.name).ToArray()) + ")";
     }
 }

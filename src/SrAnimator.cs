@@ -5,7 +5,7 @@ using com.belvaro;
 /// <summary>
 /// The board's designed animations, and the floating texts ("+3 Trade", messages) over an object.
 /// </summary>
-public class SrAnimator : MonoBehaviour, IDescribed
+public class SrAnimator : MonoBehaviour
 {
     public QualeniaSeqAnim yourTurnAnim;
     public QualeniaSeqAnim smallHitSelfAvatarAnim;
@@ -34,11 +34,6 @@ public class SrAnimator : MonoBehaviour, IDescribed
     {
         lastText = text;
         QualeniaLogger.Log("[message] " + (at != null ? at.name + ": " : "") + text);
-    }
-
-    public string Describe()
-    {
-        return lastText != null ? "\"" + lastText + "\"" : "";
     }
 
     private class TextAnim : IQualeniaAnim
