@@ -200,8 +200,11 @@ public static class BoardScene
     {
         Child<MessageBoxScript>(board, "MsgBox1");
         Child<MessageBoxScript>(board, "MsgBox2");
-        GameObject zoom = Child<ZoomCardScript2>(board, "ZoomCard").gameObject;
-        foreach (string part in new[] { "Icon", "Cost", "Scrap", "Shield" }) Glow(zoom, "ZoomCard-" + part + "Glow");
+        ZoomCardScript2 zoom = Child<ZoomCardScript2>(board, "ZoomCard");
+        zoom.ui = ui;
+        zoom.cardRenderer = zoom.gameObject.AddComponent<Renderer>();
+        zoom.UnzoomCollider = zoom.gameObject.AddComponent<BoxCollider>();
+        foreach (string part in new[] { "Icon", "Cost", "Scrap", "Shield" }) Glow(zoom.gameObject, "ZoomCard-" + part + "Glow");
         Glow(ui.OppPlayerScript.gameObject, "OppAuth");
         Glow(ui.localDeckCounter.gameObject, "DeckGlow");
         Glow(ui.TradeIcon, "CoinIcon");

@@ -246,6 +246,7 @@ public static class Program
         switch (c)
         {
             case IDescribed widget: return widget.Describe();
+            case ZoomCardScript z: return z.IsZoomed ? "zoomed " + ZoomedCard.GetValue(z) + (z.frozen ? " (frozen)" : "") : "";
             case TextSetter t: return "\"" + t.text + "\"";
             case SrAnimator a: return a.lastText != null ? "\"" + a.lastText + "\"" : "";
             case QualeniaBaseScroller s: return "(" + string.Join(", ", s.elements.Where(e => e != null).Select(e => e.name)) + ")";
@@ -262,4 +263,6 @@ public static class Program
     }
 
     private static string OnOff(bool on) { return on ? "on" : "off"; }
+
+    private static readonly FieldInfo ZoomedCard = typeof(ZoomCardScript).GetField("mCard", BindingFlags.NonPublic | BindingFlags.Instance);
 }

@@ -216,13 +216,14 @@ public class AppUi : MonoBehaviour, IAppUi
         }
     }
 
-    // Zoom: the cards shown large over the board until Unzoom.
+    // Zoom: a card shows on the ZoomCard object (ZoomCardScript) until it is put back; a deck or
+    // discard pile is listed in ZoomedCards until Unzoom.
     public List<GameCard> ZoomedCards;
-    public bool IsZoomed { get { return ZoomedCards != null; } }
-    public void ZoomCard(GameCard gc) { Zoom(new List<GameCard> { gc }); }
+    public bool IsZoomed { get { return ZoomedCards != null || ZoomCardScript.Instance.IsZoomed; } }
+    public void ZoomCard(GameCard gc) { ZoomCardScript.Instance.ZoomCard(gc); }
     public void ZoomDeck(GamePlayer pl) { Zoom(pl.deck.OrderBy(c => c.def.name).ToList()); }
     public void ZoomDiscard(GamePlayer pl) { Zoom(pl.discard.ToList()); }
-    public void Unzoom() { ZoomedCards = null; }
+    public void Unzoom() { ZoomedCards = null; ZoomCardScript.Instance.UnzoomCard(); }
     void Zoom(List<GameCard> cards) {
         ZoomedCards = cards;
         mLog.Log("Zoom: " + string.Join(", ", cards.Select(c => c.def.name).ToArray()));

@@ -210,7 +210,7 @@ public class HumanPlayTests : EngineTest
     {
         StartVsAi();
         Program.Command("longpress " + Name(Game.CenterRowCardList[0]));
-        Assert.Equal(new[] { Game.CenterRowCardList[0] }, Board.ZoomedCards);
+        Assert.Contains("- ZoomCard [ZoomCardScript2, Renderer, BoxCollider] zoomed " + Name(Game.CenterRowCardList[0]), Program.Look());
         Program.Command("send Board PlayAll");
         Assert.Empty(Me.hand);
         Assert.Equal(5, Me.played.Count);
