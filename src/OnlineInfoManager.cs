@@ -47,6 +47,12 @@ public partial class OnlineInfoManager : MonoBehaviour
         set { mServerUrl = value != null ? value.TrimEnd('/') : null; }
     }
 
+    /// <summary>
+    /// Where PubservClient connects: the server's host, at the port PUBSERV_PORT (a setting, 5181 by default).
+    /// </summary>
+    public static string HOST { get { return new Uri(ServerUrl).Host; } }
+    public static int PUBSERV_PORT = Convert.ToInt32(Environment.GetEnvironmentVariable("PUBSERV_PORT") ?? "5181");
+
     const string PrefName = "online.playername";
     const string PrefToken = "online.token";
     const string PrefSecondaryToken = "online.secondarytoken";
