@@ -22,5 +22,10 @@ namespace Qualenia.Object
             }
             return o;
         }
+
+        public static object CreateFromString(this string typeName)
+        {
+            return typeName.CreateFromString<object>();
+        }
     }
 }

@@ -45,6 +45,19 @@ namespace Qualenia.Xml
             return child;
         }
 
+        /// <summary>
+        /// The element's one child element.
+        /// </summary>
+        public static XmlElement OnlyChildElement(this XmlElement e)
+        {
+            return e.GetElements().Single();
+        }
+
+        public static int GetIntAttribute(this XmlElement e, string name)
+        {
+            return int.Parse(e.GetRequiredAttribute(name), CultureInfo.InvariantCulture);
+        }
+
         public static string GetRequiredAttribute(this XmlElement e, string name)
         {
             if (!e.HasAttribute(name))
