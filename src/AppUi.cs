@@ -131,6 +131,11 @@ public class AppUi : MonoBehaviour, IAppUi
         }
     }
 
+    // The older in-game menu's (GameMenu) kind of game, from the board's event handler.
+    public AppUiMode UiMode {
+        get { return IsOnline ? AppUiMode.Online : mEventHandler is BattleboardCampaignHandler ? AppUiMode.SinglePlayer : AppUiMode.Other; }
+    }
+
     public void SetupGame(GameState game, GamePlayer localPlayer, int seed)
     {
         this.game = game;
@@ -1005,6 +1010,11 @@ public class AppUi : MonoBehaviour, IAppUi
             onlineConcedeButton.interactable = true;
         }
 
+    }
+
+    // As the game menu's concede button (PerformEndTurn): the human of a game against the computer.
+    public bool CanConcede {
+        get { return game.IsSinglePlayerHuman; }
     }
 
     public void Concede() {

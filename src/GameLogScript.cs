@@ -55,6 +55,16 @@ public class GameLogScript : MonoBehaviour {
         scroller.normalizedPosition = new Vector2( 0, 0 );
     }
 
+    // The older log button's view of the panel (GameLogScriptButton): shown is white, hidden is clear.
+    public void ScrollToEnd() {
+        UpdateScrollerPosition();
+    }
+
+    public Color GuiColor {
+        get { return ui.activeSelf ? Color.white : Color.clear; }
+        set { if ( value.a == 0 ) Close(); else Show(); }
+    }
+
     public static Color GetFactionColor( StarRealmsFaction f ) {
 
         switch ( f.mFaction ) {

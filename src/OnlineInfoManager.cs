@@ -61,6 +61,7 @@ public partial class OnlineInfoManager : MonoBehaviour
     public string termsPath = "/acceptterms";
     public string syncPath = "/sync";
     public string accountPath = "/account";
+    public string profilePath = "/profile";
 
     /// <summary>
     /// Tells the server to award the avatars earned by campaign progress; nothing when not wired.
@@ -331,6 +332,16 @@ public partial class OnlineInfoManager : MonoBehaviour
     public WWW FetchSyncData()
     {
         return MakeWww(syncPath, null);
+    }
+
+    /// <summary>
+    /// The profile of the player of that name (the older game menu's opponent details).
+    /// </summary>
+    public WWW GetUserInfoWww(string name)
+    {
+        var form = new WWWForm();
+        form.AddField("user_name", name);
+        return MakeWww(profilePath, form);
     }
 
     public WWW PushSyncedData(string data)
