@@ -152,6 +152,7 @@ public class BattleboardOnlineHandler : BattleBoardEventHandler {
       networkBattleboard.Setup(gameItem, m => {
          controller.ExecuteMoveLocally(m);
       });
+      networkBattleboard.ReplayMode = replayAll || gameItem.IsEnded;
       
       if(startEvents) {
          game.StartGameEvents();

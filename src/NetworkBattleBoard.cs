@@ -27,6 +27,11 @@ public class NetworkBattleBoard : MonoBehaviour
     public GameObject leaveButton;
     public GameObject nextGameButton;
 
+    /// <summary>
+    /// The game is watched again (the lobby's Replay or ReplayAll of an ended game), not played.
+    /// </summary>
+    public bool ReplayMode;
+
     private GameItem mGameItem;
     private Action<GameMove> mOnRemoteMove;
 

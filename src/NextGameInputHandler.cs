@@ -11,6 +11,6 @@ public class NextGameInputHandler : InputHandler
 
     public override bool HasNextGame()
     {
-        return ui.IsOnline;
+        return ui.IsOnline && !NetworkBattleBoard.Instance.ReplayMode;
     }
 }

@@ -16,7 +16,7 @@ public class WaitForOnlineInputHandler : InputHandler
 
     public override bool HasNextGame()
     {
-        return ui.IsOnline;
+        return ui.IsOnline && !NetworkBattleBoard.Instance.ReplayMode;
     }
 
     public override bool CardClicked(CardScript cs)
