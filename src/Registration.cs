@@ -1,12 +1,15 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The purchased state: a package is owned when the pref "purchase.&lt;package&gt;" is above 0.
-/// PackageNames.None is always owned.
+/// The purchased state: each package's in a SecureBoolPrefBackedVar (pref "purchase.&lt;package&gt;",
+/// encrypted, so editing the prefs unlocks nothing). PackageNames.None is always owned.
 /// </summary>
 public class Registration
 {
     private static Registration mInstance;
+
+    private Dictionary<PackageNames, SecureBoolPrefBackedVar> mPurchases = new Dictionary<PackageNames, SecureBoolPrefBackedVar>();
 
     public static Registration Instance
     {
@@ -25,18 +28,26 @@ public class Registration
         return "purchase." + p;
     }
 
+    private SecureBoolPrefBackedVar Purchase(PackageNames p)
+    {
+        if (!mPurchases.ContainsKey(p))
+        {
+            mPurchases[p] = new SecureBoolPrefBackedVar(PrefKey(p), false);
+        }
+        return mPurchases[p];
+    }
+
     public bool IsPurchase(PackageNames p)
     {
         if (p == PackageNames.None)
         {
             return true;
         }
-        return PlayerPrefs.GetInt(PrefKey(p), 0) > 0;
+        return Purchase(p).Value;
     }
 
     public void SetPurchased(PackageNames p, bool purchased)
     {
-        PlayerPrefs.SetInt(PrefKey(p), purchased ? 1 : 0);
-        PlayerPrefs.Save();
+        Purchase(p).Value = purchased;
     }
 }

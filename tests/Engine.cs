@@ -20,10 +20,11 @@ public abstract class EngineTest : IDisposable
         Scenes.Register();
     }
 
-    // The progress store is a process-wide singleton; a restart reads it afresh from the prefs.
+    // The progress store and the purchases are process-wide singletons; a restart reads them afresh from the prefs.
     protected static void ForgetProgress()
     {
         typeof(DataManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        typeof(Registration).GetField("mInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
     /// <summary>Loads a scene as the host does, with inspector values set before it wakes.</summary>

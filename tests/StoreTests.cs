@@ -79,6 +79,7 @@ public class StoreTests : EngineTest
     {
         BoolPrefBackedVar hard = new BoolPrefBackedVar("chapterone.hardmode", false);
         hard.Value = true;
+        PlayerPrefs.SetInt(Registration.PrefKey(PackageNames.MainPackage), 1);
         Open("MissionIntroScreenUI");
         EngineLoop.Run(1);
         MissionIntroScreenUI screen = Object.FindObjectOfType<MissionIntroScreenUI>();
