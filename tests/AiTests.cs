@@ -68,4 +68,17 @@ public class AiTests
         Assert.Equal(0, ai.discardAtStart);
         Assert.Equal(4, ai.hand.Count);
     }
+
+    [Fact]
+    public void ALuaTermValuesTheCards()
+    {
+        var game = NewGame(5, new InitGamePlayerInfo("AI1", "Scout", "easy"), new InitGamePlayerInfo("AI2", "Scout", "easy"));
+        var ai = new ScriptedAi2();
+        ai.LoadFromXml("<AiScript><PlayLoop><Acquire><Evaluator><Lua>return card.def.tradeCost * ctx.Ai.authority</Lua></Evaluator></Acquire></PlayLoop></AiScript>");
+        game.CurrentPlayer.trade = 20;
+
+        var move = Assert.IsType<AcquireCardMove>(Step(ai, game));
+        var row = game.CenterRowCardList.Concat(game.ExplorerRow);
+        Assert.Equal(row.Max(c => c.def.tradeCost), row.Single(c => c.CardId == move.CardId).def.tradeCost);
+    }
 }
