@@ -12,11 +12,6 @@ public class GuiImageButton : GuiButton
     private Texture2D mShown;
     private Texture2D mHover;
 
-    public Texture2D ShownImage
-    {
-        get { return mShown; }
-    }
-
     public void ApplyImage()
     {
         mShown = image;

@@ -15,16 +15,6 @@ public class MissionIntroPlayerScreen : GuiElement
     private CardPage[] mPages = new CardPage[0];
     private int mSelPage;
 
-    public CardPage[] Pages
-    {
-        get { return mPages; }
-    }
-
-    public int SelectedPage
-    {
-        get { return mSelPage; }
-    }
-
     /// <summary>Takes the pages and adds one briefing scene per page, numbered pageNumber, to scenes.</summary>
     public void SetPages(CardPage[] pages, List<MissionIntroScene> scenes, int pageNumber)
     {

@@ -35,11 +35,6 @@ namespace qualenia.Functional
             }
         }
 
-        public static bool IsSuccess<T>(this Exceptional<T> e)
-        {
-            return e.Exception == null;
-        }
-
         public static Exceptional<U> Select<T, U>(this Exceptional<T> e, Func<T, U> f)
         {
             return e.Exception != null ? new Exceptional<U>(e.Exception) : From(() => f(e.Value));

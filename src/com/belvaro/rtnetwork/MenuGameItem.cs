@@ -46,11 +46,6 @@ namespace com.belvaro.rtnetwork
             get { return IsGame && EndReason != ListActivityEndReason.none && EndReason != ListActivityEndReason.progress; }
         }
 
-        public bool IsRealtime
-        {
-            get { return Timing == ListActivityTiming.rt; }
-        }
-
         public string Title
         {
             get

@@ -41,11 +41,6 @@ namespace com.belvaro.rtnetwork
             mObservers.Clear();
         }
 
-        public int ObserverCount
-        {
-            get { return mObservers.Count; }
-        }
-
         private class Subscription : IDisposable
         {
             private MessageSubject<T> mSubject;

@@ -41,11 +41,6 @@ namespace com.belvaro.rtnetwork
             return Exceptional.From(() => key.Decrypt(cipher));
         }
 
-        public static Exceptional<string> EncryptAes(this string text, QualeniaEncrypter key)
-        {
-            return Exceptional.From(() => key.Encrypt(text));
-        }
-
         public static Exceptional<T> ParseJson<T>(string json)
         {
             return Exceptional.From(() => JsonConvert.DeserializeObject<T>(json));

@@ -56,16 +56,6 @@ namespace com.belvaro.rtnetwork
             get { return mQueue.Count == 0 && !mSending; }
         }
 
-        public string FatalError
-        {
-            get { return mFatalError; }
-        }
-
-        public int PendingCount
-        {
-            get { return mQueue.Count; }
-        }
-
         /// <summary>
         /// A move played here: the next move order. It goes out after the ones before it.
         /// </summary>

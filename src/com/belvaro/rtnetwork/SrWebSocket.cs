@@ -21,7 +21,6 @@ namespace com.belvaro.rtnetwork
         private readonly ConcurrentQueue<string> mReceived = new ConcurrentQueue<string>();
         private readonly CancellationTokenSource mCancel = new CancellationTokenSource();
         private volatile bool mConnected;
-        private volatile string mLastError;
 
         public SrWebSocket(string url)
         {
@@ -32,11 +31,6 @@ namespace com.belvaro.rtnetwork
         public bool IsConnected
         {
             get { return mConnected; }
-        }
-
-        public string LastError
-        {
-            get { return mLastError; }
         }
 
         public bool TryReceive(out string message)
@@ -71,7 +65,6 @@ namespace com.belvaro.rtnetwork
                 }
                 catch (Exception e)
                 {
-                    mLastError = e.Message;
                     mLog.Log("websocket " + Url + ": " + e.Message);
                 }
                 mConnected = false;
