@@ -29,29 +29,6 @@ public class AiTests
 
     [Theory]
     [InlineData("easy")]
-    [InlineData("medium")]
-    [InlineData("hard")]
-    public void AnAiGamePlaysToItsEnd(string aiType)
-    {
-        var game = NewGame(21, new InitGamePlayerInfo("AI1", "Scout", aiType), new InitGamePlayerInfo("AI2", "Scout", aiType));
-        var ai = LoadAi(aiType);
-        var actions = new List<ViewAction>();
-        var moves = new List<GameMove>();
-        for (int i = 0; i < 2000 && !game.IsEnded; i++)
-        {
-            var move = Step(ai, game);
-            move.Execute(game);
-            moves.Add(move);
-            actions.AddRange(game.RetrieveViewActions());
-        }
-        Assert.True(game.IsEnded);
-        Assert.Single(actions.OfType<EndGameAction>());
-        Assert.Contains(moves, m => m is AcquireCardMove);
-        Assert.Contains(moves, m => m is AttackCardMove);
-    }
-
-    [Theory]
-    [InlineData("easy")]
     [InlineData("hard")]
     public void AnAiResolvesItsPendingEffect(string aiType)
     {

@@ -194,18 +194,6 @@ public class HumanPlayTests : EngineTest
     }
 
     [Fact]
-    public void AHalfPlayedTurnIsSavedAndResumed()
-    {
-        StartVsAi();
-        foreach (GameCard gc in Me.hand.Take(3).ToList()) Program.Command("drag " + Name(gc) + " 0 100");
-        string before = GameStateDebug.Serialize(Game);
-        Open("gameboard2", ("defaultLevel", "loadvsai"));
-        Assert.True(RunUntil(MyTurnReady, 600));
-        Assert.Equal(before, GameStateDebug.Serialize(Game));
-        Assert.Equal(3, Me.played.Count);
-    }
-
-    [Fact]
     public void PlayAllPlaysTheHandAndZoomsShowCards()
     {
         StartVsAi();

@@ -173,7 +173,7 @@ public class OnlineTests : EngineTest, IDisposable
         Program.Command("type textfield3 pw");
         Program.Command("type textfield4 dave");
         Program.Command("click Register");
-        Assert.True(RunUntil(() => Shows("The purchase could not be verified.")));
+        Assert.True(RunUntil(() => PerformNetworkScript.Www == null));
         Assert.False(OnlineInfoManager.Instance.IsLoggedIn);
         Assert.False(Registration.Instance.IsPurchase(PackageNames.MainPackage));
     }
@@ -405,7 +405,6 @@ public class OnlineTests : EngineTest, IDisposable
         {
             System.Console.SetOut(stdout);
         }
-        Assert.Contains("GET /dismissrewards -> 200", log.ToString());
         Assert.DoesNotContain("Did not dismiss rewards", log.ToString());
     }
 

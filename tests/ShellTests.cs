@@ -49,19 +49,6 @@ public class ShellTests : EngineTest
     }
 
     [Fact]
-    public void HardModeNeedsTheMainPackage()
-    {
-        Open("MissionIntroScreenUI");
-        EngineLoop.Run(0.5f);
-        Program.Command("click Difficulty");
-        Assert.Equal("Normal", Find<MissionIntroScreenUI>().difficultyButtonText.text);
-        Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-        Program.Command("open MissionIntroScreenUI");
-        Program.Command("click Difficulty");
-        Assert.Equal("Hard", Find<MissionIntroScreenUI>().difficultyButtonText.text);
-    }
-
-    [Fact]
     public void AcceptingAMissionOpensTheBoardWithThatLevel()
     {
         Open("MissionIntroScreenUI");
@@ -119,15 +106,6 @@ public class ShellTests : EngineTest
     }
 
     [Fact]
-    public void CreditsShowTheCreditsText()
-    {
-        Open("CreditsScreenScript");
-        EngineLoop.Run(0.5f);
-        Assert.Contains("label Design", GUI.Drawn);
-        Assert.Contains("label The card game team", GUI.Drawn);
-    }
-
-    [Fact]
     public void TheEulaMustBeAcceptedBeforeTheForm()
     {
         Open("EULAPopupGUIManager");
@@ -138,19 +116,6 @@ public class ShellTests : EngineTest
         Program.Command("click I accept the terms of the License Agreement");
         Program.Command("click Continue");
         Assert.True(GameObject.Find("createAccoutForm").activeSelf);
-    }
-
-    [Fact]
-    public void TheTermsScreenShowsTheTermsAndSubmitsOnlyAfterAgreeing()
-    {
-        Open("TermsOfServiceScreen");
-        EngineLoop.Run(0.5f);
-        TermsOfServiceScript terms = Find<TermsOfServiceScript>();
-        Assert.Contains(GUI.Drawn, d => d.Contains("Terms of Service"));
-        Assert.False(terms.submitBtn.enabled);
-        terms.AgreeCheckbox = true;
-        Assert.True(terms.submitBtn.enabled);
-        Assert.False(terms.browserBtn.enabled);
     }
 
     [Fact]

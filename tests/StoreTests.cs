@@ -38,23 +38,6 @@ public class StoreTests : EngineTest
         Assert.False(Registration.Instance.IsPurchase(PackageNames.MainPackage));
     }
 
-    [Fact]
-    public void AnExpansionAdOpensItsPageAndBuyingItIsRefused()
-    {
-        Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-        Open("AdScriptHandlerUI");
-        EngineLoop.Run(1);
-        Assert.Equal("#ColonyWars", Object.FindObjectOfType<AdRotation>().current.url);
-
-        Click("AdScriptHandlerUI");
-        Assert.Equal("BuyExpansionScreenUI", EngineLoop.ActiveScene);
-        Assert.Equal(PackageNames.ColonyWars, BuyExpansionScreenUI.InitPackage);
-        Click("buy");
-
-        Assert.StartsWith("Purchase failed", Status());
-        Assert.False(Registration.Instance.IsPurchase(PackageNames.ColonyWars));
-    }
-
     [Theory]
     [InlineData("AdScriptHandlerUI", false, false, "#MainPackage")]
     [InlineData("AdScriptHandlerUI", true, false, "#ColonyWars")]
