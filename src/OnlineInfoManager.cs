@@ -47,6 +47,12 @@ public partial class OnlineInfoManager : MonoBehaviour
         set { mServerUrl = value != null ? value.TrimEnd('/') : null; }
     }
 
+    /// <summary>
+    /// Where PubservClient connects: the server's host, at the port PUBSERV_PORT (a setting, 5181 by default).
+    /// </summary>
+    public static string HOST { get { return new Uri(ServerUrl).Host; } }
+    public static int PUBSERV_PORT = Convert.ToInt32(Environment.GetEnvironmentVariable("PUBSERV_PORT") ?? "5181");
+
     const string PrefName = "online.playername";
     const string PrefToken = "online.token";
     const string PrefSecondaryToken = "online.secondarytoken";
@@ -55,6 +61,7 @@ public partial class OnlineInfoManager : MonoBehaviour
     public string termsPath = "/acceptterms";
     public string syncPath = "/sync";
     public string accountPath = "/account";
+    public string profilePath = "/profile";
 
     /// <summary>
     /// Tells the server to award the avatars earned by campaign progress; nothing when not wired.
@@ -325,6 +332,16 @@ public partial class OnlineInfoManager : MonoBehaviour
     public WWW FetchSyncData()
     {
         return MakeWww(syncPath, null);
+    }
+
+    /// <summary>
+    /// The profile of the player of that name (the older game menu's opponent details).
+    /// </summary>
+    public WWW GetUserInfoWww(string name)
+    {
+        var form = new WWWForm();
+        form.AddField("user_name", name);
+        return MakeWww(profilePath, form);
     }
 
     public WWW PushSyncedData(string data)

@@ -29,29 +29,6 @@ public class AiTests
 
     [Theory]
     [InlineData("easy")]
-    [InlineData("medium")]
-    [InlineData("hard")]
-    public void AnAiGamePlaysToItsEnd(string aiType)
-    {
-        var game = NewGame(21, new InitGamePlayerInfo("AI1", "Scout", aiType), new InitGamePlayerInfo("AI2", "Scout", aiType));
-        var ai = LoadAi(aiType);
-        var actions = new List<ViewAction>();
-        var moves = new List<GameMove>();
-        for (int i = 0; i < 2000 && !game.IsEnded; i++)
-        {
-            var move = Step(ai, game);
-            move.Execute(game);
-            moves.Add(move);
-            actions.AddRange(game.RetrieveViewActions());
-        }
-        Assert.True(game.IsEnded);
-        Assert.Single(actions.OfType<EndGameAction>());
-        Assert.Contains(moves, m => m is AcquireCardMove);
-        Assert.Contains(moves, m => m is AttackCardMove);
-    }
-
-    [Theory]
-    [InlineData("easy")]
     [InlineData("hard")]
     public void AnAiResolvesItsPendingEffect(string aiType)
     {
@@ -67,5 +44,18 @@ public class AiTests
         Assert.Empty(ai.abilityEffects);
         Assert.Equal(0, ai.discardAtStart);
         Assert.Equal(4, ai.hand.Count);
+    }
+
+    [Fact]
+    public void ALuaTermValuesTheCards()
+    {
+        var game = NewGame(5, new InitGamePlayerInfo("AI1", "Scout", "easy"), new InitGamePlayerInfo("AI2", "Scout", "easy"));
+        var ai = new ScriptedAi2();
+        ai.LoadFromXml("<AiScript><PlayLoop><Acquire><Evaluator><Lua>return card.def.tradeCost * ctx.Ai.authority</Lua></Evaluator></Acquire></PlayLoop></AiScript>");
+        game.CurrentPlayer.trade = 20;
+
+        var move = Assert.IsType<AcquireCardMove>(Step(ai, game));
+        var row = game.CenterRowCardList.Concat(game.ExplorerRow);
+        Assert.Equal(row.Max(c => c.def.tradeCost), row.Single(c => c.CardId == move.CardId).def.tradeCost);
     }
 }

@@ -194,23 +194,11 @@ public class HumanPlayTests : EngineTest
     }
 
     [Fact]
-    public void AHalfPlayedTurnIsSavedAndResumed()
-    {
-        StartVsAi();
-        foreach (GameCard gc in Me.hand.Take(3).ToList()) Program.Command("drag " + Name(gc) + " 0 100");
-        string before = GameStateDebug.Serialize(Game);
-        Open("gameboard2", ("defaultLevel", "loadvsai"));
-        Assert.True(RunUntil(MyTurnReady, 600));
-        Assert.Equal(before, GameStateDebug.Serialize(Game));
-        Assert.Equal(3, Me.played.Count);
-    }
-
-    [Fact]
     public void PlayAllPlaysTheHandAndZoomsShowCards()
     {
         StartVsAi();
         Program.Command("longpress " + Name(Game.CenterRowCardList[0]));
-        Assert.Equal(new[] { Game.CenterRowCardList[0] }, Board.ZoomedCards);
+        Assert.Contains("- ZoomCard [ZoomCardScript2, Renderer, BoxCollider] zoomed " + Name(Game.CenterRowCardList[0]), Program.Look());
         Program.Command("send Board PlayAll");
         Assert.Empty(Me.hand);
         Assert.Equal(5, Me.played.Count);

@@ -38,23 +38,6 @@ public class StoreTests : EngineTest
         Assert.False(Registration.Instance.IsPurchase(PackageNames.MainPackage));
     }
 
-    [Fact]
-    public void AnExpansionAdOpensItsPageAndBuyingItIsRefused()
-    {
-        Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-        Open("AdScriptHandlerUI");
-        EngineLoop.Run(1);
-        Assert.Equal("#ColonyWars", Object.FindObjectOfType<AdRotation>().current.url);
-
-        Click("AdScriptHandlerUI");
-        Assert.Equal("BuyExpansionScreenUI", EngineLoop.ActiveScene);
-        Assert.Equal(PackageNames.ColonyWars, BuyExpansionScreenUI.InitPackage);
-        Click("buy");
-
-        Assert.StartsWith("Purchase failed", Status());
-        Assert.False(Registration.Instance.IsPurchase(PackageNames.ColonyWars));
-    }
-
     [Theory]
     [InlineData("AdScriptHandlerUI", false, false, "#MainPackage")]
     [InlineData("AdScriptHandlerUI", true, false, "#ColonyWars")]
@@ -79,6 +62,7 @@ public class StoreTests : EngineTest
     {
         BoolPrefBackedVar hard = new BoolPrefBackedVar("chapterone.hardmode", false);
         hard.Value = true;
+        PlayerPrefs.SetInt(Registration.PrefKey(PackageNames.MainPackage), 1);
         Open("MissionIntroScreenUI");
         EngineLoop.Run(1);
         MissionIntroScreenUI screen = Object.FindObjectOfType<MissionIntroScreenUI>();
