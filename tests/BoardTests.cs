@@ -10,10 +10,10 @@ using Xunit;
 /// </summary>
 public class BoardTests : EngineTest
 {
-    // End turn the way the board's button does: the discard prompt, then OK.
+    // End turn with the board's button: the discard prompt, then OK.
     private static void EndTurnByHand()
     {
-        Program.Command("send Board PromptForceEndTurn");
+        Program.Command("click EndTurn");
         Assert.Contains("button OK", GUI.Drawn);
         Program.Command("click OK");
     }
@@ -119,11 +119,39 @@ public class BoardTests : EngineTest
                 Program.Command("type textfield1 createbase Junkyard");
                 Program.Command("click Enter");
                 Assert.Equal(devBuild, Board.game.CurrentPlayer.mPermanents.Any(c => c.def.name == "Junkyard"));
+                Assert.Equal(devBuild, GameObject.Find("MeBase").GetComponent<QualeniaBaseScroller>().elements.Any(e => e.name.StartsWith("Junkyard")));
             }
         }
         finally
         {
             PlatformSpecificObject.IsDevBuild = dev;
         }
+    }
+
+    [Fact]
+    public void APromptOpenedWhileTheBoardAnimatesStays()
+    {
+        Open("gameboard2", ("defaultLevel", "vsai"));
+        Assert.True(RunUntil(LocalTurnReady, 600));
+        Program.Command("click PlayAll");
+        Assert.True(Board.IsAnimating);
+        Program.Command("click EndTurn");
+        Assert.True(RunUntil(() => !Board.IsAnimating));
+        Assert.Equal("MessageBoxInputMode", Board.cardSystem.InputManager.PeekName());
+        Program.Command("click Cancel");
+        Assert.Equal("StandardInput", Board.cardSystem.InputManager.PeekName());
+    }
+
+    [Fact]
+    public void TheTurnButtonsAreOnlyThereOnTheLocalTurn()
+    {
+        Open("gameboard2", ("defaultLevel", "vsai"));
+        Assert.True(RunUntil(LocalTurnReady, 600));
+        EndTurnByHand();
+        Assert.True(RunUntil(() => GameObject.Find("EndTurn") == null));
+        Assert.NotEqual(Board.LocalPlayer, Board.game.CurrentPlayer);
+        Assert.Null(GameObject.Find("PlayAll"));
+        Assert.True(RunUntil(LocalTurnReady, 600));
+        Assert.NotNull(GameObject.Find("EndTurn"));
     }
 }

@@ -32,6 +32,18 @@ public class CampaignTests : EngineTest
     }
 
     [Fact]
+    public void ArmsRaceGivesTwoCombatEachTurnFromTheFirst()
+    {
+        Open("gameboard2", ("defaultLevel", "cw2-mission3"));
+        Assert.True(RunUntil(LocalTurnReady, 600));
+        Assert.Equal(2, Board.LocalPlayer.combat);
+        Program.Command("click EndTurn");
+        if (GUI.Drawn.Contains("button OK")) Program.Command("click OK");
+        Assert.True(RunUntil(() => Board.game.Tracker.Turn == 3 && LocalTurnReady(), 600));
+        Assert.Equal(2, Board.LocalPlayer.combat);
+    }
+
+    [Fact]
     public void AMissionFromTheMissionScreenReturnsToIt()
     {
         Open("ScreenHelper");

@@ -152,6 +152,7 @@ public class HumanPlayTests : EngineTest
         Board.gameController.ExecuteMove(new CreateCardMove("Blob Wheel", opp.PlayerId, CardLoc.Base));
         Board.gameController.ExecuteMove(new SetPlayerVarMove(Me.PlayerId, PlayerVar.Combat, 6));
         EngineLoop.Run(2f);
+        Program.Command("drag " + Name(Me.hand.First(c => c.def.name == "Scout")) + " 0 100");
         GameCard wheel = opp.mPermanents.Last();
         Program.Command("doubleclick " + Name(wheel));
         Assert.DoesNotContain(wheel, opp.mPermanents);
@@ -199,7 +200,7 @@ public class HumanPlayTests : EngineTest
         StartVsAi();
         Program.Command("longpress " + Name(Game.CenterRowCardList[0]));
         Assert.Contains("- ZoomCard [ZoomCardScript2, Renderer, BoxCollider] zoomed " + Name(Game.CenterRowCardList[0]), Program.Look());
-        Program.Command("send Board PlayAll");
+        Program.Command("click PlayAll");
         Assert.Empty(Me.hand);
         Assert.Equal(5, Me.played.Count);
     }
