@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using TMPro;
 using com.belvaro;
 using com.belvaro.rtnetwork;
+using qualenia.uxml;
 
 /// <summary>
 /// The online screens' scenes: each screen with its navigation bridge, the session
@@ -34,6 +35,10 @@ public static class OnlineScenes
         EngineLoop.RegisterScene("VaultAnimController", () => Vault());
         EngineLoop.RegisterScene("SrNotificationDisplay", () => Notifications());
         EngineLoop.RegisterScene("UserProfileScreen", () => Paths(ShellScenes.ProfileG2()));
+        EngineLoop.RegisterScene("OnlineStartGameMenuUI", () => StartGameMenu());
+        EngineLoop.RegisterScene("LeaguesScreen", () => Leagues());
+        EngineLoop.RegisterScene("OnlineChangePasswordScreen", () => ChangePassword());
+        EngineLoop.RegisterScene("LeaderboardScreenUxml", () => Leaderboard());
     }
 
     /// <summary>The server path of each call field, by the field's name.</summary>
@@ -187,6 +192,10 @@ public static class OnlineScenes
         Button(root, "Profile", () => s.LoadMenu("UserProfileScreenUI"));
         Button(root, "Refresh", s.RefreshList);
         Button(root, "Back", s.GoBack);
+        s.flashNewGameBtn.target = Child<Image>(Button(root, "StartGame", s.StartGame).gameObject, "Highlight").gameObject;
+        s.flashRaidBtn.target = Child<Image>(Button(root, "Raids", s.Open_Leagues).gameObject, "Highlight").gameObject;
+        Button(root, "ChangePassword", s.ChangePassword);
+        Button(root, "Leaderboard", s.Open_Leaderboard);
         Child<RaidRadar>(root, "RaidRadar");
     }
 
@@ -222,6 +231,8 @@ public static class OnlineScenes
         GuiButton(root, "Challenge", "LoadMenu", "OnlineStartChallengeScript");
         GuiButton(root, "Refresh", "RefreshList");
         GuiButton(root, "Back", "GoBack");
+        foreach (string m in new[] { "StartGame", "ChangePassword", "Open_Leaderboard", "Open_Leagues" })
+            GuiButton(root, m, m);
     }
 
     /// <summary>The older (IMGUI) challenge screen: a name and the expansions.</summary>
@@ -280,32 +291,46 @@ public static class OnlineScenes
         Button(s.messageBoxError, "OK", s.CloseMessageBox);
         s.messageBoxLeaveQueue.SetActive(false);
         s.messageBoxError.SetActive(false);
-        Child<RaidQueueEntry>(s.gameObject, "RaidQueueEntry").joinQueueCall = Call(s.gameObject, "/joinqueue");
     }
 
-    /// <summary>
-    /// What the leagues screen (not in the code) did before it pushed the wait screen: with
-    /// `league=NAME` it joins that raid queue (joinqueue, mmdata with the league) and hands the
-    /// queue's id to the screen, which then waits for a game.
-    /// </summary>
-    public class RaidQueueEntry : MonoBehaviour
+    /// <summary>The lobby's start-game menu: challenge a player, or a random opponent with the chosen expansions.</summary>
+    static void StartGameMenu()
     {
-        public string league;
-        public WwwCall joinQueueCall;
+        OnlineStartGameMenuUI s = (OnlineStartGameMenuUI)ShellScenes.Screen("OnlineStartGameMenuUI", typeof(OnlineStartGameMenuUI));
+        Path(s.joinQueueCall, "/joinqueue");
+        UnityEngine.Object.Destroy(s.selexp.gameObject);
+        s.selexp = Scenes.Expansions(s.gameObject, SelectedExpansionsScriptUI.prefPrefixOnline);
+        s.selexp.screenHelper = s;
+        s.selexp.gameObject.AddComponent<ShellScenes.CloneNames>();
+        Button(s.gameObject, "ChallengePlayer", s.ChallengePlayer);
+        Button(s.gameObject, "RandomAsync", () => s.RandomOpponent(false));
+        Button(s.gameObject, "RandomLive", () => s.RandomOpponent(true));
+        Button(s.gameObject, "Back", s.GoBack);
+    }
 
-        System.Collections.IEnumerator Start()
-        {
-            if (string.IsNullOrEmpty(league)) yield break;
-            WWWForm f = new WWWForm();
-            f.AddField("mmdata", Newtonsoft.Json.JsonConvert.SerializeObject(new { league = league, expansions = new[] { "coreset" } }));
-            f.AddField("timing", "async");
-            WwwRun run = new WwwRun(joinQueueCall.Generate(f.data));
-            yield return StartCoroutine(joinQueueCall.RunWww(run));
-            Debug.Log("joinqueue: " + run.TextOrError);
-            RaidWaitScreenUI.SetLoadedGameId(-1);
-            RaidWaitScreenUI.SetQueueId(run.IsGood ? (int)Newtonsoft.Json.Linq.JObject.Parse(run.Text)["queueid"] : -1);
-            GetComponentInParent<RaidWaitScreenUI>().RefreshList();
-        }
+    /// <summary>The leagues: the raid is the one the server has.</summary>
+    static void Leagues()
+    {
+        LeaguesScreen s = (LeaguesScreen)ShellScenes.Screen("LeaguesScreen", typeof(LeaguesScreen));
+        Path(s.joinQueueCall, "/joinqueue");
+        Button(s.gameObject, "Raid", () => s.JoinLeague("raid"));
+        Button(s.gameObject, "Back", s.GoBack);
+    }
+
+    static void ChangePassword()
+    {
+        OnlineChangePasswordScreen s = (OnlineChangePasswordScreen)ShellScenes.Screen("OnlineChangePasswordScreen", typeof(OnlineChangePasswordScreen));
+        Path(s.changePasswordCall, "/changepassword");
+        Button(s.gameObject, "Change", s.ChangePassword);
+        Button(s.gameObject, "Back", s.GoBack);
+    }
+
+    /// <summary>The leaderboard, a markup page like the store's and the profile's.</summary>
+    static void Leaderboard()
+    {
+        UxmlContext ctx = StoreScenes.Markup("LeaderboardScreenUxml", typeof(LeaderboardScreenUxml), "uxml/LeaderboardScreenUxml");
+        Path(ctx.GetComponent<LeaderboardScreenUxml>().leaderboardCall, "/leaderboard");
+        Button(ctx.gameObject, "Back", ctx.GetComponent<LeaderboardScreenUxml>().GoBack);
     }
 
     /// <summary>The reward vault: an item for each kind of reward (private inspector fields), its dismiss button.</summary>

@@ -51,7 +51,7 @@ public static class StoreScenes
     }
 
     /// <summary>A markup screen: the screen, a UxmlContext on document and the processors.</summary>
-    private static UxmlContext Markup(string name, Type screen, string document, params Type[] processors)
+    public static UxmlContext Markup(string name, Type screen, string document, params Type[] processors)
     {
         Component root = ShellScenes.Screen(name, screen);
         foreach (Type p in processors)

@@ -340,14 +340,71 @@ public class OnlineTests : EngineTest, IDisposable
         Post("/joinqueue", "mmdata={\"league\":\"raid\",\"expansions\":[\"coreset\"]}&timing=async", bob);
         Assert.True(RunUntil(() => GameObject.Find("flashRaidBtn").GetComponent<FlashingUIElementScript>().enabled, 5));
 
-        // alice joins it too: the two are paired and the scenario's game opens
-        Open("RaidWaitScreenUI", ("league", "raid"));
+        // alice joins it too, from the lobby's leagues: the two are paired and the scenario's game opens
+        Program.Command("click Raids");
+        Program.Command("click Raid");
         Assert.True(RunUntil(BoardReady));
         Assert.True(Board.game.IsScenario && Board.game.IsRaidGame);
         Assert.Equal(new[] { "bob", "alice" }, Board.game.players.Select(p => p.name));
         Assert.All(Board.game.players, p => Assert.Equal(30, p.authority));
         Assert.All(Board.game.players, p => Assert.Equal("Blob Wheel", p.mPermanents.Single().def.name));
         Assert.StartsWith("Raid: both players start with 30 authority", Board.game.LevelStr);
+    }
+
+    [Fact]
+    public void ARandomOpponentFromTheStartGameMenuPairsTwoPlayers()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        SignedInAs("alice", alice);
+        Lobby();
+        Program.Command("click StartGame");
+        Program.Command("click RandomAsync");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI" && Row0() == "Searching for opponent"));
+
+        SignedInAs("bob", bob);
+        Lobby();
+        Program.Command("click StartGame");
+        Program.Command("click RandomAsync");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI" && Row0() == "alice's Turn"));
+    }
+
+    [Fact]
+    public void APasswordIsChangedOnlyWithTheCurrentOneAndTheNewOneSignsIn()
+    {
+        SignedInAs("carol", Account("carol"));
+        Lobby();
+        Program.Command("click ChangePassword");
+        Program.Command("type currentPasswordField nope");
+        Program.Command("type newPasswordField pw2");
+        Program.Command("click Change");
+        Assert.True(RunUntil(() => Shows("Error: The current password is wrong.")));
+        Program.Command("click Cancel");
+        Program.Command("type currentPasswordField pw");
+        Program.Command("type newPasswordField pw2");
+        Program.Command("click Change");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI"));
+
+        OnlineInfoManager.Instance.Logout();
+        Open("OnlineLoginScreen");
+        EngineLoop.Run(1);
+        Program.Command("type textfield1 carol");
+        Program.Command("type textfield2 pw2");
+        Program.Command("click Sign In");
+        Assert.True(RunUntil(() => OnlineInfoManager.Instance.IsLoggedIn));
+    }
+
+    [Fact]
+    public void TheLeaderboardListsThePlayersByTheirWins()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        Post("/startchallenge", "opponent=bob&timing=async", alice);
+        Post("/acceptchallenge", "challengeid=" + JObject.Parse(Get("/listactivity", bob))["challenges"][0]["challengeid"], bob);
+        Post("/concede", "gameid=" + JObject.Parse(Get("/listactivity", bob))["games"][0]["gameid"], bob);
+        SignedInAs("bob", bob);
+        Lobby();
+        Program.Command("click Leaderboard");
+        Assert.True(RunUntil(() => Shows("1. alice  1 wins")));
+        Assert.True(Shows("2. bob  0 wins"));
     }
 
     // ---- the older (IMGUI) twins, the vault, notifications ----

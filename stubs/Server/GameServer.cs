@@ -1,6 +1,7 @@
 // Stand-in for the game's online server (which can't be had): accounts and tokens, terms
 // acceptance, challenges, games with their move lists, favourites, profiles, synced campaign data,
 // the raid queue (two players in it get a scenario game), the raid radar and the per-game websocket,
+// passwords and the leaderboard,
 // all in memory, answering in the shapes the client parses
 // (shared/reference/5-online.md §2, §4). It replays each game's moves with the project's own rules
 // to know whose turn it is and who won. Bound to 127.0.0.1; the port is a setting:
@@ -238,6 +239,11 @@ namespace GameServerStandIn
                 case "/profile": return Profile(me, args);
                 case "/purchases": return Ok();
                 case "/awardavatars": return Ok();
+                case "/leaderboard": return Leaderboard();
+                case "/changepassword":
+                    if (Arg(args, "password") != me.password) return Err("The current password is wrong.");
+                    me.password = Arg(args, "newpassword");
+                    return Ok();
                 case "/dismissrewards": return Ok();
                 case "/sync":
                     if (method == "POST") { me.sync = Arg(args, "data") ?? string.Empty; return Text("OK"); }
@@ -293,6 +299,13 @@ namespace GameServerStandIn
             var list = me.friends.Where(mUsers.ContainsKey).Select(f => mUsers[f])
                 .Select(u => new { name = u.name, friendid = u.id, level = Level(u), gameswon = u.wins, gameslost = u.losses, avatar = u.avatar });
             return Json(new { result = "ok", friendlist = list.ToArray() });
+        }
+
+        /// <summary>The players by the wins this server has counted from its games.</summary>
+        Answer Leaderboard()
+        {
+            var list = mUsers.Values.OrderByDescending(u => u.wins).ThenBy(u => u.name).Select(u => new { name = u.name, wins = u.wins, losses = u.losses, level = Level(u) });
+            return Json(new { result = "ok", leaderboard = list.ToArray() });
         }
 
         Answer AddFriend(User me, Dictionary<string, string> args)
