@@ -259,6 +259,7 @@ public static class OnlineScenes
         UnityEngine.Object.Destroy(s.selexp.gameObject);
         s.selexp = Scenes.Expansions(root, SelectedExpansionsScriptUI.prefPrefixChallenge);
         s.selexp.screenHelper = s;
+        s.selexp.gameObject.AddComponent<ShellScenes.CloneNames>();
         s.friendsList = new List<OnlineStartChallengeScreenUI.FriendsListItem>();
         s.friendsListUIItems = Enumerable.Range(0, 4).Select(i =>
         {
