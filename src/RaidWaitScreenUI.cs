@@ -38,7 +38,7 @@ public class RaidWaitScreenUI : ScreenHelper
     private CancellableCoroutine mWaitLabelRoutine;
     private CancellableCoroutine mCheckForGameRoutine;
     private CancellableCoroutine mCycleTipsRoutine;
-    private GameList mGameList;
+    private GameList mGameList = new GameList();
     private float waitStartTime;
 
     public static int mLoadGameId = -1;

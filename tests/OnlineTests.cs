@@ -352,6 +352,32 @@ public class OnlineTests : EngineTest, IDisposable
     }
 
     [Fact]
+    public void AfterARaidEndsJoiningAgainOpensANewRaid()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        SignedInAs("alice", alice);
+        Post("/joinqueue", "mmdata={\"league\":\"raid\",\"expansions\":[\"coreset\"]}&timing=async", bob);
+        Open("LeaguesScreen");
+        Program.Command("click Raid");
+        Assert.True(RunUntil(BoardReady));
+        int first = NetworkBattleBoard.Instance.GetGameId();
+
+        // while the raid is on, the lobby opens it through the wait screen at once (not at its next poll, 3 s on)
+        Open("OnlineMainScriptUI");
+        Assert.True(RunUntil(() => BoardReady() && NetworkBattleBoard.Instance.GetGameId() == first, 4));
+        Program.Command("send Board Concede");
+        Program.Command("click OK");
+        Assert.True(RunUntil(() => Board.game.IsEnded));
+        Program.Command("send Board BackToMainMenu");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "LeaguesScreen"));
+
+        Program.Command("click Raid");
+        Post("/joinqueue", "mmdata={\"league\":\"raid\",\"expansions\":[\"coreset\"]}&timing=async", bob);
+        Assert.True(RunUntil(() => BoardReady() && NetworkBattleBoard.Instance.GetGameId() != first));
+        Assert.False(Board.game.IsEnded);
+    }
+
+    [Fact]
     public void ARandomOpponentFromTheStartGameMenuPairsTwoPlayers()
     {
         string alice = Account("alice"), bob = Account("bob");

@@ -323,7 +323,8 @@ namespace GameServerStandIn
         {
             var challenges = mChallenges.Where(c => (c.challenger == me.name || c.opponent == me.name) && c.status != "accepted" && c.status != "cancelled")
                 .Select(c => new { challengeid = c.id, challengername = c.challenger, opponentname = c.opponent, mmdata = c.mmdata, timing = c.timing, status = c.status });
-            var games = mGames.Values.Where(g => g.Idx(me.name) > 0).OrderByDescending(g => g.lastturntime)
+            // an ended raid leaves the list: the raid screens take any league game listed for one to open
+            var games = mGames.Values.Where(g => g.Idx(me.name) > 0 && (g.Running || !League(g.mmdata))).OrderByDescending(g => g.lastturntime)
                 .Select(g => new
                 {
                     gameid = g.id, timing = g.timing, opponentname = g.Other(me.name), mmdata = g.mmdata,
