@@ -433,6 +433,30 @@ public class OnlineTests : EngineTest, IDisposable
         Assert.True(Shows("2. bob  0 wins"));
     }
 
+    [Fact]
+    public void ARejectedChallengeIsClearedByEitherSide()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        Post("/startchallenge", "opponent=bob&timing=async", alice);
+        SignedInAs("bob", bob);
+        Lobby();
+        Program.Command("click Row0");
+        Program.Command("click Decline");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI" && Row0() == "Challenge Rejected"));
+        Program.Command("click Row0");
+        Program.Command("click Decline");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI"
+            && !GameObject.Find("waitLabel").GetComponent<TextMeshProUGUI>().enabled && Row0() == null, 10));
+
+        SignedInAs("alice", alice);
+        Lobby();
+        Assert.Equal("Challenge Rejected", Row0());
+        Program.Command("click Row0");
+        Program.Command("click CancelButton");
+        Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI"
+            && !GameObject.Find("waitLabel").GetComponent<TextMeshProUGUI>().enabled && Row0() == null, 10));
+    }
+
     // ---- the older (IMGUI) twins, the vault, notifications ----
 
     private static string OldRow0()

@@ -42,6 +42,7 @@ namespace GameServerStandIn
         {
             public int id;
             public string challenger, opponent, mmdata, timing, status = "pending";
+            public List<string> cleared = new List<string>(); // who has cleared it from their list once rejected
         }
 
         class Queue
@@ -321,7 +322,7 @@ namespace GameServerStandIn
 
         Answer ListActivity(User me)
         {
-            var challenges = mChallenges.Where(c => (c.challenger == me.name || c.opponent == me.name) && c.status != "accepted" && c.status != "cancelled")
+            var challenges = mChallenges.Where(c => (c.challenger == me.name || c.opponent == me.name) && c.status != "accepted" && c.status != "cancelled" && !c.cleared.Contains(me.name))
                 .Select(c => new { challengeid = c.id, challengername = c.challenger, opponentname = c.opponent, mmdata = c.mmdata, timing = c.timing, status = c.status });
             // an ended raid leaves the list: the raid screens take any league game listed for one to open
             var games = mGames.Values.Where(g => g.Idx(me.name) > 0 && (g.Running || !League(g.mmdata))).OrderByDescending(g => g.lastturntime)
@@ -357,10 +358,16 @@ namespace GameServerStandIn
         Answer AnswerChallenge(User me, Dictionary<string, string> args, bool accept, string status)
         {
             int id = IntArg(args, "challengeid");
-            Challenge c = mChallenges.FirstOrDefault(x => x.id == id && x.status == "pending");
+            // a rejected challenge is cleared from a list as the lobby asks: the challenger cancels it, the other declines it
+            Challenge c = mChallenges.FirstOrDefault(x => x.id == id && (x.status == "pending" || x.status == "rejected" && !accept));
             if (c == null) return Err("There is no such challenge.");
             bool mine = c.challenger == me.name;
             if (status == "cancelled" ? !mine : c.opponent != me.name) return Err("That is not your challenge to answer.");
+            if (c.status == "rejected")
+            {
+                c.cleared.Add(me.name);
+                return Ok();
+            }
             c.status = status;
             if (accept) NewGame(c.challenger, c.opponent, "challenge", c.timing, c.mmdata);
             return Ok();
