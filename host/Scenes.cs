@@ -31,7 +31,9 @@ public static class Scenes
         }
         GameObject globals = new GameObject("Globals");
         UnityEngine.Object.DontDestroyOnLoad(globals);
-        globals.AddComponent<OnlineInfoManager>();
+        OnlineInfoManager online = globals.AddComponent<OnlineInfoManager>();
+        online.awardAvatarsCall = globals.AddComponent<WwwCall>();
+        online.awardAvatarsCall.path = "/awardavatars";
         globals.AddComponent<com.belvaro.SoundEffectsController>();
     }
 

@@ -277,9 +277,12 @@ public partial class OnlineInfoManager : MonoBehaviour
 
     IEnumerator DoAwardAvatars()
     {
-        var run = new WwwRun(awardAvatarsCall.Generate());
+        // the campaign data, as the sync sends it: the server awards what its progress has earned
+        var form = new WWWForm();
+        form.AddField("data", DataManager.Instance.ProcessFetchedData(null));
+        var run = new WwwRun(awardAvatarsCall.Generate(form.data));
         yield return awardAvatarsCall.RunWww(run);
-        QualeniaLogger.Log("[Online] AwardAvatars: " + (run.IsGood ? "ok" : run.TextOrError));
+        QualeniaLogger.Log("[Online] AwardAvatars: " + run.TextOrError);
     }
 
     // ---- older WWW requests ----

@@ -1,7 +1,7 @@
 // Stand-in for the game's online server (which can't be had): accounts and tokens, terms
 // acceptance, challenges, games with their move lists, favourites, profiles, synced campaign data,
 // the raid queue (two players in it get a scenario game), the raid radar and the per-game websocket,
-// passwords and the leaderboard,
+// passwords, the leaderboard and avatar awards,
 // all in memory, answering in the shapes the client parses
 // (shared/reference/5-online.md §2, §4). It replays each game's moves with the project's own rules
 // to know whose turn it is and who won. Bound to 127.0.0.1; the port is a setting:
@@ -36,6 +36,7 @@ namespace GameServerStandIn
             public int wins, losses;
             public List<string> friends = new List<string>();
             public string sync = string.Empty;
+            public List<string> avatars = new List<string>();
         }
 
         class Challenge
@@ -239,7 +240,7 @@ namespace GameServerStandIn
                 case "/removefriend": me.friends.RemoveAll(f => mUsers.ContainsKey(f) && mUsers[f].id == IntArg(args, "friendid")); return Ok();
                 case "/profile": return Profile(me, args);
                 case "/purchases": return Ok();
-                case "/awardavatars": return Ok();
+                case "/awardavatars": return AwardAvatars(me, args);
                 case "/leaderboard": return Leaderboard();
                 case "/changepassword":
                     if (Arg(args, "password") != me.password) return Err("The current password is wrong.");
@@ -307,6 +308,25 @@ namespace GameServerStandIn
         {
             var list = mUsers.Values.OrderByDescending(u => u.wins).ThenBy(u => u.name).Select(u => new { name = u.name, wins = u.wins, losses = u.losses, level = Level(u) });
             return Json(new { result = "ok", leaderboard = list.ToArray() });
+        }
+
+        /// <summary>
+        /// Avatars earned in the campaign: the opponents' avatars of each level that the player's
+        /// campaign data (as the sync sends it) marks complete, kept on the account.
+        /// </summary>
+        Answer AwardAvatars(User me, Dictionary<string, string> args)
+        {
+            var data = MiniJSON.Json.Deserialize(SecurityUtils.Decrypt(Arg(args, "data") ?? string.Empty)) as Dictionary<string, object>;
+            foreach (var d in data ?? new Dictionary<string, object>())
+            {
+                var level = d.Key.StartsWith("levelcomplete.") && Convert.ToInt32(d.Value) > 0 ? UnityEngine.Resources.Load<UnityEngine.TextAsset>(d.Key.Substring(14)) : null;
+                if (level == null) continue;
+                var doc = new System.Xml.XmlDocument();
+                doc.LoadXml(level.text);
+                foreach (System.Xml.XmlElement p in doc.SelectNodes("level/player").Cast<System.Xml.XmlElement>().Skip(1))
+                    if (!me.avatars.Contains(p.GetAttribute("avatar"))) me.avatars.Add(p.GetAttribute("avatar"));
+            }
+            return Json(new { result = "ok", avatars = me.avatars });
         }
 
         Answer AddFriend(User me, Dictionary<string, string> args)
