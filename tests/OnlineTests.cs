@@ -434,6 +434,34 @@ public class OnlineTests : EngineTest, IDisposable
     }
 
     [Fact]
+    public void ALivePlayerOutOfTimeLosesAndBothBoardsShowTheEnd()
+    {
+        server.ClockSeconds = 5;
+        string alice = Account("alice"), bob = Account("bob");
+        Post("/startchallenge", "opponent=bob&timing=rt", alice);
+        SignedInAs("bob", bob);
+        Lobby();
+        Program.Command("click Row0");
+        Program.Command("click Accept");
+        Assert.True(RunUntil(() => Row0() == "alice's Turn"));
+        Program.Command("click Row0");
+        Assert.True(RunUntil(() => BoardReady() && NetworkBattleBoard.Instance.receiver.IsConnected));
+        int game = NetworkBattleBoard.Instance.GetGameId();
+
+        // alice, to move, runs out of time: bob's board hears of it and shows his win
+        System.Threading.Thread.Sleep(5000);
+        Assert.True(RunUntil(() => Board.game.IsEnded && Board.cardSystem.InputManager.PeekName() == "WinInput"));
+        Assert.Contains("The game is over.", Post("/move", "gameid=" + game + "&moveorder=1&rowversion=r0&movedata={\"move\":\"EndTurnMove\"}&log={}", alice));
+
+        SignedInAs("alice", alice);
+        Lobby();
+        Assert.Equal("You timed out", Row0());
+        Program.Command("click Row0");
+        Program.Command("click Replay");
+        Assert.True(RunUntil(() => BoardReady() && Board.cardSystem.InputManager.PeekName() == "LossInput"));
+    }
+
+    [Fact]
     public void ARejectedChallengeIsClearedByEitherSide()
     {
         string alice = Account("alice"), bob = Account("bob");

@@ -1,11 +1,12 @@
 // Stand-in for the game's online server (which can't be had): accounts and tokens, terms
 // acceptance, challenges, games with their move lists, favourites, profiles, synced campaign data,
 // the raid queue (two players in it get a scenario game), the raid radar and the per-game websocket,
-// passwords, the leaderboard and avatar awards,
+// the live games' clocks (a player out of time loses), passwords, the leaderboard and avatar awards,
 // all in memory, answering in the shapes the client parses
 // (shared/reference/5-online.md §2, §4). It replays each game's moves with the project's own rules
 // to know whose turn it is and who won. Bound to 127.0.0.1; the port is a setting:
 //     dotnet run --project stubs/Server -- [--port N]     (else GAME_SERVER_PORT, else 5180)
+//         [--clock SECONDS]   each player's time in a live game (900)
 // and the client is pointed at it with GAME_SERVER_URL=http://127.0.0.1:N.
 using System;
 using System.Collections.Generic;
@@ -67,7 +68,8 @@ namespace GameServerStandIn
             public string Other(string name) { return name == p1 ? p2 : p1; }
         }
 
-        public const int ClockSeconds = 900;
+        /// <summary>Each player's time in a live game, in seconds.</summary>
+        public int ClockSeconds = 900;
 
         /// <summary>The raid scenario (GET /scenarios/raid.xml): its player element is both players.</summary>
         public const string RaidScenario = @"<scenario>
@@ -84,6 +86,7 @@ namespace GameServerStandIn
         readonly Random mRandom = new Random(20261218); // the same games each run
         int mNextId = 1;
         WebApplication mApp;
+        Timer mClockTimer;
 
         public int Port { get; private set; }
         public string Url { get { return "http://127.0.0.1:" + Port; } }
@@ -96,6 +99,8 @@ namespace GameServerStandIn
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--port") port = int.Parse(args[i + 1]);
             GameServer server = Start(port);
+            for (int i = 0; i + 1 < args.Length; i++)
+                if (args[i] == "--clock") server.ClockSeconds = int.Parse(args[i + 1]);
             // Accounts are made by the server's operator: --account NAME:PASSWORD (repeatable).
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--account") server.AddAccount(args[i + 1].Split(':')[0], args[i + 1].Split(':', 2)[1]);
@@ -117,11 +122,23 @@ namespace GameServerStandIn
             server.mApp.StartAsync().Wait();
             var addr = server.mApp.Urls.First();
             server.Port = new Uri(addr).Port;
+            server.mClockTimer = new Timer(_ =>
+            {
+                try
+                {
+                    lock (server.mLock) server.CheckClocks();
+                }
+                catch (Exception e)
+                {
+                    System.Console.WriteLine("clocks: " + e.Message);
+                }
+            }, null, 250, 250);
             return server;
         }
 
         public void Stop()
         {
+            mClockTimer.Dispose();
             lock (mLock)
                 foreach (Game g in mGames.Values)
                     foreach (var s in g.sockets) s.Item2.Abort();
@@ -207,6 +224,7 @@ namespace GameServerStandIn
 
         Answer Route(string method, string path, Dictionary<string, string> args, string token)
         {
+            CheckClocks();
             switch (path)
             {
                 case "/register":
@@ -522,7 +540,7 @@ namespace GameServerStandIn
                     source = g.source, timing = g.timing, player1avatar = mUsers[g.p1].avatar, player2avatar = mUsers[g.p2].avatar,
                     player1cosmetics = new object[0], player2cosmetics = new object[0], clientdata = ClientData(g),
                     mmdata = new { expansions = Expansions(g) }, isleaguegame = League(g.mmdata),
-                    player1secondsleft = g.secondsleft[0], player2secondsleft = g.secondsleft[1]
+                    player1secondsleft = Left(g, 1), player2secondsleft = Left(g, 2)
                 },
                 rowversion = g.RowVersion,
                 websocketgameurl = "ws://127.0.0.1:" + Port + "/ws/game?gameid=" + g.id,
@@ -570,11 +588,7 @@ namespace GameServerStandIn
         void AddMove(Game g, string sender, JObject movedata)
         {
             string kind = (string)movedata["move"];
-            if (kind == "EndTurnMove" && g.secondsleft[0] >= 0)
-            {
-                int idx = g.current - 1;
-                g.secondsleft[idx] = Math.Max(0, g.secondsleft[idx] - (int)(DateTime.Now - g.lastturntime).TotalSeconds);
-            }
+            if (kind == "EndTurnMove") g.secondsleft[g.current - 1] = Left(g, g.current);
             g.moves.Add(movedata);
             g.lastturntime = kind == "EndTurnMove" ? DateTime.Now : g.lastturntime;
 
@@ -600,12 +614,34 @@ namespace GameServerStandIn
             var message = new JObject
             {
                 ["moveorder"] = g.moves.Count, ["movedata"] = movedata, ["rowversion"] = g.RowVersion,
-                ["player1secondsleft"] = g.secondsleft[0], ["player2secondsleft"] = g.secondsleft[1]
+                ["player1secondsleft"] = Left(g, 1), ["player2secondsleft"] = Left(g, 2)
             };
             byte[] bytes = Encoding.UTF8.GetBytes(message.ToString(Formatting.None));
             foreach (var s in g.sockets.Where(s => s.Item1 != sender && s.Item2.State == WebSocketState.Open).ToList())
             {
                 s.Item2.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+            }
+        }
+
+        /// <summary>A player's time left (-1: no clock); the player to move has used it since the turn began.</summary>
+        int Left(Game g, int idx)
+        {
+            int s = g.secondsleft[idx - 1];
+            return s < 0 || !g.Running || g.current != idx ? s : Math.Max(0, s - (int)(DateTime.Now - g.lastturntime).TotalSeconds);
+        }
+
+        /// <summary>
+        /// A live game whose player to move is out of time ends on time: the other player wins. Both
+        /// boards hear it as that player's concession on the game's websocket; the end reason is "timeout".
+        /// </summary>
+        void CheckClocks()
+        {
+            foreach (Game g in mGames.Values.Where(g => g.Running && g.secondsleft[0] >= 0 && Left(g, g.current) == 0).ToList())
+            {
+                int loser = g.current;
+                AddMove(g, null, JObject.Parse(new GameMoveJsonSerializer().Serialize(new ConcedeMove(loser - 1))));
+                if (g.Running) End(g, 3 - loser, "timeout");
+                g.endreason = "timeout";
             }
         }
 
