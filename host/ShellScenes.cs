@@ -156,7 +156,11 @@ public static class ShellScenes
         s.oppAnimSlider.onValueChanged.AddListener(s.OnOppAnimSliderUpdate);
         s.staticCamera.onValueChanged.AddListener(s.OnStaticCameraClick);
         s.dynamicStarfield.onValueChanged.AddListener(s.OnDynamicStarfieldClick);
-        Child<SliderOnMinEnabler>(s.soundSlider.gameObject, "Mute");
+        SliderOnMinEnabler mute = Child<SliderOnMinEnabler>(s.soundSlider.gameObject, "Mute");
+        mute.slider = s.soundSlider;
+        mute.obj = Child<Image>(mute.gameObject, "MuteIcon").gameObject;
+        mute.obj.SetActive(false);
+        s.soundSlider.onValueChanged.AddListener(mute.OnSliderUpdate);
 
         SettingsQualityScroller q = Child<SettingsQualityScroller>(s.gameObject, "Quality");
         q.scrollerElement = Row(q.gameObject, "QualityRow");
