@@ -62,6 +62,8 @@ public static class Program
                 System.Console.WriteLine("error: " + e.Message);
             }
         }
+        // The end of input quits the application as `quit` does.
+        if (!EngineLoop.QuitRequested) Application.Quit();
         return 0;
     }
 

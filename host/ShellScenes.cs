@@ -165,6 +165,8 @@ public static class ShellScenes
         SettingsQualityScroller q = Child<SettingsQualityScroller>(s.gameObject, "Quality");
         q.scrollerElement = Row(q.gameObject, "QualityRow");
         q.elementsHolder = q.transform;
+        q.baseColor = Color.white;
+        q.selectedColor = Color.yellow;
         q.applyQualityDialog = Popup(s.gameObject, "ApplyQuality");
         q.applyQualityDialog.descriptionLabel.text = "The game quits to apply the new quality. Apply it?";
         q.applyQualityDialog.yesLabel.text = "Yes";
@@ -173,6 +175,8 @@ public static class ShellScenes
         SettingsResolutionScroller r = Child<SettingsResolutionScroller>(s.gameObject, "Resolution");
         r.scrollerElement = Row(r.gameObject, "ResolutionRow");
         r.elementsHolder = r.transform;
+        r.baseColor = Color.white;
+        r.selectedColor = Color.yellow;
         r.fullScreenCheckbox = Child<Toggle>(r.gameObject, "FullScreen");
         r.fullScreenCheckbox.onValueChanged.AddListener(r.OnFullScreenCheckboxClick);
         r.gameObject.AddComponent<CloneNames>();

@@ -119,6 +119,27 @@ public class ShellTests : EngineTest
     }
 
     [Fact]
+    public void TheEngineKeepsTheChosenScreenAndQualityAfterAQuit()
+    {
+        Open("SettingsScreen");
+        EngineLoop.Run(0.5f);
+        Program.Command("send soundSlider set_value -70");
+        Program.Command("click 1920 x 1080");
+        Program.Command("click FullScreen");
+        Program.Command("click Low");
+        Program.Command("click Yes");
+        Assert.True(EngineLoop.QuitRequested);
+        EngineLoop.Reset();
+        Open("SettingsScreen");
+        EngineLoop.Run(0.5f);
+        Assert.True(Find<SettingsResolutionScroller>().fullScreenCheckbox.isOn);
+        Assert.Equal(Color.yellow, GameObject.Find("1920 x 1080").GetComponent<TMPro.TextMeshProUGUI>().color);
+        Assert.Equal(Color.yellow, GameObject.Find("Low").GetComponent<TMPro.TextMeshProUGUI>().color);
+        Assert.Equal(Color.white, GameObject.Find("High").GetComponent<TMPro.TextMeshProUGUI>().color);
+        Assert.True(Find<SliderOnMinEnabler>().obj.activeSelf);
+    }
+
+    [Fact]
     public void CreditsShowTheCreditsText()
     {
         Open("CreditsScreenScript");

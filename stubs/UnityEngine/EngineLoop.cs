@@ -62,6 +62,8 @@ namespace UnityEngine
             FrameCount = 0;
             Input.Clear();
             PlayerPrefs.Unload();
+            Screen.Unload();
+            QualitySettings.Unload();
         }
 
         // ---- objects ----
@@ -469,6 +471,10 @@ namespace UnityEngine
             if (QuitRequested) return;
             QuitRequested = true;
             foreach (MonoBehaviour mb in LiveBehaviours()) CallMessage(mb, "OnApplicationQuit", null);
+            // The engine keeps its screen and quality settings and writes the prefs as the application quits.
+            Screen.Keep();
+            QualitySettings.Keep();
+            PlayerPrefs.Save();
         }
     }
 }

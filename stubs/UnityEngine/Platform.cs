@@ -1,6 +1,7 @@
 // Engine stand-in: the platform: Application, scene loading, Resources from the build's Resources
-// folder (art is a blank placeholder), PlayerPrefs in a file under persistentDataPath, the screen,
-// system info, quality settings, and the asset and component types that only hold their values.
+// folder (art is a blank placeholder), PlayerPrefs in a file under persistentDataPath, the screen
+// and quality settings (kept between starts), system info, and the asset and component types that
+// only hold their values.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -96,7 +97,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Key-value settings kept in PlayerPrefs.json under persistentDataPath, written on Save.</summary>
+    /// <summary>Key-value settings kept in PlayerPrefs.json under persistentDataPath, written on Save and when the application quits.</summary>
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> values;
@@ -137,21 +138,40 @@ namespace UnityEngine
         public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented)); }
     }
 
+    /// <summary>The screen; its size and full screen are kept between starts in the prefs, under the engine's keys.</summary>
     public static class Screen
     {
-        public static int width = 1280;
-        public static int height = 720;
         public static float dpi = 160f;
-        public static bool fullScreen;
         public static int sleepTimeout;
         public static Resolution[] resolutions = { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
+        private static int[] mode;
 
-        public static void SetResolution(int w, int h, bool full)
+        // Width, height and full screen (1/0), read from the prefs at the first use after a start.
+        private static int[] Mode
         {
-            width = w;
-            height = h;
-            fullScreen = full;
+            get
+            {
+                if (mode == null)
+                    mode = new[] { PlayerPrefs.GetInt("Screenmanager Resolution Width", 1280), PlayerPrefs.GetInt("Screenmanager Resolution Height", 720), PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 0) };
+                return mode;
+            }
         }
+
+        public static int width { get { return Mode[0]; } }
+        public static int height { get { return Mode[1]; } }
+        public static bool fullScreen { get { return Mode[2] > 0; } set { Mode[2] = value ? 1 : 0; } }
+
+        public static void SetResolution(int w, int h, bool full) { mode = new[] { w, h, full ? 1 : 0 }; }
+
+        internal static void Keep()
+        {
+            if (mode == null) return;
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", mode[0]);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", mode[1]);
+            PlayerPrefs.SetInt("Screenmanager Fullscreen mode", mode[2]);
+        }
+
+        internal static void Unload() { mode = null; }
     }
 
     public static class SleepTimeout
@@ -172,13 +192,22 @@ namespace UnityEngine
         public static int systemMemorySize { get { return 4096; } }
     }
 
+    /// <summary>The quality level, kept between starts in the prefs under the engine's key.</summary>
     public static class QualitySettings
     {
-        private static int level = 2;
+        private static int level = -1;
         public static string[] names = { "Low", "Medium", "High" };
-        public static int GetQualityLevel() { return level; }
+
+        public static int GetQualityLevel()
+        {
+            if (level < 0) level = PlayerPrefs.GetInt("UnityGraphicsQuality", 2);
+            return level;
+        }
+
         public static void SetQualityLevel(int index) { level = index; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+        internal static void Keep() { if (level >= 0) PlayerPrefs.SetInt("UnityGraphicsQuality", level); }
+        internal static void Unload() { level = -1; }
     }
 
     public class TextAsset : Object

@@ -249,7 +249,7 @@ namespace TMPro
             set { color = new Color(color.r, color.g, color.b, value); }
         }
 
-        public string Describe() { return "\"" + text + "\""; }
+        public string Describe() { return "\"" + text + "\"" + (color == Color.white ? "" : " " + color); }
     }
 
     public class TextMeshProUGUI : TMP_Text { }
