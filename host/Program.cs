@@ -30,22 +30,25 @@ public static class Program
             System.Console.Error.WriteLine("error: there is no scene named '" + scene + "'");
             return 1;
         }
-        // @Type.Method (or @Type.Method=ARG, a string) calls a static method of the game first (what a menu does before it opens the scene).
-        foreach (string call in args.Skip(1).Where(a => a.StartsWith("@")))
+        // A bad start argument ends the host as an unknown scene does: one line, exit code 1.
+        try
         {
-            Scenes.Globals();
-            string[] ma = call.Substring(1).Split('=', 2), tm = ma[0].Split('.');
-            object[] a = ma.Length > 1 ? new object[] { ma[1] } : null;
-            typeof(AppUi).Assembly.GetType(tm[0]).GetMethod(tm[1], a == null ? Type.EmptyTypes : new[] { typeof(string) }).Invoke(null, a);
+            // @Type.Method (or @Type.Method=ARG, a string) calls a static method of the game first (what a menu does before it opens the scene).
+            foreach (string call in args.Skip(1).Where(a => a.StartsWith("@"))) Call(call.Substring(1));
+            Dictionary<string, string> fields = args.Skip(1).Where(a => !a.StartsWith("@")).Select(a => a.Split('=', 2))
+                .ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+            EngineLoop.SceneBuilt = name =>
+            {
+                EngineLoop.SceneBuilt = null;
+                foreach (KeyValuePair<string, string> f in fields) SetField(f.Key, f.Value);
+            };
+            EngineLoop.LoadNow(scene);
         }
-        Dictionary<string, string> fields = args.Skip(1).Where(a => !a.StartsWith("@")).Select(a => a.Split('=', 2))
-            .ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
-        EngineLoop.SceneBuilt = name =>
+        catch (ArgumentException e)
         {
-            EngineLoop.SceneBuilt = null;
-            foreach (KeyValuePair<string, string> f in fields) SetField(f.Key, f.Value);
-        };
-        EngineLoop.LoadNow(scene);
+            System.Console.Error.WriteLine("error: " + e.Message);
+            return 1;
+        }
         EngineLoop.Run(Settle);
         string line;
         while (!EngineLoop.QuitRequested && (line = System.Console.ReadLine()) != null)
@@ -65,6 +68,26 @@ public static class Program
         // The end of input quits the application as `quit` does.
         if (!EngineLoop.QuitRequested) Application.Quit();
         return 0;
+    }
+
+    /// <summary>Calls a static method of the game: Type.Method, or Type.Method=ARG with a string.</summary>
+    private static void Call(string call)
+    {
+        Scenes.Globals();
+        string[] ma = call.Split('=', 2);
+        object[] a = ma.Length > 1 ? new object[] { ma[1] } : null;
+        int dot = ma[0].LastIndexOf('.');
+        Type type = dot > 0 ? typeof(AppUi).Assembly.GetType(ma[0].Substring(0, dot)) : null;
+        MethodInfo m = type?.GetMethod(ma[0].Substring(dot + 1), BindingFlags.Public | BindingFlags.Static, a == null ? Type.EmptyTypes : new[] { typeof(string) });
+        if (m == null) throw new ArgumentException("there is no static method " + ma[0] + (a == null ? "()" : "(string)"));
+        try
+        {
+            m.Invoke(null, a);
+        }
+        catch (TargetInvocationException e)
+        {
+            throw new ArgumentException(ma[0] + ": " + e.InnerException.Message);
+        }
     }
 
     /// <summary>Runs one device command; false on quit.</summary>
@@ -185,7 +208,7 @@ public static class Program
             if (m == null) continue;
             found = true;
             object[] args = arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
-            object result = m.Invoke(mb, args);
+            object result = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
             if (result is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
         }
         if (!found) throw new ArgumentException(go.name + " has no method " + method);
@@ -207,9 +230,16 @@ public static class Program
 
     private static object Convert(string value, Type type)
     {
-        if (type.IsEnum) return Enum.Parse(type, value, true);
         if (type == typeof(string) || type == typeof(object)) return value;
-        return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        try
+        {
+            if (type.IsEnum) return Enum.Parse(type, value, true);
+            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+        catch (SystemException)
+        {
+            throw new ArgumentException("'" + value + "' is not a " + type.Name + (type.IsEnum ? " (" + string.Join(", ", Enum.GetNames(type)) + ")" : ""));
+        }
     }
 
     /// <summary>The active scene as a tree: objects, their components and what their widgets show.</summary>
