@@ -18,6 +18,8 @@ public abstract class EngineTest : IDisposable
         EngineLoop.Reset();
         ForgetProgress();
         Scenes.Register();
+        // The engine seeds Random anew at each start; the tests play a fixed deal.
+        UnityEngine.Random.InitState(0);
     }
 
     // The progress store is a process-wide singleton; a restart reads it afresh from the prefs.

@@ -1,5 +1,5 @@
 // Engine stand-in: coroutine handles, yield instructions, the simulated clock, the device input
-// that the host feeds, logging to standard output, the seeded Random, attributes and events.
+// that the host feeds, logging to standard output, Random (seeded anew at each start), attributes and events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -118,7 +118,8 @@ namespace UnityEngine
     {
         private static uint x, y, z, w;
 
-        static Random() { InitState(0); }
+        // The engine seeds it differently on each start; a fixed deal sets its seed with InitState.
+        static Random() { InitState((int)DateTime.Now.Ticks); }
 
         public static void InitState(int seed)
         {
