@@ -175,16 +175,15 @@ public static class Program
         {
             if (toggle.interactable) toggle.isOn = !toggle.isOn;
         }
-        else
-        {
-            go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
-            go.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
-        }
+        else Gesture(go, "OnMouseDown", "OnMouseUp");
     }
 
     // A pointer gesture on an object: its mouse messages in one frame (a double click is down, up, down, up).
+    // The engine sends none to an object whose collider is disabled: the pointer goes through it.
     private static void Gesture(GameObject go, params string[] messages)
     {
+        Collider collider = go.GetComponent<Collider>();
+        if (collider != null && !collider.enabled) return;
         foreach (string m in messages) go.SendMessage(m, null, SendMessageOptions.DontRequireReceiver);
     }
 
