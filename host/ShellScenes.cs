@@ -156,11 +156,17 @@ public static class ShellScenes
         s.oppAnimSlider.onValueChanged.AddListener(s.OnOppAnimSliderUpdate);
         s.staticCamera.onValueChanged.AddListener(s.OnStaticCameraClick);
         s.dynamicStarfield.onValueChanged.AddListener(s.OnDynamicStarfieldClick);
-        Child<SliderOnMinEnabler>(s.soundSlider.gameObject, "Mute");
+        SliderOnMinEnabler mute = Child<SliderOnMinEnabler>(s.soundSlider.gameObject, "Mute");
+        mute.slider = s.soundSlider;
+        mute.obj = Child<Image>(mute.gameObject, "MuteIcon").gameObject;
+        mute.obj.SetActive(false);
+        s.soundSlider.onValueChanged.AddListener(mute.OnSliderUpdate);
 
         SettingsQualityScroller q = Child<SettingsQualityScroller>(s.gameObject, "Quality");
         q.scrollerElement = Row(q.gameObject, "QualityRow");
         q.elementsHolder = q.transform;
+        q.baseColor = Color.white;
+        q.selectedColor = Color.yellow;
         q.applyQualityDialog = Popup(s.gameObject, "ApplyQuality");
         q.applyQualityDialog.descriptionLabel.text = "The game quits to apply the new quality. Apply it?";
         q.applyQualityDialog.yesLabel.text = "Yes";
@@ -169,6 +175,8 @@ public static class ShellScenes
         SettingsResolutionScroller r = Child<SettingsResolutionScroller>(s.gameObject, "Resolution");
         r.scrollerElement = Row(r.gameObject, "ResolutionRow");
         r.elementsHolder = r.transform;
+        r.baseColor = Color.white;
+        r.selectedColor = Color.yellow;
         r.fullScreenCheckbox = Child<Toggle>(r.gameObject, "FullScreen");
         r.fullScreenCheckbox.onValueChanged.AddListener(r.OnFullScreenCheckboxClick);
         r.gameObject.AddComponent<CloneNames>();

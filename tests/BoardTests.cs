@@ -135,7 +135,7 @@ public class BoardTests : EngineTest
         Assert.True(RunUntil(LocalTurnReady, 600));
         Program.Command("click PlayAll");
         Assert.True(Board.IsAnimating);
-        Program.Command("click EndTurn");
+        Program.Command("click ConcedeButton");
         Assert.True(RunUntil(() => !Board.IsAnimating));
         Assert.Equal("MessageBoxInputMode", Board.cardSystem.InputManager.PeekName());
         Program.Command("click Cancel");

@@ -18,6 +18,8 @@ public abstract class EngineTest : IDisposable
         EngineLoop.Reset();
         ForgetProgress();
         Scenes.Register();
+        // The engine seeds Random anew at each start; the tests play a fixed deal.
+        UnityEngine.Random.InitState(0);
     }
 
     // The progress store and the purchases are process-wide singletons; a restart reads them afresh from the prefs.

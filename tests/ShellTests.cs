@@ -86,13 +86,14 @@ public class ShellTests : EngineTest
     }
 
     [Fact]
-    public void SettingsStoreVolumesAndQualityAfterConfirming()
+    public void SettingsAreStoredAfterConfirmingAndKeptAfterAQuit()
     {
         Open("SettingsScreen");
         EngineLoop.Run(0.5f);
         Program.Command("send soundSlider set_value -70");
         Program.Command("click staticCamera");
         Program.Command("click 1920 x 1080");
+        Program.Command("click FullScreen");
         Assert.Equal(-80f, PlayerPrefs.GetFloat("sound.sfxVolume"));
         Assert.Equal(1, PlayerPrefs.GetInt("starfield.norotate"));
         Assert.Equal(1920, PlayerPrefs.GetInt("resolution.width"));
@@ -103,6 +104,16 @@ public class ShellTests : EngineTest
         Program.Command("click Yes");
         Assert.Equal(0, PlayerPrefs.GetInt("QualitySettings.QualityLevel"));
         Assert.True(EngineLoop.QuitRequested);
+
+        // The engine keeps the screen and quality it quit with; the next start shows them.
+        EngineLoop.Reset();
+        Open("SettingsScreen");
+        EngineLoop.Run(0.5f);
+        Assert.True(Find<SettingsResolutionScroller>().fullScreenCheckbox.isOn);
+        Assert.Equal(Color.yellow, GameObject.Find("1920 x 1080").GetComponent<TMPro.TextMeshProUGUI>().color);
+        Assert.Equal(Color.yellow, GameObject.Find("Low").GetComponent<TMPro.TextMeshProUGUI>().color);
+        Assert.Equal(Color.white, GameObject.Find("High").GetComponent<TMPro.TextMeshProUGUI>().color);
+        Assert.True(Find<SliderOnMinEnabler>().obj.activeSelf);
     }
 
     [Fact]
