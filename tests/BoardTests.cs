@@ -94,10 +94,10 @@ public class BoardTests : EngineTest
     {
         Open("gameboard2", ("defaultLevel", "vsai"));
         Assert.True(RunUntil(LocalTurnReady, 600));
-        Program.Command("send Board Concede");
+        Program.Command("click ConcedeButton");
         Program.Command("click Cancel");
         Assert.False(Board.game.IsEnded);
-        Program.Command("send Board Concede");
+        Program.Command("click ConcedeButton");
         Program.Command("click OK");
         Assert.True(Board.game.IsEnded);
         Assert.True(Board.lostScreen.activeSelf);

@@ -18,7 +18,7 @@ public class CampaignTests : EngineTest
         while (!Board.game.IsEnded)
         {
             Assert.True(Board.game.Tracker.Turn <= 20);
-            Program.Command("send Board PromptForceEndTurn");
+            Program.Command("click EndTurn");
             if (GUI.Drawn.Contains("button OK")) Program.Command("click OK");
             Assert.True(RunUntil(() => Board.game.IsEnded || LocalTurnReady(), 600));
         }
@@ -52,7 +52,7 @@ public class CampaignTests : EngineTest
         Program.Command("click acceptButton");
         Assert.True(RunUntil(LocalTurnReady, 600));
         Assert.Equal("levels/level1", Board.game.LevelStr);
-        Program.Command("send Board Concede");
+        Program.Command("click ConcedeButton");
         Program.Command("click OK");
         Assert.True(Board.lostScreen.activeSelf);
         Assert.False(LevelManager.IsLevelComplete("levels/level1"));

@@ -68,7 +68,7 @@ public class HumanPlayTests : EngineTest
         int combat = me.combat, authority = Game.GetOppPlayer(me).authority;
         Program.Command("doubleclick OppPlayer");
         Assert.Equal(authority - combat, Game.GetOppPlayer(me).authority);
-        Program.Command("send Board PromptForceEndTurn");
+        Program.Command("click EndTurn");
         if (GUI.Drawn.Contains("button OK")) Program.Command("click OK");
         Assert.True(Game.Tracker.Turn > turn);
     }
@@ -132,7 +132,7 @@ public class HumanPlayTests : EngineTest
     {
         StartVsAi();
         Board.gameController.ExecuteMove(new SetPlayerVarMove(Me.PlayerId, PlayerVar.DiscardAtStart, 1));
-        Program.Command("send Board PromptForceEndTurn");
+        Program.Command("click EndTurn");
         Program.Command("click OK");
         Assert.True(RunUntil(() => Game.CurrentPlayer == Me && Input == "DiscardCardInputHandler" && !Board.IsAnimating, 600));
         GameCard gc = Me.hand[0];

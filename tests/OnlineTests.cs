@@ -116,7 +116,7 @@ public class OnlineTests : EngineTest, IDisposable
 
     private void EndTurn()
     {
-        Program.Command("send Board PromptForceEndTurn");
+        Program.Command("click EndTurn");
         if (GUI.Drawn.Contains("button OK")) Program.Command("click OK");
     }
 
@@ -201,7 +201,7 @@ public class OnlineTests : EngineTest, IDisposable
         Program.Command("click Row0");
         Assert.True(RunUntil(BoardReady));
         Assert.Equal("alice", Board.game.CurrentPlayer.name);
-        Program.Command("send Board PlayAll");
+        Program.Command("click PlayAll");
         Assert.True(RunUntil(BoardReady));
         string played = string.Join(",", Board.game.CurrentPlayer.played.Select(c => c.gameObject.name));
         Assert.NotEmpty(played);
@@ -273,7 +273,7 @@ public class OnlineTests : EngineTest, IDisposable
         StartedGame(alice, bob);
         Program.Command("click Row0");
         Assert.True(RunUntil(BoardReady));
-        Program.Command("send Board Concede");
+        Program.Command("click ConcedeButton");
         Program.Command("click OK");
         Assert.True(RunUntil(() => Board.game.IsEnded));
         Assert.True(RunUntil(() => Board.cardSystem.InputManager.PeekName() == "LossInput"));
@@ -365,7 +365,7 @@ public class OnlineTests : EngineTest, IDisposable
         // while the raid is on, the lobby opens it through the wait screen at once (not at its next poll, 3 s on)
         Open("OnlineMainScriptUI");
         Assert.True(RunUntil(() => BoardReady() && NetworkBattleBoard.Instance.GetGameId() == first, 4));
-        Program.Command("send Board Concede");
+        Program.Command("click ConcedeButton");
         Program.Command("click OK");
         Assert.True(RunUntil(() => Board.game.IsEnded));
         Program.Command("send Board BackToMainMenu");
