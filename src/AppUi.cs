@@ -222,7 +222,7 @@ public class AppUi : MonoBehaviour, IAppUi
     }
 
     // Zoom: a card shows on the ZoomCard object (ZoomCardScript) until it is put back; a deck or
-    // discard pile is listed in ZoomedCards until Unzoom.
+    // discard pile is listed in ZoomedCards until Unzoom (a click on ZoomCard).
     public List<GameCard> ZoomedCards;
     public bool IsZoomed { get { return ZoomedCards != null || ZoomCardScript.Instance.IsZoomed; } }
     public void ZoomCard(GameCard gc) { ZoomCardScript.Instance.ZoomCard(gc); }
@@ -231,6 +231,7 @@ public class AppUi : MonoBehaviour, IAppUi
     public void Unzoom() { ZoomedCards = null; ZoomCardScript.Instance.UnzoomCard(); }
     void Zoom(List<GameCard> cards) {
         ZoomedCards = cards;
+        ZoomCardScript.Instance.UnzoomCollider.enabled = true;
         mLog.Log("Zoom: " + string.Join(", ", cards.Select(c => c.def.name).ToArray()));
     }
 

@@ -200,6 +200,12 @@ public class HumanPlayTests : EngineTest
         StartVsAi();
         Program.Command("longpress " + Name(Game.CenterRowCardList[0]));
         Assert.Contains("- ZoomCard [ZoomCardScript2, Renderer, BoxCollider] zoomed " + Name(Game.CenterRowCardList[0]), Program.Look());
+        Program.Command("click ZoomCard");
+        Program.Command("click " + Name(Me.deck[0]));
+        Assert.True(Board.IsZoomed);
+        Program.Command("click ZoomCard");
+        Program.Command("rightclick " + Name(Game.remotePlayer.hand[0]));
+        Assert.False(Board.IsZoomed);
         Program.Command("click PlayAll");
         Assert.Empty(Me.hand);
         Assert.Equal(5, Me.played.Count);

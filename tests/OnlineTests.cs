@@ -81,6 +81,12 @@ public class OnlineTests : EngineTest, IDisposable
         }));
     }
 
+    // A websocket connects on a background thread: the frames wait for it in real time.
+    private static bool Connects(Func<bool> connected)
+    {
+        return RunUntil(() => { System.Threading.Thread.Sleep(20); return connected(); }, 300);
+    }
+
     private bool BoardReady()
     {
         return EngineLoop.ActiveScene == "gameboard2" && Board != null && Board.game != null && !Board.IsAnimating
@@ -225,7 +231,7 @@ public class OnlineTests : EngineTest, IDisposable
         menu.CloseMenu();
         EndTurn();
         Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "alice" && NetworkBattleBoard.Instance.networkManager.AllSent));
-        Assert.True(RunUntil(() => NetworkBattleBoard.Instance.receiver.IsConnected));
+        Assert.True(Connects(() => NetworkBattleBoard.Instance.receiver.IsConnected));
         int next = NetworkBattleBoard.Instance.networkManager.lastMoveOrder + 1;
         Assert.Contains("\"ok\"", Post("/move", "gameid=" + game + "&moveorder=" + next + "&rowversion=r" + (next - 1) + "&movedata={\"move\":\"EndTurnMove\"}&log={}", alice));
         Assert.True(RunUntil(() => Board.game.CurrentPlayer.name == "bob" && Board.game.Tracker.Turn == 4));
@@ -335,7 +341,7 @@ public class OnlineTests : EngineTest, IDisposable
         Assert.Contains("\"queues\":[]", Get("/listactivity", alice));
 
         // bob enters the raid queue on his device: alice's lobby hears it on the raid radar
-        Assert.True(RunUntil(() => ((com.belvaro.rtnetwork.SrWebSocket)typeof(com.belvaro.rtnetwork.RaidRadar).GetField("mSocket", BindingFlags.NonPublic | BindingFlags.Instance)
+        Assert.True(Connects(() => ((com.belvaro.rtnetwork.SrWebSocket)typeof(com.belvaro.rtnetwork.RaidRadar).GetField("mSocket", BindingFlags.NonPublic | BindingFlags.Instance)
             .GetValue(GameObject.Find("RaidRadar").GetComponent<com.belvaro.rtnetwork.RaidRadar>())).IsConnected));
         Post("/joinqueue", "mmdata={\"league\":\"raid\",\"expansions\":[\"coreset\"]}&timing=async", bob);
         Assert.True(RunUntil(() => GameObject.Find("flashRaidBtn").GetComponent<FlashingUIElementScript>().enabled, 5));
@@ -406,6 +412,11 @@ public class OnlineTests : EngineTest, IDisposable
         Assert.True(RunUntil(() => Shows("Error: The current password is wrong.")));
         Program.Command("click Cancel");
         Program.Command("type currentPasswordField pw");
+        Program.Command("type newPasswordField ");
+        Program.Command("click Change");
+        Assert.True(RunUntil(() => Shows("Error: The new password is empty.")));
+        Program.Command("click Cancel");
+        Program.Command("type currentPasswordField pw");
         Program.Command("type newPasswordField pw2");
         Program.Command("click Change");
         Assert.True(RunUntil(() => EngineLoop.ActiveScene == "OnlineMainScriptUI"));
@@ -445,7 +456,7 @@ public class OnlineTests : EngineTest, IDisposable
         Program.Command("click Accept");
         Assert.True(RunUntil(() => Row0() == "alice's Turn"));
         Program.Command("click Row0");
-        Assert.True(RunUntil(() => BoardReady() && NetworkBattleBoard.Instance.receiver.IsConnected));
+        Assert.True(Connects(() => BoardReady() && NetworkBattleBoard.Instance.receiver.IsConnected));
         int game = NetworkBattleBoard.Instance.GetGameId();
 
         // alice, to move, runs out of time: bob's board hears of it and shows his win

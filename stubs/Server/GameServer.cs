@@ -262,6 +262,7 @@ namespace GameServerStandIn
                 case "/leaderboard": return Leaderboard();
                 case "/changepassword":
                     if (Arg(args, "password") != me.password) return Err("The current password is wrong.");
+                    if (string.IsNullOrEmpty(Arg(args, "newpassword"))) return Err("The new password is empty.");
                     me.password = Arg(args, "newpassword");
                     return Ok();
                 case "/dismissrewards": return Ok();
