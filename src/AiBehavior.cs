@@ -193,7 +193,6 @@ class GameCardConsiderRec : IComparable<GameCardConsiderRec> {
 			}
 		}
 
-		UnityEngine.Random.seed = 42;
 		GameCard res = gcs[UnityEngine.Random.Range(0, tied)].card;
 		QualeniaLogger.Log("Consider() returning "+res.def.name);
 		return res;
@@ -254,7 +253,6 @@ class GameCardConsiderRec : IComparable<GameCardConsiderRec> {
 			return ConsiderTies(vv, short_dlgs);
 		}
 
-		UnityEngine.Random.seed = 42;
 		GameCard res = gcs[UnityEngine.Random.Range(0, tied)].card;
 		QualeniaLogger.Log("ConsiderTies() returning "+res.def.name);
 		return res;

@@ -103,14 +103,14 @@ public class RelCardAnim : ICardAnim {
     }
     public IHOTweenComponent CreateTweener() {
         GameObject target = card.gameObject;
+        if (target == null) {
+            return null;
+        }
         SaveTransform trnsform = ComputeTransform(new SaveTransform(AppUi.Find(),target.transform));
         TweenParms parms = new TweenParms();
         parms.Prop("position", trnsform.position);
         parms.Prop("rotation", trnsform.rotation.eulerAngles);
         parms.Prop("localScale", trnsform.localScale);
-        if (target == null) {
-            return null;
-        }
         CardScript.Get(card).HandleBeginAnimation();
         CardScript.Get(card).DestLoc = trnsform;
         return HOTween.To(target.transform, time, parms);        

@@ -544,7 +544,7 @@ public class AppUi : MonoBehaviour, IAppUi
             case PlayerVar.Authority:
                 if (ctx != null && ctx.card != null) {
                     animController.Add(new ExecAnim(() =>
-                    animator.AnimateNewValue(ctx.card.gameObject, "+" + (newVal - old), PlayerVar.Authority)));
+                    animator.AnimateNewValue(ctx.card.gameObject, (newVal >= old ? "+" : string.Empty) + (newVal - old), PlayerVar.Authority)));
                 }
 
                 if (old < newVal)
@@ -993,9 +993,13 @@ public class AppUi : MonoBehaviour, IAppUi
         string errorMessage = "Error: ";
 
         if (run.IsGood) {
-            var root = JsonConvert.DeserializeObject<JObject>(run.Text);
+            JObject root = null;
+            try {
+                root = JsonConvert.DeserializeObject<JObject>(run.Text);
+            } catch (JsonException) {
+            }
 
-            if (root["result"] != null && root["result"].ToString().ToLower() == "ok") {
+            if (root != null && root["result"] != null && root["result"].ToString().ToLower() == "ok") {
                 CloseConcedePopup();
                 ConcedeMove move = new ConcedeMove(game.players.First(p => p.name == OnlineInfoManager.Instance.PlayerName).PlayerId);
                 move.Execute(game);
@@ -1004,12 +1008,12 @@ public class AppUi : MonoBehaviour, IAppUi
                 foreach (var v in actions) {
                     v.TakeAction(this);
                 }
+                yield break;
             } 
-        } else {
-            GameLogScript.LogEntryError(string.Format("[Concede] {0}", (errorMessage + run.TextOrError)));
-            onlineConcedeText.text = errorMessage + run.TextOrError;
-            onlineConcedeButton.interactable = true;
         }
+        GameLogScript.LogEntryError(string.Format("[Concede] {0}", (errorMessage + run.TextOrError)));
+        onlineConcedeText.text = errorMessage + run.TextOrError;
+        onlineConcedeButton.interactable = true;
 
     }
 

@@ -12,6 +12,7 @@ public class BattleboardTutorialHandler : BattleBoardEventHandler {
       for(int i = 0; i < level.Length; i++) {
          seed += ((i+1) * level[i]);
       }
+      uiSeed = seed;
       
       mGame = new GameState();
       GameStateInitializer.StartSinglePlayerLevel(mGame, "tutorial/level_" + level, new SinglePlayerNewGameInfo(), 0, string.Empty);

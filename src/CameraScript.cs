@@ -19,6 +19,7 @@ public class CameraScript : MonoBehaviour {
       float elapsed = 0f;
       GameObject camera = gameObject;
       Vector3 originalCamPos = camera.transform.position;
+      Quaternion originalCamRot = camera.transform.rotation;
 
       while (elapsed < ShakeDuration) {
          elapsed += Time.deltaTime;          
@@ -30,6 +31,7 @@ public class CameraScript : MonoBehaviour {
          yield return new WaitForSeconds(0.03f);
       }
       camera.transform.position = originalCamPos;
+      camera.transform.rotation = originalCamRot;
    }
       
    public void StartCameraShake() {

@@ -93,16 +93,23 @@ public class DrawAndDiscardAbility:CardAbility {
 	}
 	public override void AI_Process (GameContext ctx)
 	{
-		// The AI path picks the card itself instead of pushing an effect. Nothing is removed when
-		// ChooseScrapFromHand returns null.
+		// The AI path picks the cards itself instead of pushing an effect: mValue draws, then as
+		// many discards (scraps with mScrap). Nothing is removed when no card is chosen.
 		GameCard card=ctx.card;
-		card.game.ShowMessage("Draw Card",ctx);
-		card.game.DrawCard(card.owner);
-		GameCard sc=ctx.ai.ChooseScrapFromHand(ctx);
-		if(sc!=null) {
-			UnityEngine.Debug.Log("AI ScrapHandAbility: Scrapping "+sc);
-			card.game.ShowMessage("Scrapping "+sc.def.name,ctx);
-			card.game.ScrapCard(sc);
+		for(int i=0;i<mValue;i++) {
+			card.game.ShowMessage("Draw Card",ctx);
+			card.game.DrawCard(card.owner);
+		}
+		for(int i=0;i<mValue;i++) {
+			GameCard sc=mScrap?ctx.ai.ChooseScrapFromHand(ctx):ctx.ai.ChooseDiscardFromHand();
+			if(sc!=null) {
+				UnityEngine.Debug.Log("AI DrawAndDiscardAbility: "+(mScrap?"Scrapping ":"Discarding ")+sc);
+				card.game.ShowMessage((mScrap?"Scrapping ":"Discarding ")+sc.def.name,ctx);
+				if(mScrap)
+					card.game.ScrapCard(sc);
+				else
+					card.game.DiscardCard(sc);
+			}
 		}
 	}
 }

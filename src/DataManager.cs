@@ -18,7 +18,14 @@ public class DataManager
         if (PlayerPrefs.HasKey("SyncedData"))
         {
             string jsonString = PlayerPrefs.GetString("SyncedData");
-            mData = MiniJSON.Json.Deserialize(SecurityUtils.Decrypt(jsonString)) as Dictionary<string, object>;
+            try
+            {
+                // Data that no longer decrypts or is no object leaves the store empty.
+                mData = MiniJSON.Json.Deserialize(SecurityUtils.Decrypt(jsonString)) as Dictionary<string, object> ?? mData;
+            }
+            catch (Exception)
+            {
+            }
         }
         string[] LevelCompleteKeys = {
             "aggroai",
@@ -155,9 +162,12 @@ public class DataManager
 
             Dictionary<string, object> remoteData = MiniJSON.Json.Deserialize(jsonString) as Dictionary<string, object>;
 
-            foreach (KeyValuePair<string, object> aDatum in remoteData)
+            if (remoteData != null)
             {
-                MergeData(aDatum.Key, aDatum.Value.ToString());
+                foreach (KeyValuePair<string, object> aDatum in remoteData)
+                {
+                    MergeData(aDatum.Key, aDatum.Value.ToString());
+                }
             }
         }
 

@@ -46,6 +46,7 @@ public class FetchGameInfo
 				}
 			}
 			
+			mWww.Dispose();
 			mWww = null;
 		}
 	}

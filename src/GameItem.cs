@@ -73,7 +73,7 @@ public class GameItem
 	public bool IsWaitJoin { get { return Status == "waitjoin"; } }
 	public bool IsWaitStart { get { return Status == "waitstart"; } }
 	public bool IsInProgress { get { return Status == "progress"; } }
-	public bool IsEnded { get { return Status != "progress"; } }
+	public bool IsEnded { get { return !IsInProgress && !IsWaitStart && !IsWaitJoin && !IsChallenge && !IsChallengeRejected; } }
 	public bool IsChallenge { get { return Status == "challenge"; } }
 	public bool IsChallengeRejected { get { return Status == "challenge_rejected"; } }
 

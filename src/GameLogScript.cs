@@ -195,7 +195,7 @@ public class GameLogScript : MonoBehaviour {
             case CardMovedReason.PlayBase:
                 foreach( CardMovedRecord record in move.MoveRecords ) {
                     if ( record.Card.def.Abilities.Any( a => CardAbilityLogic.IsAuto(a.effect))) {
-                        break;
+                        continue;
                     }
 
                     yield return record.Card.owner.name + "  >  " + ColorCardString( record.Card.origDef ?? record.Card.def ) + " ability available";

@@ -67,15 +67,14 @@ public class GameMenu : MonoBehaviour
     {
         if(mFetchOppInfo != null && mFetchOppInfo.isDone)
         {
-            if(mFetchOppInfo.error != null)
-                mFetchOppInfo = null;
-            else
+            if(mFetchOppInfo.error == null)
             {
                 UserProfile info = new UserProfile(mFetchOppInfo.text);
                 string oppName = Ui.game.remotePlayer.name;
                 mOppInfo = string.Format("{0} is Level <b>{1}</b>  {2} / {3} Wins.", oppName, info.level, info.currentStars, info.totalStars);
                 MainLabel.text = "Objective: Defeat " + oppName + "\n\n" + mOppInfo;
             }
+            mFetchOppInfo.Dispose();
             mFetchOppInfo = null;
         }
         if(UiParent.gameObject.activeSelf)

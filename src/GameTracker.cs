@@ -152,7 +152,7 @@ public class GameTracker
 
 	public int GetMaxScrappedInOneTurn(string card)
 	{
-		if (!CardsScrappedInThisTurn.ContainsKey(card)) return 0;
+		if (!CardsScrappedInThisTurn.ContainsKey(card)) return MaxCardsScrappedInOneTurn.ContainsKey(card) ? MaxCardsScrappedInOneTurn[card] : 0;
 
 		if (!MaxCardsScrappedInOneTurn.ContainsKey(card)) return CardsScrappedInThisTurn[card];
 
@@ -161,7 +161,7 @@ public class GameTracker
 
 	public int GetMaxCardLocScrappedInOneTurn(CardLoc card)
 	{
-		if (!CardLocScrappedInThisTurn.ContainsKey(card)) return 0;
+		if (!CardLocScrappedInThisTurn.ContainsKey(card)) return MaxCardLocScrappedInOneTurn.ContainsKey(card) ? MaxCardLocScrappedInOneTurn[card] : 0;
 
 		if (!MaxCardLocScrappedInOneTurn.ContainsKey(card)) return CardLocScrappedInThisTurn[card];
 

@@ -60,7 +60,7 @@ public class LevelManager
         foreach (var g in gambits)
         {
             var value = DataManager.Instance.GetData<int>(g);
-            DataManager.Instance.SetData(g, value);
+            DataManager.Instance.SetData(g, value - 1);
         }
     }
 

@@ -511,6 +511,10 @@ public class MissionIntroScreen2 : StartMenuScreen
 			mMissionButtons[i] = btn;
 			
 			var btninfo = GetBtnInfo(mLevels[i].buttonName);
+			if(IsLevelAccessible(i))
+			{
+				highestAccessible = i;
+			}
 		}
 		
 		if(selectHighest)
@@ -519,8 +523,8 @@ public class MissionIntroScreen2 : StartMenuScreen
 		}
 		else
 		{
-			// Keeps the current mission index across a difficulty toggle.
-			SelectMissionLevel(mSelLevelIdx.ToString());
+			// Keeps the current mission index across a difficulty toggle, within the new level count.
+			SelectMissionLevel(Mathf.Min(mSelLevelIdx, mLevels.Length - 1).ToString());
 		}
 	}
 

@@ -200,6 +200,11 @@ public class MissionIntroScreenUI : ScreenHelper
 				}
 			}
 		}
+		else
+		{
+			narratorAudio.Stop();
+			narratorAudio.clip = null;
+		}
 
 		missionTitle.text = doc.SelectSingleNode("level/cutscene").Attributes["header"].Value;
 		mStoryText = strarr(doc.SelectNodes("level/cutscene/story/p"));
@@ -368,7 +373,7 @@ public class MissionIntroScreenUI : ScreenHelper
 		}
 		else
 		{
-			SelectMissionLevel(mSelLevelIdx.ToString());
+			SelectMissionLevel(Mathf.Min(mSelLevelIdx, mLevels.Length - 1).ToString());
 		}
 	}
 

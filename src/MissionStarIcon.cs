@@ -77,7 +77,7 @@ public class MissionStarIcon : MonoBehaviour {
                 dir = 1.0f;
             }
  
-            blinkColor = Color.Lerp(blinkColor1, blinkColor2, t);
+            blinkColor = Color.Lerp(blinkColor1, blinkColor2, t / blinkTime);
             if (blinkOn)
             {
                 SetMaterialColor(blinkColor);

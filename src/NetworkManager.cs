@@ -30,6 +30,7 @@ public class NetworkManager {
 	/// read in ReceiveGameMsg.
 	/// </summary>
 	static Type[] addTypes=new[] {
+			typeof(CardCreatedNetworkMessage),
 			typeof(CardMovedNetworkMessage),
 			typeof(ClientReadyNetworkMessage),
 			typeof(DiscardPlayerCardsNetworkMessage),

@@ -373,8 +373,10 @@ public class OnlineMainScriptUI : ScreenHelper
             {
                 loadScenarioFailed = true;
                 ShowScenarioLoadError(www.error);
+                www.Dispose();
                 yield break;
             }
+            www.Dispose();
         }
 
         XmlDocument xmldoc = new XmlDocument();
@@ -435,8 +437,17 @@ public class OnlineMainScriptUI : ScreenHelper
         string errorMessage = "Error loading scenario: ";
         if (wwwRun.IsGood)
         {
-            JObject jData = JsonConvert.DeserializeObject<JObject>(wwwRun.Text);
-            if (jData["result"] != null && jData["result"].ToString().ToLower() == "ok")
+            JObject jData = null;
+            try
+            {
+                jData = JsonConvert.DeserializeObject<JObject>(wwwRun.Text);
+            }
+            catch (JsonException)
+            {
+                loadScenarioFailed = true;
+                ShowScenarioLoadError(errorMessage + wwwRun.Text);
+            }
+            if (jData != null && jData["result"] != null && jData["result"].ToString().ToLower() == "ok")
             {
                 Option<SrNetworkListMovesFullReturn> maybeMoves = Option<SrNetworkListMovesFullReturn>.None;
 
@@ -469,7 +480,7 @@ public class OnlineMainScriptUI : ScreenHelper
                 }
             }
 
-            if (jData["result"] != null && jData["result"].ToString().ToLower() == "err")
+            if (jData != null && jData["result"] != null && jData["result"].ToString().ToLower() == "err")
             {
                 errorMessage += jData["message"].ToString();
                 loadScenarioFailed = true;
@@ -485,7 +496,7 @@ public class OnlineMainScriptUI : ScreenHelper
         }
         else
         {
-            ShowScenarioLoadError("Error: Failed to load Arena Scenario file");
+            ShowScenarioLoadError("Error: Failed to load Arena Scenario file\n" + scenarioLoadErrorText.text);
         }
     }
 

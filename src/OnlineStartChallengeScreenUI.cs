@@ -212,6 +212,12 @@ public class OnlineStartChallengeScreenUI : ScreenHelper
 
             }
         }
+
+        if (!friendsListPopulated)
+        {
+            retrievingMessage.SetActive(false);
+            SetAddFriendError("Error: " + wwwRun.TextOrError);
+        }
     }
 
     public IEnumerator FetchAndDisplayFriends()

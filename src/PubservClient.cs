@@ -138,7 +138,8 @@ public class PubservClient
 					HandleLine(line);
 				}
 				
-				continue;
+				// End of stream: reconnect as after an error, unless a disconnect was asked for.
+				throw new IOException("Connection closed");
 			}
 			catch(Exception ex)
 			{

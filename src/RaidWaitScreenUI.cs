@@ -385,8 +385,10 @@ public class RaidWaitScreenUI : ScreenHelper
             {
                 loadScenarioFailed = true;
                 ShowError(w.error);
+                w.Dispose();
                 yield break;
             }
+            w.Dispose();
         }
 
         XmlDocument xmldoc = new XmlDocument();
@@ -448,9 +450,18 @@ public class RaidWaitScreenUI : ScreenHelper
         string errorMessage = "Error loading scenario: ";
         if (wwwRun.IsGood)
         {
-            var jData = JsonConvert.DeserializeObject<JObject>(wwwRun.Text);
+            JObject jData = null;
+            try
+            {
+                jData = JsonConvert.DeserializeObject<JObject>(wwwRun.Text);
+            }
+            catch (JsonException)
+            {
+                loadScenarioFailed = true;
+                ShowError(errorMessage + wwwRun.Text);
+            }
 
-            if (jData["result"] != null)
+            if (jData != null && jData["result"] != null)
             {
                 if (jData["result"].ToString().ToLower() == "ok")
                 {
@@ -487,7 +498,7 @@ public class RaidWaitScreenUI : ScreenHelper
 
         if (loadScenarioFailed)
         {
-            ShowError("Error: Failed to load Arena Scenario file");
+            ShowError("Error: Failed to load Arena Scenario file\n" + waitLabel.text);
         }
         else
         {

@@ -88,7 +88,9 @@ public class RankingAiBehavior : DarwinAiBehavior
 
     public float BuyCardRating(GameCard gc)
     {
-        CardRanking ranking = this.mRankings[gc.def.name];
+        CardRanking ranking;
+        if (!this.mRankings.TryGetValue(gc.def.name, out ranking))
+            return 0;  // not in the ranking file: the constructor warned of it
 
         float val = ranking.CalcValue(gc, ai);
         UnityEngine.Debug.Log("Ranking AI score for " + gc.def.name + " = " + val);

@@ -83,7 +83,7 @@ public class UserProfileScreen : StartMenuScreen
             {
                 if (json["result"].ToString().ToLower() == "ok")
                 {
-                    // A parse failure is only logged, so the label keeps showing "Fetching...".
+                    // A parse failure is logged and shown on the label.
                     try
                     {
                         var profile = new UserProfile(json["user_profile"]);
@@ -116,6 +116,7 @@ public class UserProfileScreen : StartMenuScreen
                     {
                         QualeniaLogger.LogError(string.Format("Exception: {0}, {1}", e.Message, e.StackTrace));
                         QualeniaLogger.LogError(string.Format("Error parsing server response: {0}", json));
+                        detailLabel.text = message + e.Message;
                     }
                     mHasFetched = true;
                     getProfile = null;

@@ -82,7 +82,7 @@ public class UserProfileScreenUI : ScreenHelper
             {
                 if (json["result"].ToString().ToLower() == "ok")
                 {
-                    // Parse errors are only logged, so the label stays at "Fetching...".
+                    // Parse errors are logged and shown on the label.
                     try
                     {
                         var profile = new UserProfile(json["user_profile"]);
@@ -114,6 +114,7 @@ public class UserProfileScreenUI : ScreenHelper
                     {
                         QualeniaLogger.LogError(string.Format("Exception: {0}, {1}", e.Message, e.StackTrace));
                         QualeniaLogger.LogError(string.Format("Error parsing server response: {0}", json));
+                        detailLabel.text = message + e.Message;
                     }
                     mHasFetched = true;
                     getProfile = null;

@@ -23,13 +23,13 @@ public class UxmlBuyButtonProcessor : UxmlCustomProcessor {
 
 	public override void ProcessElement(UxmlContext ctx, GameObject go, XmlElement el) {
 		Uxml.WithComponent<UxmlStoreButtonManager>(go, (buttonManager) => {
-			// "steamappid" must be an unsigned number. A missing or empty value makes
-			// `Convert.ToUInt32` throw.
+			// "steamappid" must be an unsigned number; a button without one (a product not sold on
+			// Steam) has 0.
 			var info = new UxmlStoreButtonManager.PurchaseInfo() {
 				text = Uxml.GetAttr(el, "text", string.Empty),
 				googleId = Uxml.GetAttr(el, "googleid", string.Empty),
 				appleId = Uxml.GetAttr(el, "appleid", string.Empty),
-				steamAppId = Convert.ToUInt32(Uxml.GetAttr(el, "steamappid", string.Empty)),
+				steamAppId = Convert.ToUInt32(Uxml.GetAttr(el, "steamappid", "0")),
 				googleSyncUrl = Uxml.GetAttr(el, "googlesyncurl", string.Empty),
 				appleSyncUrl = Uxml.GetAttr(el, "applesyncurl", string.Empty)
 			};

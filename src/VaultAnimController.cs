@@ -115,6 +115,7 @@ public class VaultAnimController : MonoBehaviour {
 			QualeniaLogger.LogError(setupError);
 			setupError = null;
 			this.EndScene();
+			return;
 		}
 
 		this.StartCoroutine(DismissRewards());
@@ -202,10 +203,9 @@ public class VaultAnimController : MonoBehaviour {
 				case RewardType.Avatar:
 					this.current = this.avatar;
 					this.current.text.text = $"New Avatar Unlocked!\n{reward.details}";
-					// The texture arrives later and goes to whichever item `current` is when the
-					// callback runs.
+					// The texture arrives later and goes to the avatar item.
 					TextureLoader.Instance.LoadTextureAsyn("avatar/" + reward.details.ToLower(), reward.details, (tex2D) => {
-						(this.current as VaultAnimImage).image.texture = tex2D;
+						(this.avatar as VaultAnimImage).image.texture = tex2D;
 					});
 					break;
 
@@ -224,7 +224,7 @@ public class VaultAnimController : MonoBehaviour {
 					if (this.cosmeticMap.HasMaterial(reward.details)) {
 						card = this.cosmeticMap.GetMaterial(reward.details);
 					} else {
-						card = this.cosmeticMap.DefaultMaterial;
+						card = new Material(this.cosmeticMap.DefaultMaterial);
 						Texture2D texture = BundleManager.Instance.LoadAsset<Texture2D>("hires", reward.details.Split(new char[] { ':' }).FirstOrDefault() ?? string.Empty);
 						card.mainTexture = texture;
 					}

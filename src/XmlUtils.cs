@@ -22,6 +22,10 @@ public class XmlUtils {
 	}
 
 	public static bool GetBoolAttr(XmlNode node, string attr, bool def) {
+		if (node == null) {
+			return def;
+		}
+
 		if (node.Attributes[attr] != null) {
 			String val = node.Attributes[attr].Value;
 

@@ -65,9 +65,21 @@ public class PerformNetworkScript : StartMenuScreen
 		var errorMessage = "Error: ";
 		if (WwwRun.IsGood)
 		{
-			JObject response = Newtonsoft.Json.JsonConvert.DeserializeObject<JObject>(WwwRun.Text);
+			JObject response = null;
+			try
+			{
+				response = Newtonsoft.Json.JsonConvert.DeserializeObject<JObject>(WwwRun.Text);
+			}
+			catch (Newtonsoft.Json.JsonException)
+			{
+			}
 
-			if (response["result"] != null)
+			if (response == null)
+			{
+				this.textLabel.text = errorMessage + WwwRun.Text;
+				this.cancelBtn.enabled = true;
+			}
+			else if (response["result"] != null)
 			{
 				if (response["result"].ToString().ToLower() == "ok")
 				{

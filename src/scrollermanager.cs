@@ -81,10 +81,13 @@ public class ScrollerManager : MonoBehaviour
 	{
 		if(!StackedMode) {
 			// With 10 cards and 4 slots the index is capped at 7. When maxidx is negative no cap
-			// applies, and no lower bound is applied here.
+			// applies. It never goes below 0.
 			int maxidx=mCards.Count-mLocs.Count+1;
 			if(mScrollIdx>maxidx && maxidx>=0) {
 				mScrollIdx=maxidx;
+			}
+			if(mScrollIdx<0) {
+				mScrollIdx=0;
 			}
 
 			Ui.BeginAnim(0.01f);
@@ -113,10 +116,14 @@ public class ScrollerManager : MonoBehaviour
 
 			// The up button shows only when scrolled past the first card. The down button shows
 			// only while cards remain beyond the last slot.
-			upScroller.renderer.enabled=mScrollIdx>0;
-			upScroller.collider.enabled=upScroller.renderer.enabled;
-			downScroller.renderer.enabled=mCards.Count>(mScrollIdx+mLocs.Count);
-			downScroller.collider.enabled=downScroller.renderer.enabled;
+			if(upScroller!=null) {
+				upScroller.renderer.enabled=mScrollIdx>0;
+				upScroller.collider.enabled=upScroller.renderer.enabled;
+			}
+			if(downScroller!=null) {
+				downScroller.renderer.enabled=mCards.Count>(mScrollIdx+mLocs.Count);
+				downScroller.collider.enabled=downScroller.renderer.enabled;
+			}
 		} else {
 			Ui.BeginAnim(0.01f);
 			SaveTransform lefttr=mLocs[0];
@@ -146,7 +153,7 @@ public class ScrollerManager : MonoBehaviour
 
 	public void ScrollVisible(int pos)
 	{
-		int idx=pos<mLocs.Count?0:(pos-mLocs.Count);
+		int idx=pos<mLocs.Count?0:(pos-mLocs.Count+1);
 		if(mScrollIdx!=idx) {
 			mScrollIdx=idx;
 		}

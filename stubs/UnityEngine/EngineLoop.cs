@@ -307,6 +307,11 @@ namespace UnityEngine
             coroutines.Remove(co);
         }
 
+        internal static void StopAllCoroutines(MonoBehaviour owner)
+        {
+            foreach (Coroutine co in coroutines.Where(c => c.owner == owner).ToList()) StopCoroutine(co);
+        }
+
         private static void Step(Coroutine co)
         {
             co.lastFrame = FrameCount;

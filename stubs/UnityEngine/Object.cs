@@ -300,6 +300,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutine(routine); }
 
+        public void StopAllCoroutines() { EngineLoop.StopAllCoroutines(this); }
+
         public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }

@@ -99,6 +99,8 @@ namespace com.belvaro
 
         public void PlayOverride(AudioClip inclip, float invol)
         {
+            // The playing track's routine stops, so only the override's PlayNext resumes the playlist.
+            StopAllCoroutines();
             StartCoroutine(PlayMusic(new MusicInfo()
             {
                 id = "override",
@@ -135,10 +137,10 @@ namespace com.belvaro
 
         private IEnumerator PlayMusic(MusicInfo music)
         {
-            // While paused nothing starts, and ending here stops the chain of PlayNext calls.
-            if (_mPaused.Value)
+            // While paused nothing starts; the music starts once unpaused.
+            while (_mPaused.Value)
             {
-                yield break;
+                yield return null;
             }
             source.Stop();
 
@@ -153,9 +155,9 @@ namespace com.belvaro
                 yield return new WaitForSeconds(music.clip.length);
             }
 
-            while (source.isPlaying)
+            while (source.isPlaying || _mPaused.Value)
             {
-                //wait for music to finish
+                //wait for music to finish, or to be unpaused
                 yield return null;
             }
 

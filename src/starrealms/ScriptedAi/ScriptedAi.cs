@@ -186,8 +186,8 @@ namespace StarRealms.ScriptedAi {
 		}
 
 		public bool Compare(int v) {
-			if (haveGte && haveLte && (v >= gte && v <= lte)) {
-				return true;
+			if (haveGte && haveLte) {
+				return v >= gte && v <= lte;
 			}
 			if (haveGte && v >= gte) {
 				return true;
