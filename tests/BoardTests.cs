@@ -121,6 +121,15 @@ public class BoardTests : EngineTest
                 Assert.Equal(devBuild, Board.game.CurrentPlayer.mPermanents.Any(c => c.def.name == "Junkyard"));
                 Assert.Equal(devBuild, GameObject.Find("MeBase").GetComponent<QualeniaBaseScroller>().elements.Any(e => e.name.StartsWith("Junkyard")));
             }
+
+            // A camera shake ends where it began.
+            Transform camera = UnityEngine.Object.FindObjectOfType<CameraScript>().transform;
+            Quaternion rotation = camera.rotation;
+            Program.Command("key BackQuote");
+            Program.Command("type textfield1 shake");
+            Program.Command("click Enter");
+            EngineLoop.Run(2);
+            Assert.Equal(rotation, camera.rotation);
         }
         finally
         {

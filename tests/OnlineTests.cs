@@ -294,6 +294,38 @@ public class OnlineTests : EngineTest, IDisposable
     }
 
     [Fact]
+    public void AConcessionTheServerRefusesShowsItsError()
+    {
+        string alice = Account("alice"), bob = Account("bob");
+        int game = StartedGame(alice, bob);
+        Program.Command("click Row0");
+        Assert.True(Connects(() => BoardReady() && NetworkBattleBoard.Instance.receiver.IsConnected));
+        // bob's device goes off line; meanwhile alice concedes on hers
+        NetworkBattleBoard.Instance.receiver.Disconnect();
+        Post("/concede", "gameid=" + game, alice);
+
+        Program.Command("click ConcedeButton");
+        Program.Command("click OK");
+        Assert.True(RunUntil(() => Board.onlineConcedeButton.interactable));
+        Assert.Contains("The game is over.", Board.onlineConcedeText.text);
+    }
+
+    [Fact]
+    public void ANetworkScreenShowsAnAnswerThatIsNoJson()
+    {
+        Scenes.Globals();
+        WwwCall call = new GameObject("accountCall").AddComponent<WwwCall>();
+        UnityEngine.Object.DontDestroyOnLoad(call.gameObject);
+        call.path = "/account";
+        PerformNetworkScript.Init("Account", "Loading...", new WwwRun(call.Generate()), call, (s, json) => "b:", true);
+        Open("PerformNetworkScreen");
+        PerformNetworkScreen screen = UnityEngine.Object.FindObjectOfType<PerformNetworkScreen>();
+        Assert.True(RunUntil(() => screen.textLabel.text.StartsWith("Error")));
+        Assert.Equal("Error: Account management is not part of the stand-in.", screen.textLabel.text);
+        Assert.True(screen.cancelBtn.enabled);
+    }
+
+    [Fact]
     public void CampaignProgressSyncsUpAndDown()
     {
         string token = Account("erin");
@@ -540,12 +572,19 @@ public class OnlineTests : EngineTest, IDisposable
         System.Console.SetOut(TextWriter.Synchronized(log));
         try
         {
-            VaultAnimController.Setup("credits|500,trophy|trophytwostar");
+            VaultAnimController.Setup("credits|500,trophy|trophytwostar,foilcard|Scout:gold");
             Open("VaultAnimController");
             Assert.True(RunUntil(() => GameObject.Find("credits").GetComponent<VaultAnimItem>().text.text == "You received\n500 credits!"));
             Assert.True(RunUntil(() => GameObject.Find("dismissButton").GetComponent<UnityEngine.UI.Button>().interactable));
             Program.Command("click dismissButton");
             Assert.True(RunUntil(() => GameObject.Find("trophy").GetComponent<VaultAnimItem>().text.text == "You received\na 2-star trophy!"));
+
+            // A foil card with no material of its own shows its picture on a copy of the default one.
+            Program.Command("click dismissButton");
+            VaultAnimCard foil = GameObject.Find("foilCard").GetComponent<VaultAnimCard>();
+            Assert.True(RunUntil(() => foil.text.text == "New Foil Card!\nScout"));
+            Assert.NotNull(foil.cardRenderer.material.mainTexture);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<VaultAnimController>().cosmeticMap.DefaultMaterial.mainTexture);
         }
         finally
         {

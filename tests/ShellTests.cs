@@ -26,12 +26,19 @@ public class ShellTests : EngineTest
     [Fact]
     public void ACompletedLevelUnlocksTheNextMission()
     {
+        // Progress kept in a form that no longer reads starts afresh.
+        PlayerPrefs.SetString("SyncedData", "not a saved store");
         Open("ScreenHelper");
         EngineLoop.Run(0.5f);
         Program.Command("send ScreenHelper ConsoleInput completelevel levels/level1");
         Program.Command("click MissionIntroScreenUI");
         Assert.Equal("MissionIntroScreenUI", EngineLoop.ActiveScene);
         Assert.Equal(new[] { "mission1", "mission2", "locked", "locked" }, MissionSprites());
+
+        // The older mission screen opens on the highest open mission.
+        Open("MissionIntroScreen2");
+        EngineLoop.Run(0.5f);
+        Assert.Equal("Chapter 1: Boom Town", Find<MissionIntroScreen2>().headerLabel.text);
     }
 
     [Fact]

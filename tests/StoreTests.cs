@@ -71,8 +71,11 @@ public class StoreTests : EngineTest
         screen.ToggleDifficulty();
         Assert.False(hard.Value);
 
+        // The fourth normal mission is selected; hard mode has two.
+        Program.Command("send MissionIntroScreenUI SelectMissionLevel 3");
         Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
         screen.ToggleDifficulty();
         Assert.True(hard.Value);
+        Assert.Equal("Chapter 1: Solar Winds", screen.missionTitle.text);
     }
 }
