@@ -129,12 +129,6 @@ namespace UnityEngine
             w = z * 1812433253u + 1;
         }
 
-        public static int seed
-        {
-            get { return (int)x; }
-            set { InitState(value); }
-        }
-
         private static uint Next()
         {
             uint t = x ^ (x << 11);
