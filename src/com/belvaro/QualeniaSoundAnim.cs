@@ -14,14 +14,14 @@ namespace com.belvaro
             {
                 return;
             }
-            GameObject obj = new GameObject("Sound " + clip.name);
-            AudioSource source = obj.AddComponent<AudioSource>();
+            GameObject soundObject = new GameObject("Sound " + clip.name);
+            AudioSource source = soundObject.AddComponent<AudioSource>();
             source.clip = clip;
             source.volume = volume;
             source.pitch = pitch;
             source.outputAudioMixerGroup = group;
             source.Play();
-            Object.Destroy(obj, clip.length);
+            Object.Destroy(soundObject, clip.length);
         }
     }
 }
