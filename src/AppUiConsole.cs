@@ -98,8 +98,8 @@ public class AppUiConsole : MonoBehaviour {
         pl.mMissions.Remove(card);
         pl.mMissions.Insert(index, card);
 
-        var hand = ((pl == ui.LocalPlayer) ? ui.localMissionScroller : ui.remoteMissionScroller);
-        foreach (GameObject go in hand.elements) {
+        var missionScroller = ((pl == ui.LocalPlayer) ? ui.localMissionScroller : ui.remoteMissionScroller);
+        foreach (GameObject go in missionScroller.elements) {
             Destroy(go);
         }
 
@@ -177,7 +177,7 @@ public class AppUiConsole : MonoBehaviour {
 
     public void InitStarfield()
     {
-        AppUi.Instance.InitStarfield((int)UnityEngine.Random.Range(int.MinValue, int.MaxValue));
+        AppUi.Instance.InitStarfield(UnityEngine.Random.Range(int.MinValue, int.MaxValue));
     }
 
     public void DebugDumpGameState()
@@ -224,7 +224,6 @@ public class AppUiConsole : MonoBehaviour {
             return;
         }
         GameState game = AppUi.Instance.game;
-        QualeniaCardSystem cardSys = AppUi.Instance.cardSystem;
 
         if (command == "auth") {
             QualeniaLogger.LogWarning("command \"" + command + "\" is deprecated.");
