@@ -166,18 +166,18 @@ public class CardScript : MonoBehaviour, ISelectHandler, IDeselectHandler {
             return;
         }
         CardCallbackData data = (CardCallbackData)adata;
-        string name = data.data[result];
-        AppUiCardActions.Instance.UseAbility(data.card, int.Parse(name));
+        string holderId = data.data[result];
+        AppUiCardActions.Instance.UseAbility(data.card, int.Parse(holderId));
 
     }
 
     void LoadTexture(List<Texture2D> dest, string texname) {
-        Texture2D txt = Resources.Load<Texture2D>(texname);
-        if (txt == null) {
+        Texture2D tex = Resources.Load<Texture2D>(texname);
+        if (tex == null) {
             QualeniaLogger.Log(texname + " Not Loaded");
         }
-        if (txt != null)
-            dest.Add(txt);
+        if (tex != null)
+            dest.Add(tex);
     }
 }
 
