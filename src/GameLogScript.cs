@@ -177,8 +177,7 @@ public class GameLogScript : MonoBehaviour {
 
         switch ( move.Reason ) {
             case CardMovedReason.Draw:
-                string logText = move.MoveRecords.Count > 1 ? (String.Format( "Drew {0} cards.", move.MoveRecords.Count )): "Drew 1 card.";
-                yield return logText;
+                yield return move.MoveRecords.Count > 1 ? (String.Format( "Drew {0} cards.", move.MoveRecords.Count )): "Drew 1 card.";
                 break;
             case CardMovedReason.CrisisEvent:
                 yield return String.Format( "Revealed event {0}", ColorCardString( move.MoveRecords[ 0 ].Card.def ) );

@@ -98,8 +98,7 @@ public class SelectCardInputHandler2 : CardInputHandler
         Rect r = GuiSetup.CenterRect(600, 300);
         // If we are selecting from hand we need to be lower and not hide the players trade,
         // We can do this because we *must* select from our hand when this is true.
-        float ty = mInp.SelectFromHand ? 300 : 400;
-        r.y = ty;
+        r.y = mInp.SelectFromHand ? 300 : 400;
 
         GUILayout.BeginArea(r);
         GUILayout.BeginVertical("box");
