@@ -90,8 +90,6 @@ public class BattleboardPassAndPlayHandler : BattleBoardEventHandler {
    }
 
    private static void ReplayMoves(IEnumerable<GameMove> moves, GameState game, AppUi ui) {
-      var serializer = new GameMoveJsonSerializer();
-
       foreach(var move in moves) {
          GameLogScript.LogMove(move, game);
          move.Execute(game);
@@ -114,7 +112,6 @@ public class BattleboardPassAndPlayHandler : BattleBoardEventHandler {
    }
    
    public override void PreEndTurn(AppUi ui) {
-      var game = ui.game;
       foreach(var card in ui.LocalPlayer.AllCards) {
          CardScript.Get(card).SetHidden();
       }

@@ -93,8 +93,6 @@ public class BattleboardVsAiHandler : BattleBoardEventHandler {
    }
 
    private static void ReplayMoves(IEnumerable<GameMove> moves, GameState game, AppUi ui) {
-      var serializer = new GameMoveJsonSerializer();
-      
       foreach(var move in moves) {
          GameLogScript.LogMove(move, game);
          move.Execute(game);
