@@ -686,7 +686,7 @@ public class AppUi : MonoBehaviour, IAppUi
     }
 
     IEnumerator FlipChangeCardImage(GameCard target, GameCard copyTarget) {
-        Texture2D factionTex = CardScript.LoadCardTexture(copyTarget.def.name);
+        Texture2D copyTex = CardScript.LoadCardTexture(copyTarget.def.name);
         CardScript script = CardScript.Get(target);
 
         if (script.card.origDef != script.card.def)
@@ -694,10 +694,10 @@ public class AppUi : MonoBehaviour, IAppUi
             ChangeCardMaterial(target, script.card.def.IsLandscape ? cosmeticsMap.StealthBaseMaterial : cosmeticsMap.StealthShipMaterial);
         }
 
-        if (factionTex != null && factionTex != script.FrontTexture) {
+        if (copyTex != null && copyTex != script.FrontTexture) {
             yield return StartCoroutine(RotateCard(target.gameObject, 
                 target.def.IsLandscape ? new Vector3(180.0f, 90.0f, 0.0f) : new Vector3(0.0f, 0.0f, -180.0f), 0.25f));
-            script.SetFront (factionTex);
+            script.SetFront (copyTex);
             yield return StartCoroutine(RotateCard(script.gameObject, 
                 target.def.IsLandscape ? new Vector3(360.0f, 90.0f, 0.0f) : new Vector3(0.0f, 0.0f, -360.0f), 0.25f));
             script.gameObject.transform.localEulerAngles = new Vector3(0.0f, (target.def.IsLandscape ? 90.0f : 0.0f), 0.0f);
@@ -1087,8 +1087,8 @@ public class AppUi : MonoBehaviour, IAppUi
     public void PromptForceEndTurn() {
         // if there is a board event that prevents a player from forcing an ending turn event and has hand cards the player should acknowledge a prompt. Otherwise, still end the turn normally albeit noting it.
 
-        int playerHand = game.currentPlayer.hand.Count;
-        if (playerHand == 0 || !game.Campaign.DiscardAtEndOfTurn(game))
+        int handCount = game.currentPlayer.hand.Count;
+        if (handCount == 0 || !game.Campaign.DiscardAtEndOfTurn(game))
         {
             HandleEndTurn();
         }
