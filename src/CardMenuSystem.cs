@@ -47,7 +47,7 @@ public class CardMenuSystem : MonoBehaviour {
         mGameObjects = new List<GameObject>();
         mTweeners = new List<IHOTweenComponent>();
         for (int i = 0; i < choices.Length; i++) {
-            GameObject nextObj = (GameObject)Instantiate(cardPrefab,menuPos,srcCard.gameObject.transform.rotation);
+            GameObject nextObj = Instantiate(cardPrefab,menuPos,srcCard.gameObject.transform.rotation);
             nextObj.transform.localScale = srcCard.gameObject.transform.localScale;
             nextObj.layer = 10;
             nextObj.name = choices[i].name;
