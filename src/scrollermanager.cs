@@ -69,12 +69,12 @@ public class ScrollerManager : MonoBehaviour
 			return mLocs[i];
 		}
 		if(i<0) {
-			Vector3 offset=mLocs[0].position+LeftOffset*(-i);
-			return new SaveTransform(mLocs[0].ui,offset,mLocs[0].rotation,mLocs[0].localScale);
+			Vector3 leftPos=mLocs[0].position+LeftOffset*(-i);
+			return new SaveTransform(mLocs[0].ui,leftPos,mLocs[0].rotation,mLocs[0].localScale);
 		}
 		int j=mLocs.Count-1;
-		Vector3 offset2=mLocs[j].position+RightOffset*(i-j);
-		return new SaveTransform(mLocs[0].ui,offset2,mLocs[j].rotation,mLocs[j].localScale);
+		Vector3 rightPos=mLocs[j].position+RightOffset*(i-j);
+		return new SaveTransform(mLocs[0].ui,rightPos,mLocs[j].rotation,mLocs[j].localScale);
 	}
 
 	public void Refresh()
