@@ -68,19 +68,19 @@ public class AppUiConsole : MonoBehaviour {
 
     public void ReplaceMission(GamePlayer pl, string args)
     {
-        string[] a = args.Split(' ');
-        if (a.Length != 2) {
+        string[] parts = args.Split(' ');
+        if (parts.Length != 2) {
             QualeniaLogger.LogWarning("proper usage is m [cardName] [index]");
             return;
         }
-        if (CardDefs.Instance.GetDef(a[0]) == null || CardDefs.Instance.GetDef(a[0]).cardType != CardType.Mission) {
-            QualeniaLogger.LogWarning("card '" + a[0] + "' is not a mission");
+        if (CardDefs.Instance.GetDef(parts[0]) == null || CardDefs.Instance.GetDef(parts[0]).cardType != CardType.Mission) {
+            QualeniaLogger.LogWarning("card '" + parts[0] + "' is not a mission");
             return;
         }
 
         int index;
-        if (!int.TryParse(a[1], out index)) {
-            QualeniaLogger.LogWarning("improper index '" + a[1] + "'");
+        if (!int.TryParse(parts[1], out index)) {
+            QualeniaLogger.LogWarning("improper index '" + parts[1] + "'");
             return;
         }
         if (index < 0 || index > 2) {
@@ -94,7 +94,7 @@ public class AppUiConsole : MonoBehaviour {
             action.TakeAction(ui);
         }
 
-        var card = ui.game.CreateCard(pl, -1, pl.mMissions, a[0], CardLoc.Missions);
+        var card = ui.game.CreateCard(pl, -1, pl.mMissions, parts[0], CardLoc.Missions);
         pl.mMissions.Remove(card);
         pl.mMissions.Insert(index, card);
 
