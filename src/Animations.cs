@@ -106,13 +106,13 @@ public class RelCardAnim : ICardAnim {
         if (target == null) {
             return null;
         }
-        SaveTransform trnsform = ComputeTransform(new SaveTransform(AppUi.Find(),target.transform));
+        SaveTransform dest = ComputeTransform(new SaveTransform(AppUi.Find(),target.transform));
         TweenParms parms = new TweenParms();
-        parms.Prop("position", trnsform.position);
-        parms.Prop("rotation", trnsform.rotation.eulerAngles);
-        parms.Prop("localScale", trnsform.localScale);
+        parms.Prop("position", dest.position);
+        parms.Prop("rotation", dest.rotation.eulerAngles);
+        parms.Prop("localScale", dest.localScale);
         CardScript.Get(card).HandleBeginAnimation();
-        CardScript.Get(card).DestLoc = trnsform;
+        CardScript.Get(card).DestLoc = dest;
         return HOTween.To(target.transform, time, parms);        
     }
     public bool IsEnded {
