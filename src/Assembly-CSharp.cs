@@ -13,8 +13,8 @@ internal class CWChapter2Boss : CampaignSetter
         {
             if (ab is AddTradeAbility)
             {
-                var card = ab as AddTradeAbility;
-                return new CWChapter2AddTradeAbility(card.value);
+                var tradeAbility = ab as AddTradeAbility;
+                return new CWChapter2AddTradeAbility(tradeAbility.value);
             }
             
             return ab;
@@ -65,8 +65,7 @@ internal class CWChapter2BossHard : CampaignSetter
     public override int GetAcquireCost(GameCard gc)
     {
         var game = gc.game;
-        int cost = gc.def.IsFaction(StarRealmsFaction.Machine_Cult) && gc.def.cardType == CardType.Ship && game.currentPlayer != game.HumanPlayer ? 0 : gc.def.tradeCost;
-        return cost;
+        return gc.def.IsFaction(StarRealmsFaction.Machine_Cult) && gc.def.cardType == CardType.Ship && game.currentPlayer != game.HumanPlayer ? 0 : gc.def.tradeCost;
     }
 }
 
@@ -78,8 +77,7 @@ public class CWChapter2Mission2CampaignSetter : CampaignSetter
     public override int GetAcquireCost(GameCard gc)
     {
         var game = gc.game;
-        int cost = gc.def.IsFaction(StarRealmsFaction.Machine_Cult) && game.currentPlayer == game.HumanPlayer ? Math.Max(1, gc.def.tradeCost - 1) : gc.def.tradeCost;
-        return cost;
+        return gc.def.IsFaction(StarRealmsFaction.Machine_Cult) && game.currentPlayer == game.HumanPlayer ? Math.Max(1, gc.def.tradeCost - 1) : gc.def.tradeCost;
     }
 }
 
