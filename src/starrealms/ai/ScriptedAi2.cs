@@ -173,8 +173,7 @@ namespace starrealms.ai {
 				return null;
 			}
 			ctx.Script.Logger.Log("Acquring {0}", card.def.name);
-			var m = new AcquireCardMove(card);
-			return m;
+			return new AcquireCardMove(card);
 		}
 	}
 	
