@@ -16,14 +16,13 @@ public class AiBehavior {
 	public static AiBehavior Create(string aiType) {
 		string aistr = aiType+"AiBehavior";
 		QualeniaLogger.Log("Creating AI "+aistr);
-		AiBehavior bh = Activator.CreateInstance(Type.GetType(aistr)) as AiBehavior;
-		return bh;
+		return Activator.CreateInstance(Type.GetType(aistr)) as AiBehavior;
 	}
 
 	public string TypeName {
 		get {
-			string ss = GetType().Name;
-			return ss.Substring(0, ss.Length - "AiBehavior".Length);
+			string typeName = GetType().Name;
+			return typeName.Substring(0, typeName.Length - "AiBehavior".Length);
 		}
 	}
 
@@ -245,12 +244,12 @@ class GameCardConsiderRec : IComparable<GameCardConsiderRec> {
 				short_dlgs[i] = dlgs[i+1];
 			}
 
-			List<GameCard> vv = new List<GameCard>();
+			List<GameCard> tiedCards = new List<GameCard>();
 			for (int i=0; i<tied; ++i) {
-				vv.Add(gcs[i].card);
+				tiedCards.Add(gcs[i].card);
 			}
 
-			return ConsiderTies(vv, short_dlgs);
+			return ConsiderTies(tiedCards, short_dlgs);
 		}
 
 		GameCard res = gcs[UnityEngine.Random.Range(0, tied)].card;
