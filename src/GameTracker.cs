@@ -20,8 +20,8 @@ public class GameTracker
 			if (ReferenceEquals(null, obj)) return false;
 			if (ReferenceEquals(this, obj)) return true;
 			if (obj.GetType() != GetType()) return false;
-			CardTypeFaction tmp = (CardTypeFaction) obj;
-			return tmp.faction.Equals (faction) && tmp.type.Equals (type);
+			CardTypeFaction other = (CardTypeFaction) obj;
+			return other.faction.Equals (faction) && other.type.Equals (type);
 		}
 
 		public override int GetHashCode()
@@ -159,13 +159,13 @@ public class GameTracker
 		return Math.Max(MaxCardsScrappedInOneTurn[card], CardsScrappedInThisTurn[card]);
 	}
 
-	public int GetMaxCardLocScrappedInOneTurn(CardLoc card)
+	public int GetMaxCardLocScrappedInOneTurn(CardLoc loc)
 	{
-		if (!CardLocScrappedInThisTurn.ContainsKey(card)) return MaxCardLocScrappedInOneTurn.ContainsKey(card) ? MaxCardLocScrappedInOneTurn[card] : 0;
+		if (!CardLocScrappedInThisTurn.ContainsKey(loc)) return MaxCardLocScrappedInOneTurn.ContainsKey(loc) ? MaxCardLocScrappedInOneTurn[loc] : 0;
 
-		if (!MaxCardLocScrappedInOneTurn.ContainsKey(card)) return CardLocScrappedInThisTurn[card];
+		if (!MaxCardLocScrappedInOneTurn.ContainsKey(loc)) return CardLocScrappedInThisTurn[loc];
 
-		return Math.Max(MaxCardLocScrappedInOneTurn[card], CardLocScrappedInThisTurn[card]);
+		return Math.Max(MaxCardLocScrappedInOneTurn[loc], CardLocScrappedInThisTurn[loc]);
 	}
 
 	public void TrackPlayedCard(GameCard gc)
@@ -200,25 +200,25 @@ public class GameTracker
 	{
 		foreach(StarRealmsFaction f in gc.def.factions)
 		{
-			CardTypeFaction tmp = new CardTypeFaction(gc.def.cardType, f);
+			CardTypeFaction key = new CardTypeFaction(gc.def.cardType, f);
 
-			if (this.CardsAcquiredInThisTurn.ContainsKey(tmp))
+			if (this.CardsAcquiredInThisTurn.ContainsKey(key))
 			{
-				this.CardsAcquiredInThisTurn[tmp]++;
+				this.CardsAcquiredInThisTurn[key]++;
 			}
 			else
 			{
-				this.CardsAcquiredInThisTurn.Add(tmp, 1);
+				this.CardsAcquiredInThisTurn.Add(key, 1);
 			}
-			if (!this.MaxCardsAcquiredInOneTurn.ContainsKey(tmp))
+			if (!this.MaxCardsAcquiredInOneTurn.ContainsKey(key))
 			{
-				this.MaxCardsAcquiredInOneTurn.Add(tmp, 1);
+				this.MaxCardsAcquiredInOneTurn.Add(key, 1);
 			}
 			else
 			{
-				if (this.CardsAcquiredInThisTurn[tmp] > this.MaxCardsAcquiredInOneTurn[tmp])
+				if (this.CardsAcquiredInThisTurn[key] > this.MaxCardsAcquiredInOneTurn[key])
 				{
-					this.MaxCardsAcquiredInOneTurn[tmp] = this.CardsAcquiredInThisTurn[tmp];
+					this.MaxCardsAcquiredInOneTurn[key] = this.CardsAcquiredInThisTurn[key];
 				}
 			}
 		}
