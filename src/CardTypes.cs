@@ -224,11 +224,6 @@ public class AddCombatPerShipTriggerAbility:TriggerAbility {
 }
 
 public class StealthNeedleAbility:CardAbility {
-	/// <summary>
-	/// The rating delegate is assigned on first AI use and shared by all instances.
-	/// </summary>
-	static GameCardRatingDelegate db;
-
 	public override void Process (GameContext ctx)
 	{
 	}
@@ -236,11 +231,9 @@ public class StealthNeedleAbility:CardAbility {
 	public override void AI_Process (GameContext ctx)
 	{
 		List<GameCard> tgts=ctx.card.game.currentPlayer.played;
-		if(db==null) 
-			db=dc;
-		// Candidates are the current player's played cards rated by dc: trade cost, with other
-		// Stealth Needles rated -1. Nothing happens when no card is returned.
-		GameCard c=GameCardConsiderRec.Consider(tgts,db);
+		// Candidates are the current player's played cards rated by RateCopyTarget: trade cost, with
+		// other Stealth Needles rated -1. Nothing happens when no card is returned.
+		GameCard c=GameCardConsiderRec.Consider(tgts,RateCopyTarget);
 		if(c==null)
 			return;
 		ctx.card.game.CopyCard_StealthNeedle(ctx.card,c,ctx);
@@ -263,7 +256,7 @@ public class StealthNeedleAbility:CardAbility {
 		}
 	}
 
-	static float dc(GameCard gc) {
+	static float RateCopyTarget(GameCard gc) {
 		if(gc.def.name=="Stealth Needle")
 			return -1f;
 		return gc.def.tradeCost;
