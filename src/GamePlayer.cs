@@ -28,7 +28,7 @@ public class GamePlayer
     public List<GameCard> mPermanents = new List<GameCard>();
     public List<GameCard> mMissions = new List<GameCard>();
     public List<AbilityEffect> abilityEffects = new List<AbilityEffect>();
-    // The older generation's effects (snapshots only); pending effects are abilityEffects.
+    // GamePlayerEffects, kept only for the StartGamePlayerInfo snapshot; pending effects are abilityEffects.
     public List<GamePlayerEffect> effects = new List<GamePlayerEffect>();
 
     public GamePlayer(GameState game, int playerId, string name, string avatar, string aiType)
@@ -113,8 +113,7 @@ public class GamePlayer
     }
 
     /// <summary>
-    /// The i-th card from the top of the deck, going on into the discard pile that will be
-    /// shuffled in; null when there are not that many.
+    /// The i-th card from the top of the deck; null when the deck holds fewer cards.
     /// </summary>
     public GameCard PeekDeck(int i)
     {
