@@ -11,7 +11,7 @@ public class GamePlayer
     public string name;
     public string avatar;
     public string aiType;
-    public int authority = 50;
+    public int authority = GameStateInitializer.StartAuthority;
     public int trade;
     public int combat;
     public int discardAtStart;
