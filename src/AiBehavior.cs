@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using com.belvaro;
 
 public delegate float GameCardRatingDelegate(GameCard gc);
-public delegate float ObjectRatingDelegate(object gc);
+public delegate float ObjectRatingDelegate(object option);
 
 public class AiBehavior {
 	
@@ -118,8 +118,8 @@ class ObjectConsiderRec : IComparable<ObjectConsiderRec> {
 	public object obj;
 	public float rating;
 
-	public ObjectConsiderRec(object gc, float arating) {
-		obj = gc;
+	public ObjectConsiderRec(object option, float arating) {
+		obj = option;
 		rating = arating;
 	}
 	public int CompareTo(ObjectConsiderRec other) {
@@ -129,24 +129,24 @@ class ObjectConsiderRec : IComparable<ObjectConsiderRec> {
 
 	public static object ConsiderObjects(List<object> options, ObjectRatingDelegate dlg) {
 
-		List<ObjectConsiderRec> cards = new List<ObjectConsiderRec>();
-		foreach(object gc in options) {
-			cards.Add(new ObjectConsiderRec(gc, dlg(gc)));
+		List<ObjectConsiderRec> recs = new List<ObjectConsiderRec>();
+		foreach(object option in options) {
+			recs.Add(new ObjectConsiderRec(option, dlg(option)));
 		}
-		cards.Sort();
+		recs.Sort();
 		
-		if (cards[0].rating < 0) {
+		if (recs[0].rating < 0) {
 			return null;
 		}
 
 		int tied = 1;
-		for (int i=1; i<cards.Count; ++i) {
-			if (cards[i].rating == cards[0].rating) {
+		for (int i=1; i<recs.Count; ++i) {
+			if (recs[i].rating == recs[0].rating) {
 				tied++;
 			}
 		}
 
-		return cards[UnityEngine.Random.Range(0,tied)].obj;
+		return recs[UnityEngine.Random.Range(0,tied)].obj;
 	}
 }
 
