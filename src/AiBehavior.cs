@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using com.belvaro;
 
 public delegate float GameCardRatingDelegate(GameCard gc);
-public delegate float ObjectRatingDelegate(object gc);
+public delegate float ObjectRatingDelegate(object option);
 
 public class AiBehavior {
 	
@@ -16,14 +16,13 @@ public class AiBehavior {
 	public static AiBehavior Create(string aiType) {
 		string aistr = aiType+"AiBehavior";
 		QualeniaLogger.Log("Creating AI "+aistr);
-		AiBehavior bh = Activator.CreateInstance(Type.GetType(aistr)) as AiBehavior;
-		return bh;
+		return Activator.CreateInstance(Type.GetType(aistr)) as AiBehavior;
 	}
 
 	public string TypeName {
 		get {
-			string ss = GetType().Name;
-			return ss.Substring(0, ss.Length - "AiBehavior".Length);
+			string typeName = GetType().Name;
+			return typeName.Substring(0, typeName.Length - "AiBehavior".Length);
 		}
 	}
 
@@ -119,8 +118,8 @@ class ObjectConsiderRec : IComparable<ObjectConsiderRec> {
 	public object obj;
 	public float rating;
 
-	public ObjectConsiderRec(object gc, float arating) {
-		obj = gc;
+	public ObjectConsiderRec(object option, float arating) {
+		obj = option;
 		rating = arating;
 	}
 	public int CompareTo(ObjectConsiderRec other) {
@@ -130,24 +129,24 @@ class ObjectConsiderRec : IComparable<ObjectConsiderRec> {
 
 	public static object ConsiderObjects(List<object> options, ObjectRatingDelegate dlg) {
 
-		List<ObjectConsiderRec> cards = new List<ObjectConsiderRec>();
-		foreach(object gc in options) {
-			cards.Add(new ObjectConsiderRec(gc, dlg(gc)));
+		List<ObjectConsiderRec> recs = new List<ObjectConsiderRec>();
+		foreach(object option in options) {
+			recs.Add(new ObjectConsiderRec(option, dlg(option)));
 		}
-		cards.Sort();
+		recs.Sort();
 		
-		if (cards[0].rating < 0) {
+		if (recs[0].rating < 0) {
 			return null;
 		}
 
 		int tied = 1;
-		for (int i=1; i<cards.Count; ++i) {
-			if (cards[i].rating == cards[0].rating) {
+		for (int i=1; i<recs.Count; ++i) {
+			if (recs[i].rating == recs[0].rating) {
 				tied++;
 			}
 		}
 
-		return cards[UnityEngine.Random.Range(0,tied)].obj;
+		return recs[UnityEngine.Random.Range(0,tied)].obj;
 	}
 }
 
@@ -245,12 +244,12 @@ class GameCardConsiderRec : IComparable<GameCardConsiderRec> {
 				short_dlgs[i] = dlgs[i+1];
 			}
 
-			List<GameCard> vv = new List<GameCard>();
+			List<GameCard> tiedCards = new List<GameCard>();
 			for (int i=0; i<tied; ++i) {
-				vv.Add(gcs[i].card);
+				tiedCards.Add(gcs[i].card);
 			}
 
-			return ConsiderTies(vv, short_dlgs);
+			return ConsiderTies(tiedCards, short_dlgs);
 		}
 
 		GameCard res = gcs[UnityEngine.Random.Range(0, tied)].card;
