@@ -133,7 +133,7 @@ public class OnlineMainScript : StartMenuScreen
         Exceptional<string> getText = GetRunText( run );
         // Both values are kept: the typed result feeds the profile, and the raw text is parsed
         // again into a GameList.
-        var result = getText.SelectMany( ParseResult, (text,rr)=>new ru<ListActivityResult,string>(rr, text) );
+        var result = getText.SelectMany( ParseResult, (text,parsed)=>new ru<ListActivityResult,string>(parsed, text) );
         // On failure, server text starting with "ex" (any case) is shown as is; anything else gets
         // a generic message.
         result.MatchAction( 

@@ -151,7 +151,7 @@ public class OnlineMainScriptUI : ScreenHelper
 
         var runText = GetRunText(run);
 
-        var parsedAndText = runText.SelectMany(ParseResult, (text, rr) => new { parsed = rr, text = text });
+        var parsedAndText = runText.SelectMany(ParseResult, (text, parsed) => new { parsed, text });
         parsedAndText.MatchAction(
             m =>
             {

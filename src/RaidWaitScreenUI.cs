@@ -266,10 +266,10 @@ public class RaidWaitScreenUI : ScreenHelper
         if ( r.IsCancelled ) yield break;
 
         var runText = GetRunText(run);
-        var result = runText.SelectMany(ParseResult, (text, rr) => new
+        var result = runText.SelectMany(ParseResult, (text, parsed) => new
         {
-            rr   = rr,
-            text = text,
+            parsed,
+            text,
         });
 
         result.MatchAction(m =>
