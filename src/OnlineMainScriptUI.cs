@@ -410,7 +410,7 @@ public class OnlineMainScriptUI : ScreenHelper
             }
 
             startState.LevelStr = string.Empty;
-            foreach (XmlNode node in ((XmlNode)xmldoc).SelectNodes("scenario/ingametext/p"))
+            foreach (XmlNode node in xmldoc.SelectNodes("scenario/ingametext/p"))
                 startState.LevelStr += node.InnerText + "\n";
         }
         catch (Exception ex)

@@ -26,7 +26,7 @@ public class UserProfileScreenUI : ScreenHelper
         detailLabel.text = "Fetching...";
 
         //DEFAULT AVATAR
-        avatarImage.texture = (Texture)(Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
+        avatarImage.texture = (Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
     }
 
     public WwwCall getPurchasesCall;
@@ -108,7 +108,7 @@ public class UserProfileScreenUI : ScreenHelper
 
                         detailLabel.text = detailText;
 
-                        avatarImage.texture = (Texture)(Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
+                        avatarImage.texture = (Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
                     }
                     catch (Exception e)
                     {
