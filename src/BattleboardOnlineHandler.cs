@@ -15,15 +15,14 @@ public class BattleboardOnlineHandler : BattleBoardEventHandler {
    private System.Action<AppUi> mPostEndTurnFunc;
    private GameItem _gameItem;
    
-   public BattleboardOnlineHandler(GameItem gameItem, SrNetworkMoveInfo[] initialMovesToken, bool replayAll = false, GameState startState = null) {
+   public BattleboardOnlineHandler(GameItem gameItem, SrNetworkMoveInfo[] initialMoveInfos, bool replayAll = false, GameState startState = null) {
       _gameItem = gameItem;
-      var moveSerializer = new GameMoveJsonSerializer();
-      List<GameMove> initialMoves = initialMovesToken.Select(m=>m.movedata).ToList();
+      List<GameMove> initialMoves = initialMoveInfos.Select(m=>m.movedata).ToList();
 
       if(PlatformSpecificObject.IsDevBuild) {
          var path = Application.persistentDataPath + "/online.savedat";
          mLog.Log("Wrote " + path);
-         File.WriteAllLines(path, initialMovesToken.Select(JsonConvert.SerializeObject).ToArray());
+         File.WriteAllLines(path, initialMoveInfos.Select(JsonConvert.SerializeObject).ToArray());
       }
 
       OnlineInfoManager.Instance.CacheCosmetics(gameItem.p1 == OnlineInfoManager.Instance.PlayerName ? gameItem.p1cosmetics  : gameItem.p2cosmetics);
