@@ -22,7 +22,7 @@ public class OnlineRegisterScript : StartMenuScreen
     public void PerformRegister()
     {
         string email = EmailField.text.Trim();
-        string email2 = ConfirmEmailField.text.Trim();
+        string confirmEmail = ConfirmEmailField.text.Trim();
         string name = NameField.text.Trim();
         if (name.Length < 3)
         {
@@ -43,7 +43,7 @@ public class OnlineRegisterScript : StartMenuScreen
             return;
         }
 
-        if (email != email2)
+        if (email != confirmEmail)
         {
             MsgBoxScript.Show("Email addresses do not match.");
             return;
