@@ -73,12 +73,12 @@ public class GameRowScript : MonoBehaviour
 				bool mustSync = !mIt.IsEnded;
 				if (mustSync)
 				{
-					GameDat local2 = SaveGameManager.LoadOnlineGame(mIt.GameId, OnlineInfoManager.Instance.PlayerName);
+					GameDat local = SaveGameManager.LoadOnlineGame(mIt.GameId, OnlineInfoManager.Instance.PlayerName);
 				
-					if ( (local2 != null) && (remote.start.CurrentTurn == local2.start.CurrentTurn-1) )
+					if ( (local != null) && (remote.start.CurrentTurn == local.start.CurrentTurn-1) )
 					{
 						Debug.Log("Loading local dat");
-						dat = local2;
+						dat = local;
 						AppUi.LoadOnlineGameLocal(mIt.GameId, OnlineInfoManager.Instance.PlayerName, dat);
 					}
 				}
@@ -99,11 +99,11 @@ public class GameRowScript : MonoBehaviour
 
 	static void StartNewOnline(StartMenuScreen screen, GameItem mIt)
 	{
-		var local2 = SaveGameManager.LoadOnlineGame(mIt.GameId, OnlineInfoManager.Instance.PlayerName);
+		var local = SaveGameManager.LoadOnlineGame(mIt.GameId, OnlineInfoManager.Instance.PlayerName);
 	
-		if (local2 != null)
+		if (local != null)
 		{
-			AppUi.LoadOnlineGameLocal(mIt.GameId, OnlineInfoManager.Instance.PlayerName, local2);
+			AppUi.LoadOnlineGameLocal(mIt.GameId, OnlineInfoManager.Instance.PlayerName, local);
 			AppUi.ReturnLevel = "OnlineMainMenu";
 			screen.FadeOut();
 			GuiNavManager.Instance.Go("l:gameboard");
