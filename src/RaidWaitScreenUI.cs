@@ -415,12 +415,12 @@ public class RaidWaitScreenUI : ScreenHelper
 
             GameStateInitializer.SetupRules(startState, xmldoc);
 
-            var playerS = xmldoc.DocumentElement.GetElements("player").FirstOrDefault();
-            if (playerS != null)
+            var playerElement = xmldoc.DocumentElement.GetElements("player").FirstOrDefault();
+            if (playerElement != null)
             {
                 for (int i = 0; i < 2; i++)
                 {
-                    startState.players[i] = startState.parseRaidPlayer(playerS);
+                    startState.players[i] = startState.parseRaidPlayer(playerElement);
                 }
             }
 
@@ -465,14 +465,14 @@ public class RaidWaitScreenUI : ScreenHelper
             {
                 if (jData["result"].ToString().ToLower() == "ok")
                 {
-                    Option<SrNetworkListMovesFullReturn> oMove = Option<SrNetworkListMovesFullReturn>.None;
+                    Option<SrNetworkListMovesFullReturn> maybeMoves = Option<SrNetworkListMovesFullReturn>.None;
                     try
                     {
                         var result = NetworkHelpers.GetResultMessage(jData.ToString())
                             .SelectMany(enc => NetworkHelpers.DecryptAes(enc, SrConfig.networkKey.Salt(onlineGameItem.GameId)))
                             .SelectMany(NetworkHelpers.ParseJson<SrNetworkListMovesFullReturn>);
            
-                        oMove = result.ToOption();
+                        maybeMoves = result.ToOption();
                     }
                     catch ( Exception ex )
                     {
@@ -481,9 +481,9 @@ public class RaidWaitScreenUI : ScreenHelper
                         loadScenarioFailed = true;
                         ShowError(errorMessage);
                     }
-                    if (oMove.IsSome && !string.IsNullOrEmpty(oMove.Value.scenariourl))
+                    if (maybeMoves.IsSome && !string.IsNullOrEmpty(maybeMoves.Value.scenariourl))
                     {
-                        yield return LoadScenario(oMove.Value.scenariourl, new GameItem(oMove.Value).Seed);
+                        yield return LoadScenario(maybeMoves.Value.scenariourl, new GameItem(maybeMoves.Value).Seed);
                     }
                 }
 
@@ -523,11 +523,11 @@ public class RaidWaitScreenUI : ScreenHelper
     {
         WWWForm f = new WWWForm();
         f.AddField("queueid", mQueueId.ToString());
-        var runresult = new WwwRun(leaveQueueCall.Generate(f.data, null));
+        var run = new WwwRun(leaveQueueCall.Generate(f.data, null));
         PerformNetworkScript.Init(
             "Cancel Search",
             "Leaving queue...",
-            runresult,
+            run,
             leaveQueueCall,
             (script, wtext) => "p:LeaguesScreen",
             true);
