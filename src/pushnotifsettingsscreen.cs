@@ -26,10 +26,10 @@ public class PushNotifSettingsScreen : StartMenuScreen
 	
 	public void UpdateMenu()
 	{
-		var val = gcm.Notification;
-		notif_soundToggle.enabled = val;
-		notif_vibrationToggle.enabled = val;
-		notif_lightToggle.enabled = val;
+		var notificationsOn = gcm.Notification;
+		notif_soundToggle.enabled = notificationsOn;
+		notif_vibrationToggle.enabled = notificationsOn;
+		notif_lightToggle.enabled = notificationsOn;
 	}
 	
 	public bool IsNotify
