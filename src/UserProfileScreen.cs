@@ -58,10 +58,10 @@ public class UserProfileScreen : StartMenuScreen
         // Set before the request, so a failed fetch is never retried while this screen lives.
         mHasFetched = true;
 
-        var getHeaders = new Dictionary<string, string>();
-        getHeaders.Add("user_name", OnlineInfoManager.Instance.PlayerName);
+        var getParams = new Dictionary<string, string>();
+        getParams.Add("user_name", OnlineInfoManager.Instance.PlayerName);
 
-        getProfile = new WwwRun(getProfileCall.Generate(getHeaders));
+        getProfile = new WwwRun(getProfileCall.Generate(getParams));
         StartCoroutine(DoGetProfile());
     }
 

@@ -54,10 +54,10 @@ public class UserProfileScreenUI : ScreenHelper
         // Set before the request, so a failed fetch is not retried for the life of this screen.
         mHasFetched = true;
 
-        var getHeaders = new Dictionary<string, string>();
-        getHeaders.Add("user_name", OnlineInfoManager.Instance.PlayerName);
+        var getParams = new Dictionary<string, string>();
+        getParams.Add("user_name", OnlineInfoManager.Instance.PlayerName);
 
-        getProfile = new WwwRun(getProfileCall.Generate(getHeaders));
+        getProfile = new WwwRun(getProfileCall.Generate(getParams));
         StartCoroutine(DoGetProfile());
     }
 
