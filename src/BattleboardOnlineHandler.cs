@@ -213,7 +213,7 @@ public class BattleboardOnlineHandler : BattleBoardEventHandler {
          TurnLabel = string.Format("TURN {0}", ui.game.Tracker.Turn),
          Expansions = ui.game.StartExpansions,
          isMission = false,
-         selexpPref = _gameItem.Source == SrGameSourceEnum.challenge ? "selexp.challenge." : "selexp.online."
+         selexpPref = _gameItem.Source == SrGameSourceEnum.challenge ? SelectedExpansionsScriptUI.prefPrefixChallenge : SelectedExpansionsScriptUI.prefPrefixOnline
       };
    }
 }
