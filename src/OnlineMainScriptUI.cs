@@ -34,8 +34,7 @@ public class OnlineMainScriptUI : ScreenHelper
 
     public static void InitNextGame()
     {
-        var type = typeof(OnlineMainScriptUI);
-        InitArgs.Set(type, new Hashtable
+        InitArgs.Set(typeof(OnlineMainScriptUI), new Hashtable
         {
             {"nextGameMode", true},
             {"loadGameId", -1},
@@ -44,8 +43,7 @@ public class OnlineMainScriptUI : ScreenHelper
 
     public static void InitLoadGame(int gid)
     {
-        var type = typeof(OnlineMainScriptUI);
-        InitArgs.Set(type, new Hashtable
+        InitArgs.Set(typeof(OnlineMainScriptUI), new Hashtable
         {
             {"nextGameMode", false},
             {"loadGameId", gid},
@@ -66,8 +64,7 @@ public class OnlineMainScriptUI : ScreenHelper
             action();
         }
 
-        var type = typeof(OnlineMainScriptUI);
-        var initArgs = InitArgs.Get(type, true, new Hashtable
+        var initArgs = InitArgs.Get(typeof(OnlineMainScriptUI), true, new Hashtable
         {
             {"nextGameMode", false},
             {"loadGameId", -1}
@@ -511,8 +508,7 @@ public class OnlineMainScriptUI : ScreenHelper
 
     public void GoChallengeScreen(MenuGameItem it)
     {
-        var type = typeof(OnlineAcceptChallengeScreenUI);
-        InitArgs.Set(type, new Hashtable
+        InitArgs.Set(typeof(OnlineAcceptChallengeScreenUI), new Hashtable
         {
             {"game", it}
         });
