@@ -26,7 +26,7 @@ public class UserProfileScreenUI : ScreenHelper
         detailLabel.text = "Fetching...";
 
         //DEFAULT AVATAR
-        avatarImage.texture = (Texture)(Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
+        avatarImage.texture = (Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
     }
 
     public WwwCall getPurchasesCall;
@@ -54,10 +54,10 @@ public class UserProfileScreenUI : ScreenHelper
         // Set before the request, so a failed fetch is not retried for the life of this screen.
         mHasFetched = true;
 
-        var getHeaders = new Dictionary<string, string>();
-        getHeaders.Add("user_name", OnlineInfoManager.Instance.PlayerName);
+        var getParams = new Dictionary<string, string>();
+        getParams.Add("user_name", OnlineInfoManager.Instance.PlayerName);
 
-        getProfile = new WwwRun(getProfileCall.Generate(getHeaders));
+        getProfile = new WwwRun(getProfileCall.Generate(getParams));
         StartCoroutine(DoGetProfile());
     }
 
@@ -108,7 +108,7 @@ public class UserProfileScreenUI : ScreenHelper
 
                         detailLabel.text = detailText;
 
-                        avatarImage.texture = (Texture)(Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
+                        avatarImage.texture = (Resources.Load("avatar/" + OnlineInfoManager.Instance.PlayerAvatar.Value) as Texture2D).ToGuiTexture();
                     }
                     catch (Exception e)
                     {
