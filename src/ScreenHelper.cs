@@ -16,8 +16,7 @@ public class ScreenHelper : MonoBehaviour
     {
         try
         {
-            PackageNames rr = (PackageNames)Enum.Parse(typeof(PackageNames), s, true);
-            return rr;
+            return (PackageNames)Enum.Parse(typeof(PackageNames), s, true);
         }
         catch { }
 
@@ -63,13 +62,13 @@ public class ScreenHelper : MonoBehaviour
         }
         else if (parts[0] == "earngambit")
         {
-            string blaze = s.Substring(10).Trim();
-            LevelManager.Instance.EarnGambit(blaze, 1);
+            string cardName = s.Substring(10).Trim();
+            LevelManager.Instance.EarnGambit(cardName, 1);
         }
         else if (parts[0] == "unearngambit")
         {
-            string blaze = s.Substring(12).Trim();
-            LevelManager.Instance.UnearnGambit(blaze);
+            string cardName = s.Substring(12).Trim();
+            LevelManager.Instance.UnearnGambit(cardName);
         }
         else if( parts[0] == "setAchievement" )
         {
