@@ -46,18 +46,18 @@ namespace com.belvaro
         /// Both volumes persist under these keys, default to 0 and go to the mixer's exposed
         /// parameters unchanged.
         /// </summary>
-        private PrefFloat _isMusicOn = new PrefFloat("sound.musicVolume", false, 0f);
+        private PrefFloat _musicVolume = new PrefFloat("sound.musicVolume", false, 0f);
 
-        private PrefFloat _isSfxOn = new PrefFloat("sound.sfxVolume", false, 0f);
+        private PrefFloat _sfxVolume = new PrefFloat("sound.sfxVolume", false, 0f);
 
 
         public float MusicVolume {
             get {
                 
-                return _isMusicOn.Value;
+                return _musicVolume.Value;
             }
             set {
-                _isMusicOn.Value = value;
+                _musicVolume.Value = value;
                 mixer.SetFloat("musicVolume", value);
 
             }
@@ -65,19 +65,19 @@ namespace com.belvaro
 
         public float SfxVolume {
             get {
-                return _isSfxOn.Value;
+                return _sfxVolume.Value;
 
             }
             set {
-                _isSfxOn.Value = value;
+                _sfxVolume.Value = value;
                 mixer.SetFloat("sfxVolume", value);
             }
         }
 
         public void Start() {
             // Init the sound
-            MusicVolume = _isMusicOn.Value;
-            SfxVolume = _isSfxOn.Value;
+            MusicVolume = _musicVolume.Value;
+            SfxVolume = _sfxVolume.Value;
 
             // The intro takes precedence. The playlist starts only through PlayNext once the intro
             // ends.
