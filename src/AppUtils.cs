@@ -16,8 +16,8 @@ public class AppUtils
 
     public static void LoadLevelFade(string level)
     {
-        GameObject pref = (GameObject)Resources.Load("prefabs/SMFadeTransition");
-        GameObject t = GameObject.Instantiate(pref) as GameObject;
+        GameObject prefab = (GameObject)Resources.Load("prefabs/SMFadeTransition");
+        GameObject t = GameObject.Instantiate(prefab);
         SMTransition trans = t.GetComponent<SMTransition>();
         trans.screenId = level;
     }

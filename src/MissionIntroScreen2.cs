@@ -493,7 +493,7 @@ public class MissionIntroScreen2 : StartMenuScreen
 		
 		for(int i = 0; i < mLevels.Length; i++)
 		{
-			var btn = Instantiate(missionButtonPrefab) as GameObject;
+			var btn = Instantiate(missionButtonPrefab);
 			btn.transform.parent = missionButtonRow.gameObject.transform;
 			
 			var score = btn.GetComponent<MissionButtonScript>();

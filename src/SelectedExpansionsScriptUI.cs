@@ -48,7 +48,7 @@ public class SelectedExpansionsScriptUI : MonoBehaviour
     for (int i = 0; i < buttonInfo.Length; i++)
     {
       ExpansionButtonInfo info = buttonInfo[i];
-      GameObject button = (GameObject)Instantiate(buttonPrefab);
+      GameObject button = Instantiate(buttonPrefab);
       ExpansionToggleButtonUI button_script = button.GetComponent<ExpansionToggleButtonUI>();
 
       button_script.bi = info;
