@@ -259,8 +259,8 @@ public class MissionIntroScreen2 : StartMenuScreen
 	{
 		screen.authLabel.text = XmlUtils.GetIntAttr(player, "authority", 50).ToString();
 		// Use the name of the chapter
-		var lbl = headerLabel.text.Split(':')[0];
-		screen.playerNameLabel.text = string.Format("{0}: {1} Starting Deck", lbl, player.Attributes["name"].Value);
+		var chapterTitle = headerLabel.text.Split(':')[0];
+		screen.playerNameLabel.text = string.Format("{0}: {1} Starting Deck", chapterTitle, player.Attributes["name"].Value);
 
 		var avatarName = XmlUtils.GetXmlAttr(player, "avatar", "Brain World");
 		var tex = Resources.Load("avatar/" + avatarName) as Texture2D;
@@ -496,16 +496,16 @@ public class MissionIntroScreen2 : StartMenuScreen
 			var btn = Instantiate(missionButtonPrefab);
 			btn.transform.parent = missionButtonRow.gameObject.transform;
 			
-			var score = btn.GetComponent<MissionButtonScript>();
+			var buttonScript = btn.GetComponent<MissionButtonScript>();
 			
 			// Stars come from the saved achievement count. Missions with no saved count show 0.
 			if(DataManager.Instance.HasData(mLevels[i].level + "_achievement"))
 			{
-				score.SetStars(DataManager.Instance.GetData<int>(mLevels[i].level + "_achievement"));
+				buttonScript.SetStars(DataManager.Instance.GetData<int>(mLevels[i].level + "_achievement"));
 			}
 			else
 			{
-				score.SetStars(0);
+				buttonScript.SetStars(0);
 			}
 			
 			mMissionButtons[i] = btn;

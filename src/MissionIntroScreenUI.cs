@@ -126,17 +126,15 @@ public class MissionIntroScreenUI : ScreenHelper
 		List<CardQty> cardDefs = new List<CardQty>();
 		foreach (XmlNode n in nodes)
 		{
-			CardQty cq = new CardQty { qty = Convert.ToInt32(n.Attributes["qty"].Value), card = n.Attributes["name"].Value };
-			cardDefs.Add(cq);
+			cardDefs.Add(new CardQty { qty = Convert.ToInt32(n.Attributes["qty"].Value), card = n.Attributes["name"].Value });
 		}
-		CardPage cp = new CardPage { pageName = name, cards = cardDefs.ToArray() };
-		return cp;
+		return new CardPage { pageName = name, cards = cardDefs.ToArray() };
 	}
 
 	void SetupPlayerData(XmlElement player, MissionIntroPlayerInfoManager infoManager)
 	{
 		infoManager.authLabel.text = XmlUtils.GetBoolAttr(player, "stealth", false) ? "?" : XmlUtils.GetIntAttr(player, "authority", 50).ToString();
-		string playerName = missionTitle.text.Split(':')[0];
+		string chapterTitle = missionTitle.text.Split(':')[0];
 		string avatarName = XmlUtils.GetXmlAttr(player, "avatar", "Brain World");
 		Texture2D t = Resources.Load("avatar/" + avatarName) as Texture2D;
 		infoManager.avatarImage.texture = t.ToGuiTexture();
