@@ -36,7 +36,7 @@ public class AchievementPanel : MonoBehaviour
             animate = false;
         }
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Achievements.Count; i++)
         {
             bool hasStar;
             switch (i)

@@ -240,7 +240,7 @@ public class MissionIntroScreenUI : ScreenHelper
 			achievementData = DataManager.Instance.GetData<int>(level + "_achievement");
 		}
 
-		for (int c = 0; c < 3; c++)
+		for (int c = 0; c < Achievements.Count; c++)
 		{
 			achievementLines[c].icon.sprite = achievementLines[c].grayStar;
 			achievementLines[c].description.text = Achievements.Instance.achievementDatas[c].exp;
