@@ -31,12 +31,8 @@ public class LevelManager
 
     public int GetOwnedGambitCount(string gambitName)
     {
-        var count = 0;
-
         // A card never earned reads as 0.
-        count += DataManager.Instance.GetData(gambitName, 0);
-
-        return count;
+        return DataManager.Instance.GetData(gambitName, 0);
     }
 
     public void EarnGambit(string cardName, int addition)
@@ -98,13 +94,13 @@ public class LevelManager
         var root = ScenarioDoc.SelectSingleNode("level/rewards");
         if (root != null)
         {
-            foreach (System.Xml.XmlNode do_node in root.SelectNodes("reward"))
+            foreach (System.Xml.XmlNode rewardNode in root.SelectNodes("reward"))
             {
-                if (Instance.GetXmlAttr(do_node, "type", string.Empty).Equals("gambit"))
+                if (Instance.GetXmlAttr(rewardNode, "type", string.Empty).Equals("gambit"))
                 {
-                    var name = Instance.GetXmlAttr(do_node, "name", string.Empty);
+                    var name = Instance.GetXmlAttr(rewardNode, "name", string.Empty);
                     // A missing qty gives 0. A non-numeric qty makes Int32.Parse throw.
-                    var count = Int32.Parse(Instance.GetXmlAttr(do_node, "qty", "0"));
+                    var count = Int32.Parse(Instance.GetXmlAttr(rewardNode, "qty", "0"));
 
                     // Granted only while none are owned, so replaying a level does not stack
                     // rewards. With several qualifying rewards, only the last is returned.
