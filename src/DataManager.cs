@@ -174,8 +174,7 @@ public class DataManager
         QualeniaLogger.Log("Remote data merged into local one - Sending local data");
 
         string modData = MiniJSON.Json.Serialize(mData);
-        string encryptedData = SecurityUtils.Encrypt(modData);
-        return encryptedData;
+        return SecurityUtils.Encrypt(modData);
     }
 
     /// <summary>

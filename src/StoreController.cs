@@ -20,9 +20,8 @@ public class StoreController : MonoBehaviour
 
     public void Init(List<UxmlStoreButtonManager> buttons)
     {
-        foreach (UxmlStoreButtonManager b in buttons)
+        foreach (UxmlStoreButtonManager button in buttons)
         {
-            UxmlStoreButtonManager button = b;
             button.InitPurchaseButton(info => Purchase(button.unityStoreId));
         }
     }
