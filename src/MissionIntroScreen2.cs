@@ -426,9 +426,7 @@ public class MissionIntroScreen2 : StartMenuScreen
 	
 	private void SelectMissionLevel(string istr)
 	{
-		int idx = System.Convert.ToInt32(istr);
-		
-		mSelLevelIdx = idx;
+		mSelLevelIdx = System.Convert.ToInt32(istr);
 
 		string level = mLevels[mSelLevelIdx].level;
 		

@@ -284,8 +284,7 @@ public class MissionIntroScreenUI : ScreenHelper
 	{
 		SoundEffectsController.Instance.PlayEffect(SoundEffectName.Click);
 		QualeniaLogger.Log("[SelectMissionLevel] " + istr);
-		int sel = Convert.ToInt32(istr);
-		mSelLevelIdx = sel;
+		mSelLevelIdx = Convert.ToInt32(istr);
 		string level = mLevels[mSelLevelIdx].level;
 		bool accessible = IsLevelAccessible(mSelLevelIdx);
 

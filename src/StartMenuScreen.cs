@@ -191,8 +191,7 @@ public class StartMenuScreen : GuiElement
     // both requests.
     PerformNetworkScript.Init("Online Sync", prompt, www, (script, txt) => {
       string mergedData = DataManager.Instance.ProcessFetchedData(txt);
-      WWW www2 = OnlineInfoManager.Instance.PushSyncedData(mergedData);
-      PerformNetworkScript.Www = www2;
+      PerformNetworkScript.Www = OnlineInfoManager.Instance.PushSyncedData(mergedData);
       PerformNetworkScript.CompletionHandler = (script2, txt2) => {
         PlayerPrefs.SetString("SyncedData", mergedData);
         PlayerPrefs.SetInt("campaign_synced", 1);
