@@ -126,17 +126,15 @@ public class MissionIntroScreenUI : ScreenHelper
 		List<CardQty> cardDefs = new List<CardQty>();
 		foreach (XmlNode n in nodes)
 		{
-			CardQty cq = new CardQty { qty = Convert.ToInt32(n.Attributes["qty"].Value), card = n.Attributes["name"].Value };
-			cardDefs.Add(cq);
+			cardDefs.Add(new CardQty { qty = Convert.ToInt32(n.Attributes["qty"].Value), card = n.Attributes["name"].Value });
 		}
-		CardPage cp = new CardPage { pageName = name, cards = cardDefs.ToArray() };
-		return cp;
+		return new CardPage { pageName = name, cards = cardDefs.ToArray() };
 	}
 
 	void SetupPlayerData(XmlElement player, MissionIntroPlayerInfoManager infoManager)
 	{
 		infoManager.authLabel.text = XmlUtils.GetBoolAttr(player, "stealth", false) ? "?" : XmlUtils.GetIntAttr(player, "authority", 50).ToString();
-		string playerName = missionTitle.text.Split(':')[0];
+		string chapterTitle = missionTitle.text.Split(':')[0];
 		string avatarName = XmlUtils.GetXmlAttr(player, "avatar", "Brain World");
 		Texture2D t = Resources.Load("avatar/" + avatarName) as Texture2D;
 		infoManager.avatarImage.texture = t.ToGuiTexture();
@@ -242,7 +240,7 @@ public class MissionIntroScreenUI : ScreenHelper
 			achievementData = DataManager.Instance.GetData<int>(level + "_achievement");
 		}
 
-		for (int c = 0; c < 3; c++)
+		for (int c = 0; c < Achievements.Count; c++)
 		{
 			achievementLines[c].icon.sprite = achievementLines[c].grayStar;
 			achievementLines[c].description.text = Achievements.Instance.achievementDatas[c].exp;
@@ -286,8 +284,7 @@ public class MissionIntroScreenUI : ScreenHelper
 	{
 		SoundEffectsController.Instance.PlayEffect(SoundEffectName.Click);
 		QualeniaLogger.Log("[SelectMissionLevel] " + istr);
-		int sel = Convert.ToInt32(istr);
-		mSelLevelIdx = sel;
+		mSelLevelIdx = Convert.ToInt32(istr);
 		string level = mLevels[mSelLevelIdx].level;
 		bool accessible = IsLevelAccessible(mSelLevelIdx);
 
