@@ -65,22 +65,22 @@ public class IAppUiViewAction : ViewAction
 
 public class PlayerVarChangedAction : ViewAction
 {
-	public PlayerVarChangedAction(GamePlayer player, PlayerVar pv, int newVal, int old, GameContext gc)
+	public PlayerVarChangedAction(GamePlayer player, PlayerVar pv, int newVal, int old, GameContext ctx)
 		: base("Player variable changed")
 	{
 		Player = player;
 		CurrentPlayerVar = pv;
 		Old = old;
 		NewVal = newVal;
-		Context = gc;
+		Context = ctx;
 		Description = String.Empty;
 		switch (CurrentPlayerVar)
 		{
 			case PlayerVar.Trade:
 				Description = GetDescription(DeltaString(old, newVal, "Trade"));
-				if (gc != null && gc.game != null)
+				if (ctx != null && ctx.game != null)
 				{
-					foreach(Action<int> act in gc.game.TradeGainedActions)
+					foreach(Action<int> act in ctx.game.TradeGainedActions)
 					{
 						act(newVal - old);
 					}
@@ -89,9 +89,9 @@ public class PlayerVarChangedAction : ViewAction
 
 			case PlayerVar.Combat:
 				Description = GetDescription(DeltaString(old, newVal, "Combat"));
-				if (gc != null && gc.game != null)
+				if (ctx != null && ctx.game != null)
 				{
-					foreach(Action<int> act in gc.game.CombatGainedActions)
+					foreach(Action<int> act in ctx.game.CombatGainedActions)
 					{
 						act(newVal - old);
 					}
@@ -100,9 +100,9 @@ public class PlayerVarChangedAction : ViewAction
 
 			case PlayerVar.Authority:
 				Description = GetDescription(DeltaString(old, newVal, "Authority", Player.stealth));
-				if (gc != null && gc.game != null)
+				if (ctx != null && ctx.game != null)
 				{
-					foreach(Action<int> act in gc.game.AuthGainedActions)
+					foreach(Action<int> act in ctx.game.AuthGainedActions)
 					{
 						act(newVal - old);
 					}
