@@ -151,10 +151,10 @@ internal class BattleboardCampaignHandler : BattleBoardEventHandler {
             levelCode += (i + 1)*rec.level[i];
         }
         ui.SetupGame(game, game.HumanPlayer, levelCode);
-        var gc = ui.GetComponent<AiGameController>();
-        gc.SaveMoveFunc = delegate(string s) { saveFunc(s); };
-        gc.Setup(game, ui);
-        ui.gameController = gc;
+        var controller = ui.GetComponent<AiGameController>();
+        controller.SaveMoveFunc = delegate(string s) { saveFunc(s); };
+        controller.Setup(game, ui);
+        ui.gameController = controller;
         ui.achievementButton.gameObject.SetActive(true);
         ui.ResetUi(true);
         if (startEvents) {
@@ -234,9 +234,9 @@ internal class BattleboardCampaignHandler : BattleBoardEventHandler {
         if (desc.Length == 0) {
             desc = "Objective: Defeat your opponent!";
         }
-        string level = xmlDoc.SelectSingleNode("level/cutscene/@header").Value;
+        string header = xmlDoc.SelectSingleNode("level/cutscene/@header").Value;
         return new BattleInfo {
-            TurnLabel = string.Format("TURN {0} - {1}", ui.game.Tracker.Turn, level),
+            TurnLabel = string.Format("TURN {0} - {1}", ui.game.Tracker.Turn, header),
             MainLabel = desc,
             isMission = true,
             selexpPref = string.Empty
