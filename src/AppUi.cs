@@ -464,10 +464,8 @@ public class AppUi : MonoBehaviour, IAppUi
         Holoville.HOTween.HOTween.Init();
         NullInput();
 
-        bool isEditorStart = false;
         if (Start_EventHandler == null)
         {
-            isEditorStart = true;
             HandleEditorStart();
         }
 
@@ -486,8 +484,8 @@ public class AppUi : MonoBehaviour, IAppUi
         tradeCounter.text = trade.ToString();
     }
 
-    void SetCombatCounter(int v) {
-        combatCounter.text = v.ToString();
+    void SetCombatCounter(int combat) {
+        combatCounter.text = combat.ToString();
     }
 
     public void ShakeCamera() {
@@ -554,11 +552,11 @@ public class AppUi : MonoBehaviour, IAppUi
                     bool isLarge = (old - newVal) >= 10;
                     bool isLocal = (player == LocalPlayer);
         
-                    QualeniaSeqAnim sMessage = isLarge ? (isLocal ? animator.largeHitSelfAvatarAnim : animator.largeHitOppAvatarAnim) :
+                    QualeniaSeqAnim hitAnim = isLarge ? (isLocal ? animator.largeHitSelfAvatarAnim : animator.largeHitOppAvatarAnim) :
                         (isLocal ? animator.smallHitSelfAvatarAnim : animator.smallHitOppAvatarAnim);
 
-                    sMessage.SetStringValueParameter((old - newVal).ToString());
-                    animController.Add(sMessage.CreateAnim());
+                    hitAnim.SetStringValueParameter((old - newVal).ToString());
+                    animController.Add(hitAnim.CreateAnim());
                 }
 
                 animController.Add(()=> { script.SetAuthority(newVal, player.stealth); });
@@ -943,9 +941,9 @@ public class AppUi : MonoBehaviour, IAppUi
             
         if (msgType == GameMessageType.Popup)
         {
-            var a = animator.msgboxAnim;
-            a.SetStringValueParameter(title);
-            animController.Add(a.CreateAnim());
+            var msgboxAnim = animator.msgboxAnim;
+            msgboxAnim.SetStringValueParameter(title);
+            animController.Add(msgboxAnim.CreateAnim());
         }
         else
         {
