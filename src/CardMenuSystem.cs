@@ -19,8 +19,7 @@ public class CardMenuSystem : MonoBehaviour {
         for (int i = 0; i < 4; i++) {
             mLocs[i] = new SaveTransform[i];
             for (int j = 0; j < i; j++) {
-                string name = "MenuLoc" + i + "-" + j;
-                mLocs[i][j] = SaveTransform.SaveLoc(ui, name);
+                mLocs[i][j] = SaveTransform.SaveLoc(ui, "MenuLoc" + i + "-" + j);
             }
         }
     }
