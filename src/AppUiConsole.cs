@@ -40,8 +40,8 @@ public class AppUiConsole : MonoBehaviour {
     public void CreateFoilCard(string args)
     {
         ui.game.currentPlayer.AddNewFoilCard(args);
-        string name = args.Split(':').First();
-        ui.gameController.ExecuteMove(new CreateCardMove(name, ui.game.CurrentPlayer.PlayerId, CardLoc.Hand));
+        string cardName = args.Split(':').First();
+        ui.gameController.ExecuteMove(new CreateCardMove(cardName, ui.game.CurrentPlayer.PlayerId, CardLoc.Hand));
     }
 
     public void CreateAllFoilCards()
@@ -275,8 +275,8 @@ public class AppUiConsole : MonoBehaviour {
         {
             // test achievement panel 
             Achievements.Instance.TrackAchievements(game);
-            AchievementPanel AchievementPanel = FindObjectOfType<AchievementPanel>();
-            AchievementPanel.Show(2,true,delegate {});
+            AchievementPanel achievementPanel = FindObjectOfType<AchievementPanel>();
+            achievementPanel.Show(2,true,delegate {});
         } else if (command =="msg")
         {
             AppUi.Instance.ShowMessage("This is a test message");
