@@ -33,8 +33,7 @@ public class TutorialInputHandler : InputHandler
 
    public override bool IsZoomable (CardScript cs)
    {
-      GameCard gc = cs.card;
-      return zoomOnly && IsPlayableCard (gc);
+      return zoomOnly && IsPlayableCard (cs.card);
    }
 
    public override bool CardDoubleClicked (GameCard gc)
@@ -97,7 +96,7 @@ public class TutorialInputHandler : InputHandler
 
    public override bool ZoomTint (CardScript cs)
    {
-      return IsPlayableCard (cs.card) ? true : false;
+      return IsPlayableCard (cs.card);
    }
 
    public override void Update ()
