@@ -38,11 +38,11 @@ public class GameMenu : MonoBehaviour
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.LoadXml(AppUtils.LoadTextResource(Ui.game.LevelStr, "xml"));
                 TurnLabel.text = string.Format("Turn {0} - {1}", Ui.game.Turn, xmldoc.SelectSingleNode("level/cutscene/@header").Value);
-                string sTxt = string.Empty;
+                string desc = string.Empty;
                 foreach(XmlNode pNode in xmldoc.SelectNodes("level/ingametext/p"))
-                    sTxt += pNode.InnerText + "\n";
-                if(sTxt.Length == 0) sTxt = "Objective: Defeat your opponent!";
-                MainLabel.text = sTxt;
+                    desc += pNode.InnerText + "\n";
+                if(desc.Length == 0) desc = "Objective: Defeat your opponent!";
+                MainLabel.text = desc;
             }
             else if(Ui.UiMode == AppUiMode.Online)
             {
