@@ -118,11 +118,11 @@ public class CardScript : MonoBehaviour, ISelectHandler, IDeselectHandler {
     }
 
     public void LoadCardTexture() {
-        string tn = card.def.name;
+        string texName = card.def.name;
         if (card.origDef != null)
-            tn = card.origDef.name;
+            texName = card.origDef.name;
 
-        Texture2D fronttex = BundleManager.Instance.LoadAsset<Texture2D>("hires", tn);
+        Texture2D fronttex = BundleManager.Instance.LoadAsset<Texture2D>("hires", texName);
         SetFront(fronttex);
     }
 
