@@ -17,8 +17,8 @@ public class BattleboardTutorialHandler : BattleBoardEventHandler {
       mGame = new GameState();
       GameStateInitializer.StartSinglePlayerLevel(mGame, "tutorial/level_" + level, new SinglePlayerNewGameInfo(), 0, string.Empty);
       
-      var text = Resources.Load<TextAsset>("tutorial/" + level);
-      mScript = TutorialScript.Parse(text.text);
+      var scriptAsset = Resources.Load<TextAsset>("tutorial/" + level);
+      mScript = TutorialScript.Parse(scriptAsset.text);
    }
 
    public override void StartGame(AppUi ui) {
