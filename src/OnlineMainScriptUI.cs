@@ -185,8 +185,8 @@ public class OnlineMainScriptUI : ScreenHelper
     {
         waitLabel.text = text;
         waitLabel.enabled = true;
-        foreach (LobbyButtonUI t in rows)
-            t.gameItem = null;
+        foreach (LobbyButtonUI row in rows)
+            row.gameItem = null;
         nextBtn.SetActive(false);
         prevBtn.SetActive(false);
     }
@@ -310,8 +310,7 @@ public class OnlineMainScriptUI : ScreenHelper
             {
                 try
                 {
-                    GameItem g = new GameItem(r);
-                    AppUi.SetStartup(new BattleboardOnlineHandler(g, r.moves, replayAll, startState));
+                    AppUi.SetStartup(new BattleboardOnlineHandler(new GameItem(r), r.moves, replayAll, startState));
                 }
                 catch (Exception e)
                 {
@@ -399,11 +398,11 @@ public class OnlineMainScriptUI : ScreenHelper
 
             GameStateInitializer.SetupRules(startState, xmldoc);
 
-            XmlElement pel = xmldoc.DocumentElement.GetElements("player").FirstOrDefault();
-            if (pel != null)
+            XmlElement playerElement = xmldoc.DocumentElement.GetElements("player").FirstOrDefault();
+            if (playerElement != null)
             {
                 for (int j = 0; j < 2; j++)
-                    startState.players[j] = startState.parseRaidPlayer(pel);
+                    startState.players[j] = startState.parseRaidPlayer(playerElement);
             }
 
             startState.LevelStr = string.Empty;
@@ -450,17 +449,17 @@ public class OnlineMainScriptUI : ScreenHelper
 
                 try
                 {
-                    var _encryptedString =
+                    var encryptedString =
                         from text in NetworkHelpers.GetResultMessage(jData.ToString())
                         from encResult in NetworkHelpers.DecryptAes(text, SrConfig.networkKey.Salt(onlineGameItem.GameId))
                             select encResult;
 
-                    var _optionalMoves =
-                        from resultString in _encryptedString
+                    var optionalMoves =
+                        from resultString in encryptedString
                         from result in NetworkHelpers.ParseJson<SrNetworkListMovesFullReturn>(resultString)
                             select result;
 
-                    maybeMoves = _optionalMoves.ToOption();
+                    maybeMoves = optionalMoves.ToOption();
                 }
                 catch (Exception ex)
                 {
@@ -472,8 +471,7 @@ public class OnlineMainScriptUI : ScreenHelper
 
                 if (maybeMoves.IsSome && !string.IsNullOrEmpty(maybeMoves.Value.scenariourl))
                 {
-                    var gameItem = new GameItem(maybeMoves.Value);
-                    yield return LoadScenario(maybeMoves.Value.scenariourl, gameItem.Seed);
+                    yield return LoadScenario(maybeMoves.Value.scenariourl, new GameItem(maybeMoves.Value).Seed);
                 }
             }
 
@@ -598,8 +596,8 @@ public class OnlineMainScriptUI : ScreenHelper
     {
         WWWForm form = new WWWForm();
         form.AddField("queueid", cancelPopupItem.QueueId.ToString());
-        WwwRun www = new WwwRun(leaveQueueCall.Generate(form.data));
-        PerformNetworkScript.Init("Cancel Search", "Leaving queue...", www, leaveQueueCall, (script, wtext) => "b:1",
+        WwwRun run = new WwwRun(leaveQueueCall.Generate(form.data));
+        PerformNetworkScript.Init("Cancel Search", "Leaving queue...", run, leaveQueueCall, (script, json) => "b:1",
             true);
         LoadMenu("PerformNetworkScreen");
     }
@@ -608,21 +606,20 @@ public class OnlineMainScriptUI : ScreenHelper
     {
         WWWForm form = new WWWForm();
         form.AddField("challengeid", cancelPopupItem.GameId.ToString());
-        WwwRun www = new WwwRun(cancelChallengeCall.Generate(form.data));
-        PerformNetworkScript.Init("Cancel Challenge", "Canceling challenge...", www, cancelChallengeCall,
-            (script, wtext) => "b:1", true);
+        WwwRun run = new WwwRun(cancelChallengeCall.Generate(form.data));
+        PerformNetworkScript.Init("Cancel Challenge", "Canceling challenge...", run, cancelChallengeCall,
+            (script, json) => "b:1", true);
         LoadMenu("PerformNetworkScreen");
     }
 
     public void AddFriend()
     {
         string friendname = mEndedGameItem.otherPlayer;
-        var call = addFriendCall;
         WWWForm form = new WWWForm();
         form.AddField("friendname", friendname);
-        WwwRun www = new WwwRun(call.Generate(form.data));
-        PerformNetworkScript.Init("Add Favorite", "Adding " + friendname + " to Favorites", www, call,
-            (script, wtext) => "b:1", true);
+        WwwRun run = new WwwRun(addFriendCall.Generate(form.data));
+        PerformNetworkScript.Init("Add Favorite", "Adding " + friendname + " to Favorites", run, addFriendCall,
+            (script, json) => "b:1", true);
         LoadMenu("PerformNetworkScreen");
     }
 }
