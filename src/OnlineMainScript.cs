@@ -40,7 +40,7 @@ public class OnlineMainScript : StartMenuScreen
 
         // Copy the handlers and reset the field before calling them, so each handler runs once and
         // any handler added during the call is kept for the next Start.
-        if (registerOnStart != null) { var clear = registerOnStart; registerOnStart = delegate { }; clear(); }
+        if (registerOnStart != null) { var handlers = registerOnStart; registerOnStart = delegate { }; handlers(); }
 
         // can either go into "next game" mode or "load game" (replay) mode.
         var init = InitArgs.Get(typeof(OnlineMainScript), true, new Hashtable()
@@ -217,8 +217,7 @@ public class OnlineMainScript : StartMenuScreen
             // Rows show a window starting at mScrollIdx. With 4 rows, scroll 8 and 10 games, rows
             // show games 8 and 9 and the last two are empty.
             int nextIdx = i + mScrollIdx;
-            var nextRow = nextIdx>=mGameList.Count? null: mGameList[nextIdx];
-            rows[i].gameItem = nextRow;
+            rows[i].gameItem = nextIdx>=mGameList.Count? null: mGameList[nextIdx];
         }
 
         if (OnlineInfoManager.Instance.PlayerProfile != null)
@@ -399,7 +398,7 @@ public class OnlineMainScript : StartMenuScreen
         WwwRun subrun = new WwwRun( leaveQueueCall.Generate( data.data ) );
         PerformNetworkScript.Init( "Cancel Search", 
                                     "Leaving queue...",
-                 subrun, leaveQueueCall, (script,wtext)=>"b:1", true );
+                 subrun, leaveQueueCall, (script,json)=>"b:1", true );
 
 
         LoadMenu( "PerformNetworkScreen" );
@@ -413,7 +412,7 @@ public class OnlineMainScript : StartMenuScreen
         WwwRun subrun = new WwwRun( cancelChallengeCall.Generate( data.data ) );
         PerformNetworkScript.Init( "Cancel Challenge", 
                                     "Canceling challenge...",
-                 subrun, cancelChallengeCall, (script,wtext)=>"b:1", true );
+                 subrun, cancelChallengeCall, (script,json)=>"b:1", true );
 
         LoadMenu( "PerformNetworkScreen" );
     }
@@ -425,12 +424,10 @@ public class OnlineMainScript : StartMenuScreen
         WWWForm data = new WWWForm();
         data.AddField( "friendname", friend );
 
-        var subCall = addFriendCall;
-
-        WwwRun subrun = new WwwRun( subCall.Generate( data.data ) );
+        WwwRun subrun = new WwwRun( addFriendCall.Generate( data.data ) );
         PerformNetworkScript.Init( "Add Favorite", 
                             "Adding "+friend+" to Favorites",
-                 subrun, subCall, (script,wtext)=>"b:1", true );
+                 subrun, addFriendCall, (script,json)=>"b:1", true );
         LoadMenu( "PerformNetworkScreen" );
     }
 }
