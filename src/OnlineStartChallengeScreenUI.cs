@@ -147,15 +147,14 @@ public class OnlineStartChallengeScreenUI : ScreenHelper
         p.Add("expansions", this.selexp.GetSelectedExpansions().ExpansionsArray);
         var mmdata = p.SerializeJson();
 
-        var call = this.startChallengeCall;
         var data = new WWWForm();
         data.AddField("opponent", name);
         data.AddField("mmdata", mmdata);
         data.AddField("playerdata", "playerdata");
         data.AddField("timing", realtime ? "rt" : "async");
 
-        var w = new WwwRun(call.Generate(data.data, null));
-        PerformNetworkScript.Init("Start Challenge", "Challenging " + name, w, call, ((s, wtext) => "b:2"), true);
+        var run = new WwwRun(this.startChallengeCall.Generate(data.data, null));
+        PerformNetworkScript.Init("Start Challenge", "Challenging " + name, run, this.startChallengeCall, ((script, json) => "b:2"), true);
         base.LoadMenu("PerformNetworkScreen");
     }
 
@@ -305,12 +304,12 @@ public class OnlineStartChallengeScreenUI : ScreenHelper
 
     public List<int> GetRecord(string plName)
     {
-        List<int> rt = new List<int>();
+        List<int> record = new List<int>();
 
-        rt.Add(0);
-        rt.Add(0);
+        record.Add(0);
+        record.Add(0);
 
-        return rt;
+        return record;
     }
 
     public void ScrollDown()

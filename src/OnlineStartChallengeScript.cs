@@ -25,14 +25,13 @@ public class OnlineStartChallengeScript : StartMenuScreen
         p.Add("expansions", this.selexp.GetSelectedExpansions().ExpansionsArray);
         var mmdata = p.SerializeJson();
         
-        var call = this.startChallengeCall;
         var data = new WWWForm ();
         data.AddField ("opponent", name);
         data.AddField ("mmdata", mmdata);
         data.AddField ("playerdata", "playerdata");
         
-        var w = new WwwRun(call.Generate (data.data, null));
-        PerformNetworkScript.Init ("Start Challenge", "Challenging " + name, w, call, ((s, wtext) => "b:2"), true);
+        var run = new WwwRun(this.startChallengeCall.Generate (data.data, null));
+        PerformNetworkScript.Init ("Start Challenge", "Challenging " + name, run, this.startChallengeCall, ((script, json) => "b:2"), true);
         base.LoadMenu ("PerformNetworkScreen");
     }
 }
