@@ -103,8 +103,8 @@ public class RaidWaitScreenUI : ScreenHelper
             {
                 ShowLeaveQueueButton();
             }
-            string timeFormat = string.Format("{0}:{1}", (elapsedTime / 60).ToString(), (elapsedTime % 60).ToString("D2"));
-            SetWaitLabel(string.Format(waitLabelFormat, timeFormat));
+            string elapsedText = string.Format("{0}:{1}", (elapsedTime / 60).ToString(), (elapsedTime % 60).ToString("D2"));
+            SetWaitLabel(string.Format(waitLabelFormat, elapsedText));
             yield return null;
         }
     }
@@ -529,7 +529,7 @@ public class RaidWaitScreenUI : ScreenHelper
             "Leaving queue...",
             run,
             leaveQueueCall,
-            (script, wtext) => "p:LeaguesScreen",
+            (script, json) => "p:LeaguesScreen",
             true);
         LoadMenu("PerformNetworkScreen");
 
