@@ -67,9 +67,7 @@ public class BattleboardOnlineHandler : BattleBoardEventHandler {
       
       mStartGameFunc = ui => StartGame(ui, gameItem, game, replayAll, startEvents, replayMoves);
       mPostEndTurnFunc = ui => {
-         var networkBattleboard = NetworkBattleBoard.Instance;
-         
-         networkBattleboard.HandleNextGame(gameItem.TurnTime == OnlineGameTurnTime.Long && game.CurrentPlayer.PlayerId != ui.LocalPlayer.PlayerId);
+         NetworkBattleBoard.Instance.HandleNextGame(gameItem.TurnTime == OnlineGameTurnTime.Long && game.CurrentPlayer.PlayerId != ui.LocalPlayer.PlayerId);
       };
    }
 
@@ -187,8 +185,7 @@ public class BattleboardOnlineHandler : BattleBoardEventHandler {
 
    public override void EndGame(AppUi ui, GamePlayer winner, EndGameReason reason) {
       base.EndGame(ui, winner, reason);
-      var battleboard = NetworkBattleBoard.Instance;
-      battleboard.Timer.gameObject.SetActive(false);
+      NetworkBattleBoard.Instance.Timer.gameObject.SetActive(false);
    }
    
    public override void PostEndTurn(AppUi ui) {
