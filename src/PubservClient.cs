@@ -165,9 +165,9 @@ public class PubservMessage
 	public int GameTurn { get; set; }
 	public string Msg { get; set; }
 	
-	public static string NextToken(ref string s, char tok)
+	public static string NextToken(ref string s, char separator)
 	{
-		var i = s.IndexOf(tok);
+		var i = s.IndexOf(separator);
 		if (i < 0) return null;
 		
 		var ret = s.Substring(0, i).Trim();
