@@ -5,8 +5,8 @@ using com.belvaro;
 
 public class SrNetworkFullGameClientData
 {
-	public int p1auth = 50;
-	public int p2auth = 50;
+	public int p1auth = GameStateInitializer.StartAuthority;
+	public int p2auth = GameStateInitializer.StartAuthority;
 }
 
 public class SrNetworkFullGameMmData
