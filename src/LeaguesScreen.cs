@@ -13,12 +13,12 @@ public class LeaguesScreen : ScreenHelper
 
     public void JoinLeague(string league)
     {
-        var p = new Dictionary<string, object>();
-        p.Add("league", league);
-        p.Add("expansions", new[] { "coreset" });
+        var mmdata = new Dictionary<string, object>();
+        mmdata.Add("league", league);
+        mmdata.Add("expansions", new[] { "coreset" });
 
         WWWForm form = new WWWForm();
-        form.AddField("mmdata", p.SerializeJson());
+        form.AddField("mmdata", mmdata.SerializeJson());
         form.AddField("timing", "async");
         WwwRun run = new WwwRun(joinQueueCall.Generate(form.data));
         PerformNetworkScript.Init("Raids", "Joining the " + league + "...", run, joinQueueCall, (script, json) =>

@@ -20,11 +20,11 @@ public class OnlineStartGameMenuUI : ScreenHelper
 
     public void RandomOpponent(bool realtime)
     {
-        var p = new Dictionary<string, object>();
-        p.Add("expansions", selexp.GetSelectedExpansions().ExpansionsArray);
+        var mmdata = new Dictionary<string, object>();
+        mmdata.Add("expansions", selexp.GetSelectedExpansions().ExpansionsArray);
 
         WWWForm form = new WWWForm();
-        form.AddField("mmdata", p.SerializeJson());
+        form.AddField("mmdata", mmdata.SerializeJson());
         form.AddField("timing", realtime ? "rt" : "async");
         WwwRun run = new WwwRun(joinQueueCall.Generate(form.data));
         PerformNetworkScript.Init("Random Opponent", "Looking for an opponent...", run, joinQueueCall, (script, json) => "b:2", true);
