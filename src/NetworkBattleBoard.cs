@@ -150,9 +150,9 @@ public class NetworkBattleBoard : MonoBehaviour
 
         if (o["player1secondsleft"] != null && o["player2secondsleft"] != null && IsClockGame)
         {
-            bool p1 = mGameItem.p1 == OnlineInfoManager.Instance.PlayerName;
-            int mine = (int)o[p1 ? "player1secondsleft" : "player2secondsleft"];
-            int theirs = (int)o[p1 ? "player2secondsleft" : "player1secondsleft"];
+            bool localIsPlayer1 = mGameItem.p1 == OnlineInfoManager.Instance.PlayerName;
+            int mine = (int)o[localIsPlayer1 ? "player1secondsleft" : "player2secondsleft"];
+            int theirs = (int)o[localIsPlayer1 ? "player2secondsleft" : "player1secondsleft"];
             Timer.SetTimer(mine, theirs, Timer.PlayerTimer.gameObject.activeSelf);
         }
     }
