@@ -87,18 +87,18 @@ public class GameItem
 	{
 		if (!IsInProgress && !IsWaitStart)
 			return false;
-		string p = CurrentPlayer == 1 ? p1 : p2;
+		string current = CurrentPlayer == 1 ? p1 : p2;
 
-		return p == OnlineInfoManager.Instance.PlayerName;
+		return current == OnlineInfoManager.Instance.PlayerName;
 	} }
 
 	public bool IsWinner { get
 	{
 		if (!IsEnded)
 			return false;
-		string p = WinPlayerIdx == 1 ? p1 : p2;
+		string winner = WinPlayerIdx == 1 ? p1 : p2;
 
-		return p == OnlineInfoManager.Instance.PlayerName;
+		return winner == OnlineInfoManager.Instance.PlayerName;
 	} }
 
 	public string LastTime
