@@ -126,9 +126,9 @@ public class VaultAnimController : MonoBehaviour {
 	/// plays.
 	/// </summary>
 	private IEnumerator DismissRewards() {
-		WwwRun req = new WwwRun(dismissCall.Generate());
-		yield return dismissCall.RunWww(req);
-		if (!req.IsGood) {
+		WwwRun run = new WwwRun(dismissCall.Generate());
+		yield return dismissCall.RunWww(run);
+		if (!run.IsGood) {
 			QualeniaLogger.LogError("Did not dismiss rewards on server!");
 		}
 	}
