@@ -95,8 +95,8 @@ public class PerformNetworkScript : StartMenuScreen
 							this.Pop(1);
 						else if (result.StartsWith("b:") && result.Length == 3)
 						{
-							var i = Convert.ToInt32(result.Substring(2));
-							Bridge.navManager.PopScreen(i);
+							var screens = Convert.ToInt32(result.Substring(2));
+							Bridge.navManager.PopScreen(screens);
 						}
 						else if (result.StartsWith("m:"))
 						{
@@ -179,8 +179,8 @@ public class PerformNetworkScript : StartMenuScreen
 						this.Pop(1);
 					else if (result.StartsWith("b:") && result.Length == 3)
 					{
-						var i = Convert.ToInt32(result.Substring(2));
-						Bridge.navManager.PopScreen(i);
+						var screens = Convert.ToInt32(result.Substring(2));
+						Bridge.navManager.PopScreen(screens);
 					}
 					else if (result.StartsWith("m:"))
 					{
