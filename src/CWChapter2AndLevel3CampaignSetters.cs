@@ -21,11 +21,11 @@ internal class CWChapter2Boss : CampaignSetter
         });
     }
 
-    public override void CreateTradeDeck(GameState owner, List<GameCard> deck, SelectedExpansions exp)
+    public override void CreateTradeDeck(GameState game, List<GameCard> deck, SelectedExpansions exp)
     {
-        CardDefs.Instance.CreateStartDeck(owner, deck, exp);
+        CardDefs.Instance.CreateStartDeck(game, deck, exp);
         deck.RemoveAll(x => x.def.IsFaction(StarRealmsFaction.Machine_Cult));
-        deck.Shuffle(owner.Random);
+        deck.Shuffle(game.Random);
     }
 }
 
@@ -189,11 +189,11 @@ public class Level3CampaignSetter : CampaignSetter
         });
     }
 
-    public override void CreateTradeDeck(GameState owner, List<GameCard> deck, SelectedExpansions exp)
+    public override void CreateTradeDeck(GameState game, List<GameCard> deck, SelectedExpansions exp)
     {
-        CardDefs.Instance.CreateStartDeck(owner, deck, exp);
+        CardDefs.Instance.CreateStartDeck(game, deck, exp);
         deck.RemoveAll(x => x.def.IsFaction(StarRealmsFaction.Blob));
-        deck.Shuffle(owner.Random);
+        deck.Shuffle(game.Random);
     }
 
     public override void EndTurn(GameState game)

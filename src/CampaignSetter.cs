@@ -89,14 +89,14 @@ public class CampaignSetter
 		CardDefs.Instance.Init();
 	}
 	
-	public virtual void CreateTradeDeck(GameState owner, List<GameCard> deck, SelectedExpansions exp){
-		CardDefs.Instance.CreateStartDeck(owner,deck,exp,new StarRealmsFaction[0]);
-		CardUtils.Shuffle(deck,owner.Random);
+	public virtual void CreateTradeDeck(GameState game, List<GameCard> deck, SelectedExpansions exp){
+		CardDefs.Instance.CreateStartDeck(game,deck,exp,new StarRealmsFaction[0]);
+		CardUtils.Shuffle(deck,game.Random);
 	}
 
-	public virtual void CreateTradeDeck(GameState owner, List<GameCard> deck, SelectedExpansions exp, params StarRealmsFaction[] excludeFactions){
-		CardDefs.Instance.CreateStartDeck(owner,deck,exp,excludeFactions);
-		CardUtils.Shuffle(deck,owner.Random);
+	public virtual void CreateTradeDeck(GameState game, List<GameCard> deck, SelectedExpansions exp, params StarRealmsFaction[] excludeFactions){
+		CardDefs.Instance.CreateStartDeck(game,deck,exp,excludeFactions);
+		CardUtils.Shuffle(deck,game.Random);
 	}
 
 	public static CardAbility ReplaceCardAbility (GameCardDef def, CardAbilityHolder ah, CardAbility ab, Func<GameCardDef,CardAbilityHolder,CardAbility,CardAbility> f) { 	if (ab is SeqAbility) {

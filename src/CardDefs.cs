@@ -34,7 +34,7 @@ public class CardDefs
     /// factions. The expansions' own cards are not part of this card list, so every selection
     /// plays with these.
     /// </summary>
-    public void CreateStartDeck(GameState owner, List<GameCard> deck, SelectedExpansions exp, params StarRealmsFaction[] exclude)
+    public void CreateStartDeck(GameState game, List<GameCard> deck, SelectedExpansions exp, params StarRealmsFaction[] exclude)
     {
         foreach (GameCardDef def in cardDefs.Values)
         {
@@ -44,7 +44,7 @@ public class CardDefs
             }
             for (int i = 0; i < def.count; i++)
             {
-                owner.CreateCard(null, -1, deck, def.name, CardLoc.MainDeck);
+                game.CreateCard(null, -1, deck, def.name, CardLoc.MainDeck);
             }
         }
     }
