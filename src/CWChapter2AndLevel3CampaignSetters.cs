@@ -206,7 +206,7 @@ public class Level3CampaignSetter : CampaignSetter
             return;
         }
 
-        // Don't Discard all the AI player's cards
+        // After its cleanup the AI draws only one card (two from turn 21), not a new hand
         if(game.currentPlayer.IsAi)
         {
             game.DiscardPlayerCards(game.currentPlayer, 0, CardMovedReason.Cleanup);

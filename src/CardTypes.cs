@@ -237,7 +237,7 @@ public class StealthNeedleAbility:CardAbility {
 		if(c==null)
 			return;
 		ctx.card.game.CopyCard_StealthNeedle(ctx.card,c,ctx);
-		// Only the AI path force-plays the needle after copying.
+		// CopyCard_StealthNeedle has already run the copy's play abilities, so this finds none unused.
 		ctx.card.game.ForcePlayCard(ctx.card,null);
 	}
 
