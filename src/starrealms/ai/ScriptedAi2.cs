@@ -49,8 +49,8 @@ namespace starrealms.ai {
 			AiEvaluatorScriptlet script = ("starrealms.ai."+root.Name+"Scriptlet").CreateFromString<AiEvaluatorScriptlet>();
 			script.SetAttributesFromXml (root);
 			if (script is AiEvaluatorCompoundScriptlet){
-				IEnumerable<AiEvaluatorScriptlet> xes = from e in root.GetElements () select ParseEvaluatorScriptlet (e);
-				((AiEvaluatorCompoundScriptlet)script).children = xes.ToList ();	
+				IEnumerable<AiEvaluatorScriptlet> children = from e in root.GetElements () select ParseEvaluatorScriptlet (e);
+				((AiEvaluatorCompoundScriptlet)script).children = children.ToList ();	
 			} else if (script is LuaScriptlet){
 				((LuaScriptlet)script).code = root.InnerText;
 			}
