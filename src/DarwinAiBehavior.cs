@@ -288,12 +288,12 @@ public class DarwinAiBehavior : AiBehavior {
 			potTrade += gc.def.GetPotentialTradeGain();
 		}
 		Debug.Log("Potential trade = "+potTrade);
-		GameCard gc_aqui1 = TryAcquire (potTrade);
-		GameCard gc_aqui2 = TryAcquire (potTrade-1);
-		Debug.Log("Acquire b4 "+gc_aqui1);
-		Debug.Log("Acquire after "+gc_aqui2);
+		GameCard acquireWithScout = TryAcquire (potTrade);
+		GameCard acquireWithoutScout = TryAcquire (potTrade-1);
+		Debug.Log("Acquire b4 "+acquireWithScout);
+		Debug.Log("Acquire after "+acquireWithoutScout);
 		//a change in the acquire action -> keep scouts in hand
-		if (gc_aqui1 != gc_aqui2) {
+		if (acquireWithScout != acquireWithoutScout) {
 			scoutHand = -1; // AI shouldn't scrap scouts in hand
 			Debug.Log("AI will not scrap scouts in hand");
 		} else {
@@ -430,8 +430,8 @@ public class DarwinAiBehavior : AiBehavior {
 			return false;
 		}
 		var noDelta = CalcBestAttackBases (combat);
-		var delta0 = CalcBestAttackBases (combat + delta);
-		return delta0.IsLethal || delta0.AttackBases.Count > noDelta.AttackBases.Count;
+		var withDelta = CalcBestAttackBases (combat + delta);
+		return withDelta.IsLethal || withDelta.AttackBases.Count > noDelta.AttackBases.Count;
 	}
 
 	private string PrintCardList(List<GameCard> l) {
