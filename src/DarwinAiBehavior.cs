@@ -175,13 +175,12 @@ public class DarwinAiBehavior : AiBehavior {
 	}
 
 	public override ChoiceItem SelectChoice(ChoiceItem[] choices, GameContext ctx) {
-		List<object> filteredChoices = new List<object>((object[]) choices);
-		ObjectRatingDelegate ratingFunc;
-		ratingFunc = delegate(object obj) {
-			ChoiceItem item = ((ChoiceItem)(obj));
+		List<object> filteredChoices = new List<object>(choices);
+		ObjectRatingDelegate ratingFunc = delegate(object obj) {
+			ChoiceItem item = (ChoiceItem)obj;
 			System.Type abilityType = item.Ability.GetType();
 			if(abilityType == typeof(DiscardHandAndRedrawAbility)) {
-				if ((ai.player.hand.Count < 2))  {
+				if (ai.player.hand.Count < 2)  {
 					return 1f;
 				}
 				foreach(GameCard handCard in ai.player.hand) {
@@ -204,12 +203,11 @@ public class DarwinAiBehavior : AiBehavior {
 			}
 			return 1f;
 		};
-		return ((ChoiceItem)(ObjectConsiderRec.ConsiderObjects(filteredChoices, ratingFunc)));
+		return (ChoiceItem)ObjectConsiderRec.ConsiderObjects(filteredChoices, ratingFunc);
 	}
 
 	public override GameCard ChooseDiscardFromHand() {
-		GameCard chosen;
-		chosen = GameCardConsiderRec.Consider(ai.game.currentPlayer.hand, delegate (GameCard gc) {
+		return GameCardConsiderRec.Consider(ai.game.currentPlayer.hand, delegate (GameCard gc) {
 			if (gc.def.name == "Viper") {
 				return 3000f;
 			}
@@ -227,7 +225,6 @@ public class DarwinAiBehavior : AiBehavior {
 			}
 			return 1f;
 		});
-		return chosen;
 	}
 
 	public override GameCard ChooseScrapFromHand(GameContext ctx) {
