@@ -81,7 +81,7 @@ public class EmilyAiBehavior : AiBehavior
 
     public override GameCard ChooseDiscardFromHand()
     {
-        GameCard c = GameCardConsiderRec.Consider(ai.game.currentPlayer.hand, delegate(GameCard gc)
+        return GameCardConsiderRec.Consider(ai.game.currentPlayer.hand, delegate(GameCard gc)
         {
             if (gc.def.name == "Viper")
                 return 1500;
@@ -91,13 +91,12 @@ public class EmilyAiBehavior : AiBehavior
                 return 1498;
             return 1000 - BuyCardRating(gc);
         });
-        return c;
     }
 
     public override ChoiceItem SelectChoice(ChoiceItem[] choices, GameContext ctx)
     {
         List<object> items = new List<object>(choices);
-        var choice = ObjectConsiderRec.ConsiderObjects(items, delegate(object obj)
+        return (ChoiceItem)ObjectConsiderRec.ConsiderObjects(items, delegate(object obj)
         {
             ChoiceItem item = (ChoiceItem)obj;
             var mytype = item.Ability.GetType();
@@ -127,7 +126,6 @@ public class EmilyAiBehavior : AiBehavior
                 return 1f;
             }
         });
-        return (ChoiceItem)choice;
     }
 
     public bool IsEndGame()
@@ -199,13 +197,13 @@ public class EmilyAiBehavior : AiBehavior
             rating -= 20;
 
         if (ai.GetCount("TradeCard") > 1 && c.def.IsTradeCard())
-            rating -= (float)(ai.GetCount("TradeCard") - 1) * 5;
+            rating -= (ai.GetCount("TradeCard") - 1) * 5;
         if (c.def.cardType == CardType.Base && !c.def.isOutpost)
             rating -= 10;
 
         if (c.def.HasPlayAbility(typeof(ScrapHandDiscardAbility)) || c.def.HasActionAbility(typeof(ScrapHandDiscardAbility)))
         {
-            rating += (float)ai.GetCount("Basic") * 2;
+            rating += ai.GetCount("Basic") * 2;
         }
         UnityEngine.Debug.Log("Considering " + c.def.name + " total=" + rating);
         return rating;

@@ -103,8 +103,7 @@ public class RankingAiBehavior : DarwinAiBehavior
         if (candidates.Count == 0)
             return candidates;
         ai.SetupCounts();
-        List<GameCard> sel = GameAI.Consider(trade, candidates, BuyCardRating);
-        return sel;
+        return GameAI.Consider(trade, candidates, BuyCardRating);
     }
 
     public override GameCard TryAcquire(int trade)
@@ -145,14 +144,13 @@ public class RankingAiBehavior : DarwinAiBehavior
     public override GameCard AcquireShipToTop(GameContext ctx)
     {
         ai.SetupCounts();
-        var ret = GameCardConsiderRec.Consider(ctx.card.game.CenterRowCardList, delegate(GameCard c)
+        return GameCardConsiderRec.Consider(ctx.card.game.CenterRowCardList, delegate(GameCard c)
                                                {
                                                    if (c.def.cardType == CardType.Base)
                                                        return -1;
                                                    
                                                    return this.BuyCardRating(c);
                                                });
-        return ret;
     }
 }
 public class CardRanking
