@@ -95,7 +95,7 @@ public class AggroAiBehavior : RankingAiBehavior
          }
       }
 
-      System.Collections.Generic.List<object> l = new System.Collections.Generic.List<object>(choices);
+      System.Collections.Generic.List<object> options = new System.Collections.Generic.List<object>(choices);
 
       if (ctx.card.def.name == "Patrol Mech") {
          if (ai.opponent.authority <= 30)
@@ -136,7 +136,7 @@ public class AggroAiBehavior : RankingAiBehavior
          return ChoiceItem.SelectChoice1 (choices, typeof(AddCombatAbility));
       }
 
-      return (ChoiceItem)ObjectConsiderRec.ConsiderObjects (l, delegate (object obj) {
+      return (ChoiceItem)ObjectConsiderRec.ConsiderObjects (options, delegate (object obj) {
          ChoiceItem ci = (ChoiceItem)obj;
          System.Type t = ci.Ability.GetType();
          if (t == typeof(AddTradeAbility))
