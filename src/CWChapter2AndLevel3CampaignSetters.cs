@@ -21,11 +21,11 @@ internal class CWChapter2Boss : CampaignSetter
         });
     }
 
-    public override void CreateTradeDeck(GameState owner, List<GameCard> deck, SelectedExpansions exp)
+    public override void CreateTradeDeck(GameState game, List<GameCard> deck, SelectedExpansions exp)
     {
-        CardDefs.Instance.CreateStartDeck(owner, deck, exp);
+        CardDefs.Instance.CreateStartDeck(game, deck, exp);
         deck.RemoveAll(x => x.def.IsFaction(StarRealmsFaction.Machine_Cult));
-        deck.Shuffle(owner.Random);
+        deck.Shuffle(game.Random);
     }
 }
 
@@ -189,11 +189,11 @@ public class Level3CampaignSetter : CampaignSetter
         });
     }
 
-    public override void CreateTradeDeck(GameState owner, List<GameCard> deck, SelectedExpansions exp)
+    public override void CreateTradeDeck(GameState game, List<GameCard> deck, SelectedExpansions exp)
     {
-        CardDefs.Instance.CreateStartDeck(owner, deck, exp);
+        CardDefs.Instance.CreateStartDeck(game, deck, exp);
         deck.RemoveAll(x => x.def.IsFaction(StarRealmsFaction.Blob));
-        deck.Shuffle(owner.Random);
+        deck.Shuffle(game.Random);
     }
 
     public override void EndTurn(GameState game)
@@ -206,7 +206,7 @@ public class Level3CampaignSetter : CampaignSetter
             return;
         }
 
-        // Don't Discard all the AI player's cards
+        // After its cleanup the AI draws only one card (two from turn 21), not a new hand
         if(game.currentPlayer.IsAi)
         {
             game.DiscardPlayerCards(game.currentPlayer, 0, CardMovedReason.Cleanup);

@@ -175,13 +175,12 @@ public class DarwinAiBehavior : AiBehavior {
 	}
 
 	public override ChoiceItem SelectChoice(ChoiceItem[] choices, GameContext ctx) {
-		List<object> filteredChoices = new List<object>((object[]) choices);
-		ObjectRatingDelegate ratingFunc;
-		ratingFunc = delegate(object obj) {
-			ChoiceItem item = ((ChoiceItem)(obj));
+		List<object> filteredChoices = new List<object>(choices);
+		ObjectRatingDelegate ratingFunc = delegate(object obj) {
+			ChoiceItem item = (ChoiceItem)obj;
 			System.Type abilityType = item.Ability.GetType();
 			if(abilityType == typeof(DiscardHandAndRedrawAbility)) {
-				if ((ai.player.hand.Count < 2))  {
+				if (ai.player.hand.Count < 2)  {
 					return 1f;
 				}
 				foreach(GameCard handCard in ai.player.hand) {
@@ -204,12 +203,11 @@ public class DarwinAiBehavior : AiBehavior {
 			}
 			return 1f;
 		};
-		return ((ChoiceItem)(ObjectConsiderRec.ConsiderObjects(filteredChoices, ratingFunc)));
+		return (ChoiceItem)ObjectConsiderRec.ConsiderObjects(filteredChoices, ratingFunc);
 	}
 
 	public override GameCard ChooseDiscardFromHand() {
-		GameCard chosen;
-		chosen = GameCardConsiderRec.Consider(ai.game.currentPlayer.hand, delegate (GameCard gc) {
+		return GameCardConsiderRec.Consider(ai.game.currentPlayer.hand, delegate (GameCard gc) {
 			if (gc.def.name == "Viper") {
 				return 3000f;
 			}
@@ -227,7 +225,6 @@ public class DarwinAiBehavior : AiBehavior {
 			}
 			return 1f;
 		});
-		return chosen;
 	}
 
 	public override GameCard ChooseScrapFromHand(GameContext ctx) {
@@ -288,12 +285,12 @@ public class DarwinAiBehavior : AiBehavior {
 			potTrade += gc.def.GetPotentialTradeGain();
 		}
 		Debug.Log("Potential trade = "+potTrade);
-		GameCard gc_aqui1 = TryAcquire (potTrade);
-		GameCard gc_aqui2 = TryAcquire (potTrade-1);
-		Debug.Log("Acquire b4 "+gc_aqui1);
-		Debug.Log("Acquire after "+gc_aqui2);
+		GameCard acquireWithScout = TryAcquire (potTrade);
+		GameCard acquireWithoutScout = TryAcquire (potTrade-1);
+		Debug.Log("Acquire b4 "+acquireWithScout);
+		Debug.Log("Acquire after "+acquireWithoutScout);
 		//a change in the acquire action -> keep scouts in hand
-		if (gc_aqui1 != gc_aqui2) {
+		if (acquireWithScout != acquireWithoutScout) {
 			scoutHand = -1; // AI shouldn't scrap scouts in hand
 			Debug.Log("AI will not scrap scouts in hand");
 		} else {
@@ -430,8 +427,8 @@ public class DarwinAiBehavior : AiBehavior {
 			return false;
 		}
 		var noDelta = CalcBestAttackBases (combat);
-		var delta0 = CalcBestAttackBases (combat + delta);
-		return delta0.IsLethal || delta0.AttackBases.Count > noDelta.AttackBases.Count;
+		var withDelta = CalcBestAttackBases (combat + delta);
+		return withDelta.IsLethal || withDelta.AttackBases.Count > noDelta.AttackBases.Count;
 	}
 
 	private string PrintCardList(List<GameCard> l) {
