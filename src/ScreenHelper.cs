@@ -72,9 +72,9 @@ public class ScreenHelper : MonoBehaviour
         }
         else if( parts[0] == "setAchievement" )
         {
-            string id = parts[1];
-            string level = parts[2];
-            DataManager.Instance.SetData(id + "_achievement", level);
+            string level = parts[1];
+            string stars = parts[2];
+            DataManager.Instance.SetData(level + "_achievement", stars);
             DataManager.Instance.SaveData();
         }
         else if( parts[0] == "ClearSecondaryToken")
