@@ -171,8 +171,7 @@ public class ScreenHelper : MonoBehaviour
         {
             var mergedData = DataManager.Instance.ProcessFetchedData(txt);
 
-            WWW putData = OnlineInfoManager.Instance.PushSyncedData(mergedData);
-            PerformNetworkScript.Www = putData;
+            PerformNetworkScript.Www = OnlineInfoManager.Instance.PushSyncedData(mergedData);
             PerformNetworkScript.CompletionHandler = (script2, txt2) =>
             {
                 PlayerPrefs.SetString("SyncedData", mergedData);
