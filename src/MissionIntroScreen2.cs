@@ -224,10 +224,10 @@ public class MissionIntroScreen2 : StartMenuScreen
 	// Begin functions to handle mission level loading
 	private MissionButtonInfo GetBtnInfo(string s)
 	{
-		foreach(var i in buttonInfo)
+		foreach(var info in buttonInfo)
 		{
-			if(i.buttonName == s)
-				return i;
+			if(info.buttonName == s)
+				return info;
 		}
 
 		// Should never happen
@@ -463,9 +463,9 @@ public class MissionIntroScreen2 : StartMenuScreen
 			storyLabel.OverrideColor = Color.gray;
 		}
 
-		foreach(var i in mMissionButtons)
+		foreach(var button in mMissionButtons)
 		{
-			i.GetComponent<GuiImage>().GuiColor = Color.white;
+			button.GetComponent<GuiImage>().GuiColor = Color.white;
 		}
 		mMissionButtons[mSelLevelIdx].GetComponent<GuiImage>().GuiColor = selectedButtonTint;
 	}
@@ -480,9 +480,9 @@ public class MissionIntroScreen2 : StartMenuScreen
 		// Buttons from the previous difficulty are destroyed before the row is rebuilt.
 		if(mMissionButtons != null)
 		{
-			foreach(var i in mMissionButtons)
+			foreach(var button in mMissionButtons)
 			{
-				Destroy(i);
+				Destroy(button);
 			}
 		}
 		mMissionButtons = new GameObject[mLevels.Length];
@@ -567,10 +567,10 @@ public class MissionIntroScreen2 : StartMenuScreen
 
 	public void UnlockAll()
 	{
-		foreach(var i in mLevels)
+		foreach(var levelInfo in mLevels)
 		{
 			// Only the levels of the current difficulty are marked complete.
-			LevelManager.Instance.MarkComplete(i.level);
+			LevelManager.Instance.MarkComplete(levelInfo.level);
 		}
 
 		// Reload
