@@ -401,10 +401,10 @@ public class MissionIntroScreen2 : StartMenuScreen
 		Achievements.Instance.ParseAchievements(achievements as XmlElement);
 		achievementsHeader.text = headerLabel.text.Split(':')[0] + ": CHALLENGES";
 		
-		int completionLevel = 0;
+		int achievementBits = 0;
 		if(DataManager.Instance.HasData(level + "_achievement"))
 		{
-			completionLevel = DataManager.Instance.GetData<int>(level + "_achievement");
+			achievementBits = DataManager.Instance.GetData<int>(level + "_achievement");
 		}
 		
 		// The challenges scene is added last, so it is the final page.
@@ -496,7 +496,7 @@ public class MissionIntroScreen2 : StartMenuScreen
 			
 			var buttonScript = btn.GetComponent<MissionButtonScript>();
 			
-			// Stars come from the saved achievement count. Missions with no saved count show 0.
+			// Stars come from the saved achievement bits. Missions with none saved show no star.
 			if(DataManager.Instance.HasData(mLevels[i].level + "_achievement"))
 			{
 				buttonScript.SetStars(DataManager.Instance.GetData<int>(mLevels[i].level + "_achievement"));

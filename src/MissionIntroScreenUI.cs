@@ -233,11 +233,11 @@ public class MissionIntroScreenUI : ScreenHelper
 
 		achievementsTitle.text = "ACHIEVEMENTS";
 
-		int achievementData = 0;
+		int achievementBits = 0;
 
 		if (DataManager.Instance.HasData(level + "_achievement"))
 		{
-			achievementData = DataManager.Instance.GetData<int>(level + "_achievement");
+			achievementBits = DataManager.Instance.GetData<int>(level + "_achievement");
 		}
 
 		for (int c = 0; c < Achievements.Count; c++)
@@ -249,7 +249,7 @@ public class MissionIntroScreenUI : ScreenHelper
 			{
 				case 0:
 					{
-						if (AchievementData.star1(achievementData))
+						if (AchievementData.star1(achievementBits))
 						{
 							achievementLines[c].icon.sprite = achievementLines[c].activeStar;
 						}
@@ -257,7 +257,7 @@ public class MissionIntroScreenUI : ScreenHelper
 					break;
 				case 1:
 					{
-						if (AchievementData.star2(achievementData))
+						if (AchievementData.star2(achievementBits))
 						{
 							achievementLines[c].icon.sprite = achievementLines[c].activeStar;
 						}
@@ -265,7 +265,7 @@ public class MissionIntroScreenUI : ScreenHelper
 					break;
 				case 2:
 					{
-						if (AchievementData.star3(achievementData))
+						if (AchievementData.star3(achievementBits))
 						{
 							achievementLines[c].icon.sprite = achievementLines[c].activeStar;
 						}
