@@ -37,30 +37,30 @@ public class MissionIntroScreen : StartMenuScreen
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(textAsset.text);
             doc.Normalize();
-            XmlNode cs = doc.SelectSingleNode("level/cutscene");
+            XmlNode cutscene = doc.SelectSingleNode("level/cutscene");
 
-            if (cs != null)
+            if (cutscene != null)
             {
-                foreach (XmlNode node in cs.SelectNodes("story/p"))
+                foreach (XmlNode node in cutscene.SelectNodes("story/p"))
                 {
                     mStoryText.Add(node.InnerText);
                 }
 
-                int sn = 0;
+                int synopsisIdx = 0;
                 foreach (GuiLabel l in synopsisLabels)
                 {
                     l.text = string.Empty;
                 }
 
-                foreach (XmlNode node in cs.SelectNodes("synopsis/li"))
+                foreach (XmlNode node in cutscene.SelectNodes("synopsis/li"))
                 {
-                    synopsisLabels[sn].text = node.InnerText;
-                    ++sn;
+                    synopsisLabels[synopsisIdx].text = node.InnerText;
+                    ++synopsisIdx;
                 }
 
-                string bkg = cs.Attributes["bkg"].Value;
+                string bkg = cutscene.Attributes["bkg"].Value;
                 bkgImage.texture = (Texture2D)Resources.Load(bkg);
-                headerLabel.text = cs.Attributes["header"].Value;
+                headerLabel.text = cutscene.Attributes["header"].Value;
             }
             else
             {
