@@ -123,12 +123,12 @@ public class DataManager
     /// <summary>
     /// Used to convert data saved in short term storage to long term storage.
     /// </summary>
-    /// <param name="n">key to data</param>
-    private void MergeInt(string n)
+    /// <param name="key">key to data</param>
+    private void MergeInt(string key)
     {
-        if (PlayerPrefs.GetInt(n) > 0)
+        if (PlayerPrefs.GetInt(key) > 0)
         {
-            SetData(n, PlayerPrefs.GetInt(n));
+            SetData(key, PlayerPrefs.GetInt(key));
         }
     }
 
