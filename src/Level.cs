@@ -76,12 +76,12 @@ public class LevelManager
     {
         LevelReward reward = null;
 
-        var tempKey = "levelcomplete." + level;
+        var key = "levelcomplete." + level;
 
-        com.belvaro.QualeniaLogger.Log("Setting " + tempKey + " = complete");
+        com.belvaro.QualeniaLogger.Log("Setting " + key + " = complete");
 
         // IsLevelComplete treats any value above 0 as complete.
-        DataManager.Instance.SetData(tempKey, 1);
+        DataManager.Instance.SetData(key, 1);
 
         // The level name doubles as the Resources path of its scenario XML.
         var ta = (UnityEngine.TextAsset)UnityEngine.Resources.Load(level);
@@ -91,10 +91,10 @@ public class LevelManager
         ScenarioDoc.LoadXml(ta.text);
         ScenarioDoc.Normalize();
         
-        var root = ScenarioDoc.SelectSingleNode("level/rewards");
-        if (root != null)
+        var rewards = ScenarioDoc.SelectSingleNode("level/rewards");
+        if (rewards != null)
         {
-            foreach (System.Xml.XmlNode rewardNode in root.SelectNodes("reward"))
+            foreach (System.Xml.XmlNode rewardNode in rewards.SelectNodes("reward"))
             {
                 if (Instance.GetXmlAttr(rewardNode, "type", string.Empty).Equals("gambit"))
                 {
@@ -123,11 +123,11 @@ public class LevelManager
 
     public static void MarkIncomplete(string level)
     {
-        var tempKey = "levelcomplete." + level;
+        var key = "levelcomplete." + level;
 
-        com.belvaro.QualeniaLogger.Log("Setting " + tempKey + " = incomplete");
+        com.belvaro.QualeniaLogger.Log("Setting " + key + " = incomplete");
 
-        DataManager.Instance.RemoveData(tempKey);
+        DataManager.Instance.RemoveData(key);
     }
 
     public static bool IsLevelComplete(string level)
