@@ -17,8 +17,8 @@ public class AppUtils
     public static void LoadLevelFade(string level)
     {
         GameObject prefab = (GameObject)Resources.Load("prefabs/SMFadeTransition");
-        GameObject t = GameObject.Instantiate(prefab);
-        SMTransition trans = t.GetComponent<SMTransition>();
+        GameObject transition = GameObject.Instantiate(prefab);
+        SMTransition trans = transition.GetComponent<SMTransition>();
         trans.screenId = level;
     }
 
