@@ -86,10 +86,10 @@ class UxmlCardMeshProcessor : UxmlCustomProcessor {
 			float xScaling = (canvasSize.x / (isLandscape ? t.rectSize.y : t.rectSize.x)) * t.baseScale;
 			float yScaling = (canvasSize.y / (isLandscape ? t.rectSize.x : t.rectSize.y)) * t.baseScale;
 
-			var buttonSize = go.GetComponent<UxmlCardMesh>().button.GetComponent<RectTransform>();
+			var buttonRect = go.GetComponent<UxmlCardMesh>().button.GetComponent<RectTransform>();
 			// Stretches the click area to the card's aspect ratio, e.g. x scaled by 2/3 for a 2x3
 			// card in portrait.
-			buttonSize.localScale = isLandscape ? new Vector3(1f, t.rectSize.y / t.rectSize.x, 1f) : new Vector3(t.rectSize.x / t.rectSize.y, 1f, 1f);
+			buttonRect.localScale = isLandscape ? new Vector3(1f, t.rectSize.y / t.rectSize.x, 1f) : new Vector3(t.rectSize.x / t.rectSize.y, 1f, 1f);
 			// The smaller factor keeps the whole card inside the rect.
 			t.cardRenderer.transform.localScale = Vector3.one * Mathf.Min(xScaling, yScaling);
 		});
