@@ -53,18 +53,14 @@ public class EULAPopupGUIManager : GuiElement
         GUI.skin = skin;
 
         float fullScale = (float)Screen.height / GuiScaleH;
-        Matrix4x4 matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(fullScale, fullScale, 1));
-
-        GUI.matrix = matrix;
+        GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(fullScale, fullScale, 1));
 
         GUI.color = GuiColor;
 
-        float guiwidth = location.width;
-        float guiheight = location.height;
         Rect box = new Rect(location.x * Screen.width / fullScale,
                             location.y * GuiScaleH, 
-                            guiwidth * Screen.width / fullScale, 
-                            guiheight * GuiScaleH);
+                            location.width * Screen.width / fullScale, 
+                            location.height * GuiScaleH);
         GUILayout.BeginArea(box);
 
         GUILayout.BeginVertical(skin.box);
