@@ -257,7 +257,7 @@ public class MissionIntroScreen2 : StartMenuScreen
 	
 	private void SetupPlayerScreen(XmlElement player, MissionIntroPlayerScreen screen, int pagenum)
 	{
-		screen.authLabel.text = XmlUtils.GetIntAttr(player, "authority", 50).ToString();
+		screen.authLabel.text = XmlUtils.GetIntAttr(player, "authority", GameStateInitializer.StartAuthority).ToString();
 		// Use the name of the chapter
 		var chapterTitle = headerLabel.text.Split(':')[0];
 		screen.playerNameLabel.text = string.Format("{0}: {1} Starting Deck", chapterTitle, player.Attributes["name"].Value);

@@ -133,7 +133,7 @@ public class MissionIntroScreenUI : ScreenHelper
 
 	void SetupPlayerData(XmlElement player, MissionIntroPlayerInfoManager infoManager)
 	{
-		infoManager.authLabel.text = XmlUtils.GetBoolAttr(player, "stealth", false) ? "?" : XmlUtils.GetIntAttr(player, "authority", 50).ToString();
+		infoManager.authLabel.text = XmlUtils.GetBoolAttr(player, "stealth", false) ? "?" : XmlUtils.GetIntAttr(player, "authority", GameStateInitializer.StartAuthority).ToString();
 		string chapterTitle = missionTitle.text.Split(':')[0];
 		string avatarName = XmlUtils.GetXmlAttr(player, "avatar", "Brain World");
 		Texture2D t = Resources.Load("avatar/" + avatarName) as Texture2D;
