@@ -45,8 +45,7 @@ public class TermsOfServiceScript : StartMenuScreen
     AgreeCheckbox = false;
     NewsCheckbox = true;
     // Loaded from Resources. TextScroller splits the text on "||".
-    string termsOfService = Resources.Load<TextAsset>("TermsOfService").ToString();
-    textScroller.text = termsOfService;
+    textScroller.text = Resources.Load<TextAsset>("TermsOfService").ToString();
   }
 
   public void Browser()
