@@ -224,10 +224,10 @@ public class MissionIntroScreen2 : StartMenuScreen
 	// Begin functions to handle mission level loading
 	private MissionButtonInfo GetBtnInfo(string s)
 	{
-		foreach(var i in buttonInfo)
+		foreach(var info in buttonInfo)
 		{
-			if(i.buttonName == s)
-				return i;
+			if(info.buttonName == s)
+				return info;
 		}
 
 		// Should never happen
@@ -257,7 +257,7 @@ public class MissionIntroScreen2 : StartMenuScreen
 	
 	private void SetupPlayerScreen(XmlElement player, MissionIntroPlayerScreen screen, int pagenum)
 	{
-		screen.authLabel.text = XmlUtils.GetIntAttr(player, "authority", 50).ToString();
+		screen.authLabel.text = XmlUtils.GetIntAttr(player, "authority", GameStateInitializer.StartAuthority).ToString();
 		// Use the name of the chapter
 		var chapterTitle = headerLabel.text.Split(':')[0];
 		screen.playerNameLabel.text = string.Format("{0}: {1} Starting Deck", chapterTitle, player.Attributes["name"].Value);
@@ -401,10 +401,10 @@ public class MissionIntroScreen2 : StartMenuScreen
 		Achievements.Instance.ParseAchievements(achievements as XmlElement);
 		achievementsHeader.text = headerLabel.text.Split(':')[0] + ": CHALLENGES";
 		
-		int completionLevel = 0;
+		int achievementBits = 0;
 		if(DataManager.Instance.HasData(level + "_achievement"))
 		{
-			completionLevel = DataManager.Instance.GetData<int>(level + "_achievement");
+			achievementBits = DataManager.Instance.GetData<int>(level + "_achievement");
 		}
 		
 		// The challenges scene is added last, so it is the final page.
@@ -463,9 +463,9 @@ public class MissionIntroScreen2 : StartMenuScreen
 			storyLabel.OverrideColor = Color.gray;
 		}
 
-		foreach(var i in mMissionButtons)
+		foreach(var button in mMissionButtons)
 		{
-			i.GetComponent<GuiImage>().GuiColor = Color.white;
+			button.GetComponent<GuiImage>().GuiColor = Color.white;
 		}
 		mMissionButtons[mSelLevelIdx].GetComponent<GuiImage>().GuiColor = selectedButtonTint;
 	}
@@ -480,9 +480,9 @@ public class MissionIntroScreen2 : StartMenuScreen
 		// Buttons from the previous difficulty are destroyed before the row is rebuilt.
 		if(mMissionButtons != null)
 		{
-			foreach(var i in mMissionButtons)
+			foreach(var button in mMissionButtons)
 			{
-				Destroy(i);
+				Destroy(button);
 			}
 		}
 		mMissionButtons = new GameObject[mLevels.Length];
@@ -496,7 +496,7 @@ public class MissionIntroScreen2 : StartMenuScreen
 			
 			var buttonScript = btn.GetComponent<MissionButtonScript>();
 			
-			// Stars come from the saved achievement count. Missions with no saved count show 0.
+			// Stars come from the saved achievement bits. Missions with none saved show no star.
 			if(DataManager.Instance.HasData(mLevels[i].level + "_achievement"))
 			{
 				buttonScript.SetStars(DataManager.Instance.GetData<int>(mLevels[i].level + "_achievement"));
@@ -567,10 +567,10 @@ public class MissionIntroScreen2 : StartMenuScreen
 
 	public void UnlockAll()
 	{
-		foreach(var i in mLevels)
+		foreach(var levelInfo in mLevels)
 		{
 			// Only the levels of the current difficulty are marked complete.
-			LevelManager.Instance.MarkComplete(i.level);
+			LevelManager.Instance.MarkComplete(levelInfo.level);
 		}
 
 		// Reload

@@ -72,9 +72,9 @@ public class ScreenHelper : MonoBehaviour
         }
         else if( parts[0] == "setAchievement" )
         {
-            string id = parts[1];
-            string level = parts[2];
-            DataManager.Instance.SetData(id + "_achievement", level);
+            string level = parts[1];
+            string stars = parts[2];
+            DataManager.Instance.SetData(level + "_achievement", stars);
             DataManager.Instance.SaveData();
         }
         else if( parts[0] == "ClearSecondaryToken")
@@ -171,8 +171,7 @@ public class ScreenHelper : MonoBehaviour
         {
             var mergedData = DataManager.Instance.ProcessFetchedData(txt);
 
-            WWW putData = OnlineInfoManager.Instance.PushSyncedData(mergedData);
-            PerformNetworkScript.Www = putData;
+            PerformNetworkScript.Www = OnlineInfoManager.Instance.PushSyncedData(mergedData);
             PerformNetworkScript.CompletionHandler = (script2, txt2) =>
             {
                 PlayerPrefs.SetString("SyncedData", mergedData);
